@@ -1,0 +1,15 @@
+using UnityEngine;
+
+using Headliner;
+using Headliner.Audio;
+using Headliner.MainMenu;
+
+namespace HeadlinerEp2
+{
+/// <summary>
+/// Episode-specific pause menu with no behaviour of its own beyond CMPauseMenu.
+/// </summary>
+public class CMHeadlinerEp2PauseMenuLogic : CMPauseMenu
+{
+}
+}
