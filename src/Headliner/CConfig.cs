@@ -52,10 +52,10 @@ namespace Headliner
             }
 
             //Update Localizer
-            if (HeadlinerEp2.CLocalizer.sInstance)
+            // Only a reload of the global config does this: while Globals is still constructing it,
+            // Globals.sCfg is null and the localizer reads the language itself on Awake.
+            if (HeadlinerEp2.CLocalizer.sInstance && Globals.sCfg == this)
             {
-                // This reads Globals.sCfg and not this instance, so the language is taken from
-                // whatever config is global at that moment.
                 HeadlinerEp2.CLocalizer.sInstance.ChangeLanguage(Globals.sCfg.GetStr("GAME.Language", HeadlinerEp2.CLocalizer.sInstance.CurrentLanguage));
             }
             //Verbose Logging Check

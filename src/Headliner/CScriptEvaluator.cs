@@ -1,6 +1,5 @@
 using UnityEngine;
 using Headliner.Newspapers;
-using Headliner.ShadowHand;
 
 namespace Headliner {
     /// <summary>

@@ -2,7 +2,6 @@ using UnityEngine;
 using K;
 using Headliner;
 using UnityEngine.Rendering.PostProcessing;
-using static Headliner.CBBGlobal;
 using Sirenix.OdinInspector;
 using Sirenix.Serialization;
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using K;
 using Headliner;
-using static Headliner.CBBGlobal;
 using Sirenix.OdinInspector;
 using Sirenix.Serialization;
 

@@ -1,10 +1,4 @@
 using Headliner;
-using Headliner.Audio;
-using Headliner.Backgrounds;
-using Headliner.Debugging;
-using Headliner.Dialogue;
-using Headliner.Inkene;
-using Headliner.SideStory;
 using K;
 using Sirenix.OdinInspector;
 using TMPro;

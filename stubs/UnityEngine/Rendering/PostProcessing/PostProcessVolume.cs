@@ -1,0 +1,5 @@
+// Stand-in for the post-processing package's volume: holds its values; nothing is rendered.
+namespace UnityEngine.Rendering.PostProcessing
+{
+	public class PostProcessVolume : MonoBehaviour { }
+}

@@ -1,0 +1,43 @@
+// Runs the host as a player would: its own copy of the program (so config.cfg is its own), its own
+// persistent data, an input script on stdin; returns what it printed.
+using System;
+using System.Diagnostics;
+using System.IO;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+	public class HostRun
+	{
+		public string Dir { get; } = Path.Combine(Path.GetTempPath(), "hostrun-" + Guid.NewGuid().ToString("N"));
+
+		public HostRun(string config = null)
+		{
+			Directory.CreateDirectory(Dir);
+			foreach (string f in new[] { "Host.dll", "Host.runtimeconfig.json", "Game.dll", "Stubs.dll" })
+				File.Copy(Path.Combine(AppContext.BaseDirectory, f), Path.Combine(Dir, f));
+			string data = Path.Combine(AppContext.BaseDirectory, "data");
+			foreach (string f in Directory.GetFiles(data, "*", SearchOption.AllDirectories))
+			{
+				string to = Path.Combine(Dir, "data", Path.GetRelativePath(data, f));
+				Directory.CreateDirectory(Path.GetDirectoryName(to));
+				File.Copy(f, to);
+			}
+			if (config != null) File.WriteAllText(Path.Combine(Dir, "config.cfg"), config);
+		}
+
+		public string Run(string script)
+		{
+			ProcessStartInfo info = new ProcessStartInfo("dotnet", "Host.dll") { WorkingDirectory = Dir, RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false };
+			info.Environment["PERSISTENT_DATA_PATH"] = Path.Combine(Dir, "persistent");
+			using Process p = Process.Start(info);
+			var output = p.StandardOutput.ReadToEndAsync();
+			p.StandardInput.Write(script.Replace("\\n", "\n"));
+			p.StandardInput.Close();
+			Assert.True(p.WaitForExit(120000), "host timed out");
+			return output.Result;
+		}
+	}
+}
