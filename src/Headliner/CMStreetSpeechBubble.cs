@@ -2,8 +2,6 @@ using UnityEngine;
 using System;
 
 using Headliner.AI;
-using Headliner.StageDirection;
-using Headliner.StageDirection.Clips;
 
 namespace Headliner
 {

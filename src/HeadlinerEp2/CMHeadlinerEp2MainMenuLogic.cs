@@ -6,6 +6,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 using Headliner;
+using K;
 using Headliner.Audio;
 
 namespace HeadlinerEp2

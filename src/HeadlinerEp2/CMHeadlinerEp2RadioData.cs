@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using K;
 using Headliner;
-using static Headliner.CBBGlobal;
 using System;
 using Sirenix.OdinInspector;
 using Sirenix.Serialization;

@@ -108,6 +108,13 @@ namespace UnityEngine
 		// Instantiate ----------------------------------------------------
 		internal static Object Clone(Object original, Transform parent)
 		{
+			if (!(original is GameObject) && !(original is Component))
+			{
+				Object asset = (Object)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(original.GetType());
+				CopyFields(original, asset, new Dictionary<object, object>(ReferenceEqualityComparer.Instance));
+				asset.name = original.name + "(Clone)";
+				return asset;
+			}
 			GameObject src = original as GameObject ?? ((Component)original).gameObject;
 			Dictionary<object, object> map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
 			GameObject copy = CloneTree(src, map);
@@ -143,9 +150,15 @@ namespace UnityEngine
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
 					if (t == typeof(Transform) && (f.Name == "_Parent" || f.Name == "_Children")) continue;
-					f.SetValue(to, CloneValue(f.GetValue(from), map));
+					if (Serialized(f)) f.SetValue(to, CloneValue(f.GetValue(from), map));
 				}
 			}
+		}
+		/// <summary>What Instantiate copies: the engine's own state, and the game's public or [SerializeField] fields; never [NonSerialized].</summary>
+		static bool Serialized(FieldInfo f)
+		{
+			if (f.IsNotSerialized) return false;
+			return f.DeclaringType.Assembly == typeof(Engine).Assembly || f.IsPublic || f.IsDefined(typeof(SerializeField), true);
 		}
 		static object CloneValue(object v, Dictionary<object, object> map)
 		{
@@ -176,11 +189,11 @@ namespace UnityEngine
 				return nl;
 			}
 			if (!t.IsDefined(typeof(SerializableAttribute), false)) return v;
-			object n = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
+			object n = t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null ? Activator.CreateInstance(t, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
 			map[v] = n;
 			for (Type s = t; s != null && s != typeof(object); s = s.BaseType)
 			{
-				foreach (FieldInfo f in s.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) f.SetValue(n, CloneValue(f.GetValue(v), map));
+				foreach (FieldInfo f in s.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) if (Serialized(f)) f.SetValue(n, CloneValue(f.GetValue(v), map));
 			}
 			return n;
 		}
@@ -300,6 +313,7 @@ namespace UnityEngine
 			}
 			Each("Update");
 			BeforeCoroutines?.Invoke();
+			Physics.Step();
 			foreach (InvokeTimer i in sInvokes.ToArray())
 			{
 				if (!sInvokes.Contains(i) || Time.time < i._Time) continue;

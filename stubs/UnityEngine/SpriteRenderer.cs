@@ -5,5 +5,6 @@ namespace UnityEngine
 	{
 		public Sprite sprite { get; set; }
 		public Color color { get; set; } = Color.white;
+		public Vector2 size { get; set; } = Vector2.one;
 	}
 }

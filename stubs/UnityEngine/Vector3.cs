@@ -60,6 +60,19 @@ namespace UnityEngine
 			float d = (float)Math.Sqrt(a.sqrMagnitude * b.sqrMagnitude);
 			return d < 1e-15f ? 0f : (float)(Math.Acos(Mathf.Clamp(Dot(a, b) / d, -1f, 1f)) * Mathf.Rad2Deg);
 		}
+		/// <summary>Turns current toward target by at most maxRadiansDelta, its length by at most maxMagnitudeDelta.</summary>
+		public static Vector3 RotateTowards(Vector3 current, Vector3 target, float maxRadiansDelta, float maxMagnitudeDelta)
+		{
+			float cm = current.magnitude, tm = target.magnitude;
+			float m = Mathf.MoveTowards(cm, tm, maxMagnitudeDelta);
+			float angle = Angle(current, target) * Mathf.Deg2Rad;
+			if (cm < 1e-6f || tm < 1e-6f || angle <= maxRadiansDelta) return target.normalized * m;
+			Vector3 a = current / cm, axis = Cross(a, target / tm);
+			if (axis.sqrMagnitude < 1e-12f) axis = Cross(a, Mathf.Abs(a.y) < 0.9f ? up : right);
+			axis = axis.normalized;
+			Vector3 r = a * Mathf.Cos(maxRadiansDelta) + Cross(axis, a) * Mathf.Sin(maxRadiansDelta) + axis * Dot(axis, a) * (1f - Mathf.Cos(maxRadiansDelta));
+			return r * m;
+		}
 		public static Vector3 Project(Vector3 v, Vector3 n) { float s = Dot(n, n); return s < 1e-15f ? zero : n * Dot(v, n) / s; }
 		public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 velocity, float smoothTime)
 		{

@@ -1,0 +1,7 @@
+// Stand-in for Fungus's FloatVariable: a flowchart variable holding a float.
+namespace Fungus
+{
+	public class FloatVariable : VariableBase<float>
+	{
+	}
+}

@@ -1,0 +1,10 @@
+// Stand-in for UnityEngine.BoxCollider: a box of size around center (relative to the transform).
+namespace UnityEngine
+{
+	public class BoxCollider : Collider
+	{
+		public Vector3 center { get; set; }
+		public Vector3 size { get; set; } = Vector3.one;
+		internal override Bounds LocalBounds() { return new Bounds(center, size); }
+	}
+}

@@ -1,0 +1,5 @@
+// Stand-in for UnityEngine.EventSystems.EventTriggerType: the events an EventTrigger entry answers.
+namespace UnityEngine.EventSystems
+{
+	public enum EventTriggerType { PointerEnter, PointerExit, PointerDown, PointerUp, PointerClick, Drag, Drop, Scroll, UpdateSelected, Select, Deselect, Move, InitializePotentialDrag, BeginDrag, EndDrag, Submit, Cancel }
+}
