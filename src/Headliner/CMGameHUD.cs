@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using K;
-using Headliner.Trading;
 using TMPro;
 
 namespace Headliner

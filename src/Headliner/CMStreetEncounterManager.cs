@@ -120,6 +120,23 @@ public class CMStreetEncounterManager : CMBaseBehaviour
         return false;
     }
     //-----------------------------------------------------
+    /// <summary>
+    /// A random point between the two, outside every encounter blocker; false when none is found
+    /// within STREET.MaxRandomLocationLookups tries.
+    /// </summary>
+    public static bool GetRandomPosNotInBlocker(Vector3 inLeft, Vector3 inRight, out Vector3 oPos)
+    {
+        int tries = Globals.sCfg.GetInt("STREET.MaxRandomLocationLookups", 100);
+        for (int i = 0; i < tries; ++i)
+        {
+            oPos = Vector3.Lerp(inLeft, inRight, UnityEngine.Random.value);
+            if (!IsInsideEncounterBlocker(oPos))
+                return true;
+        }
+        oPos = Vector3.zero;
+        return false;
+    }
+    //-----------------------------------------------------
     public static GameObject PopSpecialLocation(string inName)
     {
         if (sInstance == null)

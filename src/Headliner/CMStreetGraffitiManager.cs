@@ -197,7 +197,7 @@ public class CMStreetGraffitiManager : CMBaseBehaviour
                                 txtUI.text = string.Empty;
                         }
                         else
-                            Debug.LogError("CMStreetGraffitiManager::SpawnCanvas, template [" + prefab.name + "] does not have a UI.Text txtGraffitiLocalized child, won't be localized");
+                            UnityEngine.Debug.LogError("CMStreetGraffitiManager::SpawnCanvas, template [" + prefab.name + "] does not have a UI.Text txtGraffitiLocalized child, won't be localized");
                     }
                 }
                 else

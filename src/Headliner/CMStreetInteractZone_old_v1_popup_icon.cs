@@ -140,7 +140,7 @@ namespace Headliner
 			{
 				// Auto-activation fires on the first update with the player inside and skips the
 				// input checks, including avatar control and the click on the icon.
-				if (_AutoActivate || (CMStreetLogic.Get().CanPlayerControlAvatar() && Inputter.GetMouseButtonDown(0) && Headliner.K.Unity.IsMouseOverGameObject(_InteractIcon)))
+				if (_AutoActivate || (CMStreetLogic.Get().CanPlayerControlAvatar() && Inputter.GetMouseButtonDown(0) && K.Unity.IsMouseOverGameObject(_InteractIcon)))
 				{
 					if (_StopPlayerMovement)
 					{

@@ -124,7 +124,7 @@ namespace Headliner
 
 			Vector3 v = ( inPos - gameObject.transform.position ).normalized;
 			Vector3 rotV = Vector3.RotateTowards( transform.forward, v, rotAmount, 0f );
-			Debug.DrawRay( transform.position, rotV, Color.red );
+			UnityEngine.Debug.DrawRay( transform.position, rotV, Color.red );
 			transform.rotation = Quaternion.LookRotation( rotV );
 		}
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine.Events;
 using Headliner;
 using Sirenix.OdinInspector;
-using UnityEngine.Collections;
 
 namespace Headliner
 {

@@ -49,7 +49,7 @@ namespace Headliner {
         /// Forwards with a null object name, which subclasses may need for localization.
         /// </summary>
         virtual public string Prepare(string inText) {
-            Debug.LogWarning("Deprecated TextPreparer call without ObjectName, localization might fail. Text: " + inText);
+            UnityEngine.Debug.LogWarning("Deprecated TextPreparer call without ObjectName, localization might fail. Text: " + inText);
             return Prepare(inText, null);
         }
         /// <summary>

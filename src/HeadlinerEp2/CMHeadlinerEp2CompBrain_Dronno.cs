@@ -72,7 +72,7 @@ namespace HeadlinerEp2
                     if (success && _ScenarioVars._DronnoConvoIndex == intResult)
                     {
                         if (_DebugLog)
-                            Log.Msg("Dronno changing to Idle state");
+                            K.Log.Msg("Dronno changing to Idle state");
 
                         _myBrain.ChangeState(_IdleAiState);
                         break;
@@ -93,7 +93,7 @@ namespace HeadlinerEp2
         public void MsgFungusConvoStarted(CMFungusFlowchartController.CConvoMessageParams inParams)
         {
             if (_DebugLog)
-                Log.Msg("Dronno Convo Started!");
+                K.Log.Msg("Dronno Convo Started!");
 
             // These messages arrive for every conversation. Only ones spoken by this object change
             // state.
@@ -115,7 +115,7 @@ namespace HeadlinerEp2
         public void MsgFungusConvoEnded(CMFungusFlowchartController.CConvoMessageParams inParams)
         {
             if (_DebugLog)
-                Log.Msg("Dronno Convo Finished!");
+                K.Log.Msg("Dronno Convo Finished!");
 
             if (inParams._SpeakerGO == gameObject && _ConvoChangeAIState == true)
             {

@@ -11,8 +11,6 @@ using Fungus;
 
 using Headliner;
 using Headliner.Audio;
-using Headliner.Environs;
-using Headliner.Fate;
 
 
 

@@ -4,10 +4,6 @@ using UnityEngine.EventSystems;
 using Fungus;
 
 using Headliner;
-using Headliner.Environs;
-using Headliner.Font;
-using Headliner.Graph;
-using Headliner.Stage;
 
 
 namespace HeadlinerEp2

@@ -60,7 +60,7 @@ namespace HeadlinerEp2
 			CMHeadlinerEp2ScenarioVars v = CMHeadlinerEp2ScenarioProgress.Get().Vars;
 			if (v._DogFeed > 0)
 			{
-				Log.Msg("Dog Bowl doesn't need refilling, feed at: " + v._DogFeed);
+				K.Log.Msg("Dog Bowl doesn't need refilling, feed at: " + v._DogFeed);
 				PlayerSay(GetTextIDAndPrepare(_strBowlFullTextID)); // D_HOME_DOGBOWL_FULL
 
 				if (_sfxBowlFull)
@@ -72,7 +72,7 @@ namespace HeadlinerEp2
 				// One purchased food item refills the bowl to 3.
 				v._DogFeed = 3;
 				PlayerSay(GetTextIDAndPrepare(_strBowlRefilledTextID)); // D_HOME_DOGBOWL_REFILLED
-				Log.Msg("Dog Bowl refilled to: " + v._DogFeed);
+				K.Log.Msg("Dog Bowl refilled to: " + v._DogFeed);
 
 				if (_sfxBowlRefilled)
 					CMSceneMusicController.PlaySFX(_sfxBowlRefilled);
@@ -83,7 +83,7 @@ namespace HeadlinerEp2
 			else
 			{
 				PlayerSay(GetTextIDAndPrepare(_strBowlEmptyNoFoodTextID)); // D_HOME_DOGBOWL_EMPTY
-				Log.Msg("Dog Bowl not refilled (no food), feed at: " + v._DogFeed);
+				K.Log.Msg("Dog Bowl not refilled (no food), feed at: " + v._DogFeed);
 
 				if (_sfxBowlEmptyNoFood)
 					CMSceneMusicController.PlaySFX(_sfxBowlEmptyNoFood);

@@ -1,5 +1,4 @@
 using K;
-using K.Exensions;
 using UnityEngine;
 
 #pragma warning disable 219

@@ -1,5 +1,4 @@
 using K;
-using K.Exensions;
 using System.Collections.Generic;
 using UnityEngine;
 

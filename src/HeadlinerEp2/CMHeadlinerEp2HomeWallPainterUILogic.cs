@@ -1,5 +1,4 @@
 using K;
-using K.Exensions;
 using K.GUI;
 using UnityEngine;
 using UnityEngine.EventSystems;

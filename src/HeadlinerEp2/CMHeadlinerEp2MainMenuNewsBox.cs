@@ -6,7 +6,6 @@ using UnityEngine.UI;
 
 using Headliner;
 using Headliner.Audio;
-using Headliner.MainMenu;
 
 
 namespace HeadlinerEp2

@@ -3,15 +3,11 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
-using Headliner.Story;
 using Headliner;
-using Headliner.Missions;
 using Headliner.Newspapers;
-using Headliner.CampaignMap;
 using System;
 using TMPro;
 using UnityEngine.UI;
-using Headliner.Utils;
 
 namespace HeadlinerEp2
 {

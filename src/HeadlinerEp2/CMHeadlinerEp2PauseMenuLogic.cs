@@ -2,7 +2,6 @@ using UnityEngine;
 
 using Headliner;
 using Headliner.Audio;
-using Headliner.MainMenu;
 
 namespace HeadlinerEp2
 {

@@ -138,7 +138,7 @@ namespace HeadlinerEp2 {
 			_Vars._PlayerLastName = _txtLastName.text;
 			// Male wins over female, and anything else, including the "they" toggle or no toggle,
 			// gives Neutral.
-			_Vars._PlayerPronoun = _chkPronounMale.isOn ? EPronoun.Male : (_chkPronounFemale.isOn ? EPronoun.Female : EPronoun.Neutral);
+			_Vars._PlayerPronoun = _chkPronounMale.isOn ? EPronoun.He : (_chkPronounFemale.isOn ? EPronoun.She : EPronoun.They);
 
 			// The field counts as filled only when it differs from its placeholder text and holds
 			// more than whitespace.

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 using Headliner;
-using Headliner.NewDawn;
+using K;
 
 using Sirenix.OdinInspector;
 using Sirenix.Serialization;

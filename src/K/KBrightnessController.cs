@@ -45,7 +45,7 @@ namespace K
 			{
 				// Polled every frame. SetBrightness ignores unchanged values, so the lights are
 				// touched only on change.
-				float v = Globals.sCfg.GetFloat( _ConfigVar, _Brightness );
+				float v = Headliner.Globals.sCfg.GetFloat( _ConfigVar, _Brightness );
 				SetBrightness( v );
 			}
 		}

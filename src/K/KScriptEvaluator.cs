@@ -38,8 +38,8 @@ namespace K
 			if (!inVerifyOnly)
 			{
 				bool debugLog = false;
-				debugLog |= (inContext == "convo" && Globals.sCfg.GetBool("DEBUG.LogScriptyConvo", false));
-				debugLog |= (inContext == "quest" && Globals.sCfg.GetBool("DEBUG.LogScriptyQuest", false));
+				debugLog |= (inContext == "convo" && Headliner.Globals.sCfg.GetBool("DEBUG.LogScriptyConvo", false));
+				debugLog |= (inContext == "quest" && Headliner.Globals.sCfg.GetBool("DEBUG.LogScriptyQuest", false));
 				if (debugLog)
 				{
 					Log.Msg("Scripty[" + inContext + "]: " + inScript);
@@ -67,7 +67,7 @@ namespace K
 			{
 				if (!inVerifyOnly)
 				{
-					Log.Msg ("Scripty[" + inContext + "] Logging Config Vars: \n" + Globals.sCfg.GetVarListStr());
+					Log.Msg ("Scripty[" + inContext + "] Logging Config Vars: \n" + Headliner.Globals.sCfg.GetVarListStr());
 				} 
 				return true;
 			}

@@ -113,7 +113,7 @@ namespace K
 					if (_AvailableLanguages[i].ToLower() == inLanguage)
 					{
 						//switch config setting
-						Globals.sCfg.SetStr ("LOCALIZATION.Language", inLanguage);
+						Headliner.Globals.sCfg.SetStr ("LOCALIZATION.Language", inLanguage);
 
 						
 						LoadAll ();
@@ -124,7 +124,7 @@ namespace K
 			protected string GetLocalizationBaseDir()
 			{
 				//check config for modded path
-				string localizationPath	= Globals.sCfg.GetStr ("LOCALIZATION.FilePath", "Localization\\");
+				string localizationPath	= Headliner.Globals.sCfg.GetStr ("LOCALIZATION.FilePath", "Localization\\");
 
 				if (!localizationPath.EndsWith ("\\"))
 				{
@@ -164,7 +164,7 @@ namespace K
 
 				try
 				{
-					bool bForceLoadingFromResourcesFolder = Globals.sCfg.GetBool ("LOCALIZATION.ForceLoadResource", false);
+					bool bForceLoadingFromResourcesFolder = Headliner.Globals.sCfg.GetBool ("LOCALIZATION.ForceLoadResource", false);
 
 					
 					_CurrentLanguage	= Lang.GetCurrentLanguage();
@@ -204,7 +204,7 @@ namespace K
 						}
 
 						//load from associated resources list
-						string loadAllStr			= Globals.sCfg.GetStr ("Localization.Categories", "localizedstrings;notification;quests;vignettes;wallplaques;gui;convo");
+						string loadAllStr			= Headliner.Globals.sCfg.GetStr ("Localization.Categories", "localizedstrings;notification;quests;vignettes;wallplaques;gui;convo");
 						string[] resourceNameList	= loadAllStr.Split(';');
 
 						foreach(string resourceName in resourceNameList)
@@ -229,7 +229,7 @@ namespace K
 			{
 				try
 				{
-					if (Globals.sCfg.GetBool("DEBUG.LogLocalizationLoading", false))
+					if (Headliner.Globals.sCfg.GetBool("DEBUG.LogLocalizationLoading", false))
 					{
 						Log.Msg("KLocalization: Loading (" +  _CurrentLanguage + "), file (" + inFileName + ") in Category (" + inCategory + ")");
 					}
@@ -399,12 +399,12 @@ namespace K
 
 		public static string GetCurrentLanguage()
 		{
-			return Globals.sCfg.GetStr ("LOCALIZATION.Language", "english");
+			return Headliner.Globals.sCfg.GetStr ("LOCALIZATION.Language", "english");
 		}
 		
 		public static bool IsCurrentLanguageDefault()
 		{
-			return Globals.sCfg.GetStr ("LOCALIZATION.Language", "english").ToLower() == "english";
+			return Headliner.Globals.sCfg.GetStr ("LOCALIZATION.Language", "english").ToLower() == "english";
 		}
 
 		/// <summary>

@@ -91,6 +91,25 @@ namespace K
 		}
 
 		/// <summary>
+		/// Whether the mouse points at a collider on inGO or below it, through the main camera.
+		/// </summary>
+		public static bool IsMouseOverGameObject(GameObject inGO)
+		{
+			if (inGO == null || Camera.main == null)
+			{
+				return false;
+			}
+			foreach (RaycastHit hit in Physics.RaycastAll(Camera.main.ScreenPointToRay(Input.mousePosition)))
+			{
+				if (hit.collider.transform.IsChildOf(inGO.transform))
+				{
+					return true;
+				}
+			}
+			return false;
+		}
+
+		/// <summary>
 		/// Sends the message to every root object and all below it.
 		/// </summary>
 		public static void BroadcastAll<T>(string inMessage, T inParam, SendMessageOptions inOptions)

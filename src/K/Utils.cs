@@ -11,7 +11,7 @@ namespace K
 		/// <summary>
 		/// Random element, or default when the array is null or empty.
 		/// </summary>
-		public static T ArrayRandomElement<T>(T[] inArray)
+		public static T ArrayRandomElement<T>(this T[] inArray)
 		{
 			if (inArray == null || inArray.Length == 0)
 			{
@@ -20,7 +20,7 @@ namespace K
 			return inArray[UnityEngine.Random.Range(0, inArray.Length)];
 		}
 
-		public static T ArrayRandomElement<T>(List<T> inList)
+		public static T ArrayRandomElement<T>(this List<T> inList)
 		{
 			if (inList == null || inList.Count == 0)
 			{
@@ -32,13 +32,18 @@ namespace K
 		/// <summary>
 		/// Elements joined with inSeparator; a null array gives an empty string.
 		/// </summary>
-		public static string ArrayToStr<T>(T[] inArray, string inSeparator)
+		public static string ArrayToStr<T>(this T[] inArray, string inSeparator = ", ")
 		{
 			if (inArray == null)
 			{
 				return string.Empty;
 			}
 			return string.Join(inSeparator, inArray);
+		}
+
+		public static bool ArrayContains<T>(this T[] inArray, T inValue)
+		{
+			return inArray != null && System.Array.IndexOf(inArray, inValue) >= 0;
 		}
 
 		/// <summary>

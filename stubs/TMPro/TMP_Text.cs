@@ -4,5 +4,6 @@ namespace TMPro
 	public class TMP_Text : UnityEngine.UI.Graphic
 	{
 		public string text { get; set; } = "";
+		public void SetText(string sourceText) { text = sourceText; }
 	}
 }

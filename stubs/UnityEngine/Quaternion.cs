@@ -17,6 +17,11 @@ namespace UnityEngine
 			double cx = Math.Cos(ex * r), sx = Math.Sin(ex * r), cy = Math.Cos(ey * r), sy = Math.Sin(ey * r), cz = Math.Cos(ez * r), sz = Math.Sin(ez * r);
 			return new Quaternion((float)(sx * cy * cz + cx * sy * sz), (float)(cx * sy * cz - sx * cy * sz), (float)(cx * cy * sz - sx * sy * cz), (float)(cx * cy * cz + sx * sy * sz));
 		}
+		public static Quaternion AngleAxis(float angle, Vector3 axis)
+		{
+			Vector3 a = axis.normalized * Mathf.Sin(angle * Mathf.Deg2Rad * 0.5f);
+			return new Quaternion(a.x, a.y, a.z, Mathf.Cos(angle * Mathf.Deg2Rad * 0.5f));
+		}
 		public static Quaternion Euler(Vector3 e) { return Euler(e.x, e.y, e.z); }
 		public Vector3 eulerAngles
 		{

@@ -69,6 +69,9 @@ namespace UnityEngine
 		public void Translate(Vector3 v) { position += v; }
 		public void Rotate(Vector3 euler) { rotation = rotation * Quaternion.Euler(euler); }
 		public void LookAt(Transform target) { LookAt(target.position); }
+		public void LookAt(Vector3 target, Vector3 worldUp) { LookAt(target); }
+		public void Rotate(Vector3 axis, float angle) { rotation = rotation * Quaternion.AngleAxis(angle, axis); }
+		public Matrix4x4 localToWorldMatrix { get { return new Matrix4x4 { _Rotation = rotation, _Scale = lossyScale }; } }
 		public void LookAt(Vector3 target) { Vector3 d = target - position; if (d != Vector3.zero) rotation = Quaternion.LookRotation(d); }
 		public Vector3 TransformPoint(Vector3 p) { return position + p; }
 		public Vector3 InverseTransformPoint(Vector3 p) { return p - position; }

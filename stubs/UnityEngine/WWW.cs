@@ -20,6 +20,7 @@ namespace UnityEngine
 			catch (Exception ex) { _Error = ex.Message; _Done = true; }
 		}
 
+		public static string EscapeURL(string s) { return Uri.EscapeDataString(s).Replace("%20", "+"); }
 		public string url { get; private set; }
 		public bool isDone { get { Poll(); return _Done; } }
 		public string text { get { Poll(); return _Text ?? ""; } }

@@ -3,7 +3,6 @@ using UnityEngine;
 using Steamworks;
 
 using K;
-using K.Steam;
 
 namespace K.Achievements
 {
@@ -129,7 +128,7 @@ namespace K.Achievements
 
 		public string GetTitleLocalized()
 		{
-			if( Globals.sCfg.GetBool( "LOCALIZATION.ShouldLocalizeAchievements", true ) )
+			if( Headliner.Globals.sCfg.GetBool( "LOCALIZATION.ShouldLocalizeAchievements", true ) )
 			{
 				// Falls back to the serialized title when localization is off or the key is
 				// missing.
@@ -143,7 +142,7 @@ namespace K.Achievements
 
 		public string GetDescriptionLocalized()
 		{
-			if( Globals.sCfg.GetBool( "LOCALIZATION.ShouldLocalizeAchievements", true ) )
+			if( Headliner.Globals.sCfg.GetBool( "LOCALIZATION.ShouldLocalizeAchievements", true ) )
 			{
 				if( Lang.HasStr( "achievements", _ID + "_description", true ) )
 				{
