@@ -1,19 +1,19 @@
 // The scene builders: each makes the objects a scene holds, with the fields set as a designer would.
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 
 namespace Host
 {
 	public static partial class Scenes
 	{
+		/// <summary>Builds the named scene: the static method of this class with the scene's name.</summary>
 		public static void Build(string name)
 		{
-			switch (name)
-			{
-				case "Boot": Boot(); break;
-				default: Debug.Log("Host: scene " + name + " has no objects here"); break;
-			}
+			MethodInfo builder = typeof(Scenes).GetMethod(name, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public, Type.EmptyTypes);
+			if (builder != null) builder.Invoke(null, null);
+			else Debug.Log("Host: scene " + name + " has no objects here");
 		}
 
 		// Helpers --------------------------------------------------------
