@@ -2,6 +2,7 @@
 // the buttons wired to its handlers.
 using Headliner;
 using HeadlinerEp2;
+using HeadlinerEp2.UI;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -15,6 +16,7 @@ namespace Host
 			Add<EventSystem>(Obj("EventSystem"));
 			GameObject canvas = Obj("uiMainMenu");
 			Add<Canvas>(canvas);
+			Add<CMCanvasTextPreparer>(canvas);
 			CanvasGroup group = Add<CanvasGroup>(canvas);
 			Animator animator = Add<Animator>(canvas);
 			animator.stateLength = 3f;
@@ -57,7 +59,8 @@ namespace Host
 			Btn(confirm, "btnNo", "No", menu, "OnSlotDeleteNoClick");
 
 			GameObject settings = Panel(panels, "Settings");
-			Btn(settings, "btnBack", "Back", menu, "OnReturnToMainMenuClick");
+			CHeadlinerEp2LanguageSettingsUI language = LanguageSettings(settings);
+			Btn(settings, "btnBack", "Back", menu, "OnReturnToMainMenuClick").onClick.AddPersistentListener(language, "OnSettingsClosed");
 		}
 
 		static void GameLoader()

@@ -56,7 +56,7 @@ namespace Headliner
 			{
 				_Text[i] = CTextTable.GetNoError(_Text[i]);
 			}
-			_Text = CTextPreparer.Get().Prepare(_Text);
+			_Text = CTextPreparer.Get().Prepare(_Text, gameObject.name);
 
 
 			_uiText.text = string.Empty;

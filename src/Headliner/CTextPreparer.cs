@@ -65,9 +65,9 @@ namespace Headliner {
         /// <summary>
         /// Changes the passed array in place and returns that same array, not a copy.
         /// </summary>
-        public string[] Prepare(string[] inText) {
+        public string[] Prepare(string[] inText, string inObjectName) {
             for (int i = 0; i < inText.Length; i++) {
-                inText[i] = Prepare(inText[i]);
+                inText[i] = Prepare(inText[i], inObjectName);
             }
             return inText;
         }

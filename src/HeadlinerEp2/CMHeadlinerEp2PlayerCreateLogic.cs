@@ -137,7 +137,7 @@ namespace HeadlinerEp2 {
 			_Vars._PlayerFirstName = _txtFirstName.text;
 			_Vars._PlayerLastName = _txtLastName.text;
 			// Male wins over female, and anything else, including the "they" toggle or no toggle,
-			// gives Neutral.
+			// gives They.
 			_Vars._PlayerPronoun = _chkPronounMale.isOn ? EPronoun.He : (_chkPronounFemale.isOn ? EPronoun.She : EPronoun.They);
 
 			// The field counts as filled only when it differs from its placeholder text and holds
