@@ -1,4 +1,7 @@
-// Stand-in for UnityEngine.WWW: a real HTTP GET, run in the background; a coroutine waits on it.
+// Stand-in for UnityEngine.WWW: a real HTTP GET, run in the background; a coroutine waits on it. While
+// it is in flight, each look at it waits up to a frame's time for it, so it takes as many frames as it
+// takes time. Only this machine (loopback) is reached: any other host fails at once, as with no
+// network, and is not called.
 using System;
 using System.Net.Http;
 using System.Threading.Tasks;
@@ -16,7 +19,7 @@ namespace UnityEngine
 		public WWW(string url)
 		{
 			this.url = url;
-			try { _Request = sClient.GetAsync(url); }
+			try { _Request = new Uri(url).IsLoopback ? sClient.GetAsync(url) : throw new Exception("Cannot resolve destination host"); }
 			catch (Exception ex) { _Error = ex.Message; _Done = true; }
 		}
 
@@ -30,7 +33,7 @@ namespace UnityEngine
 
 		void Poll()
 		{
-			if (_Done || !_Request.IsCompleted) return;
+			if (_Done || !((IAsyncResult)_Request).AsyncWaitHandle.WaitOne(TimeSpan.FromSeconds(Time.unscaledDeltaTime))) return;
 			_Done = true;
 			if (_Request.IsFaulted || _Request.IsCanceled) { _Error = _Request.Exception?.GetBaseException().Message ?? "cancelled"; return; }
 			HttpResponseMessage r = _Request.Result;
