@@ -67,6 +67,7 @@ namespace Host
 			{
 				b._ScenarioInfoPrefab = ScenarioInfoPrefab().GetComponent<CMHeadlinerEp2ScenarioInfo>();
 				b._ScenarioInfoProgressPrefab = ScenarioProgressPrefab().GetComponent<CMHeadlinerEp2ScenarioProgress>();
+				SetBuildFlags(b);
 			});
 			Add<CLocalizer>(Obj("Localizer", buildInfo), l => l._LanguageFiles = new Dictionary<string, TextAsset> { { "french", Data("lang_french.csv") } });
 			Add<CTextTable>(Obj("TextTable"))._SourceAsset = Data("text_table.csv");

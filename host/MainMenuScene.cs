@@ -1,6 +1,10 @@
 // The main menu: the menu logic with its save-slot list, its panels (shown by animator state) and
-// the buttons wired to its handlers.
+// the buttons wired to its handlers; its music, the logo with the piracy checker's pirate look, and the
+// news box.
+using System.Collections.Generic;
 using Headliner;
+using Headliner.Audio;
+using Headliner.UI;
 using HeadlinerEp2;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -38,6 +42,8 @@ namespace Host
 			Btn(main, "btnSettings", "Settings", menu, "OnSettingsClick");
 			Btn(main, "btnCredits", "Credits", menu, "OnCreditsClick");
 			Btn(main, "btnQuit", "Quit", menu, "OnQuitClick");
+			menu._btnOpenDebugRoom = Btn(main, "btnOpenDebugRoom", "Debug Room");
+			menu._DebugRoomSceneName = "DebugRoom";
 
 			GameObject load = Panel(panels, "LoadGame");
 			GameObject slots = Obj("Slots", load);
@@ -58,6 +64,35 @@ namespace Host
 
 			GameObject settings = Panel(panels, "Settings");
 			Btn(settings, "btnBack", "Back", menu, "OnReturnToMainMenuClick");
+
+			Add<CMSceneMusicController>(Obj("SceneMusic"), m =>
+			{
+				m._MusicClips.Add(AudioClip.Create("MenuTheme", 90 * 44100, 2, 44100, false));
+				m._AmbianceClips.Add(AudioClip.Create("MenuAmbiance", 30 * 44100, 2, 44100, false));
+			});
+			GameObject logo = Obj("Logo", canvas);
+			GameObject storeLink = Btn(canvas, "btnStorePage", "Store Page").gameObject;
+			Add<CSocialLinkButtonClick>(storeLink)._SocialType = CSocialLinkButtonClick.ESocialType.SteamPage;
+			GameObject pirateNotice = Obj("PirateNotice", canvas);
+			Txt(pirateNotice, "Text", "Ahoy! This copy sails without a ticket. The presses still roll; if you enjoy the paper, buy it.");
+			Add<CSocialLinkButtonClick>(Btn(pirateNotice, "btnBuy", "Buy").gameObject)._SocialType = CSocialLinkButtonClick.ESocialType.SteamPagePirated;
+			Add<CMHeadlinerEp2MainMenuPiracyChecker>(logo, p =>
+			{
+				p._LogoNormalSubtitle = Txt(logo, "SubtitleNormal", "Second Edition").gameObject;
+				p._LogoPirateSubtitle = Txt(logo, "SubtitlePirate", "Pirate Edition").gameObject;
+				p._ButtonsToDisable = new List<Button> { menu._btnLoadOrStart, menu._btnContinue };
+				p._ObjectsToEnable.Add(pirateNotice);
+				p._ObjectsToDisable.Add(storeLink);
+				p._PirateMusic = AudioClip.Create("PirateTheme", 60 * 44100, 2, 44100, false);
+				p._PirateAmbiance = AudioClip.Create("PirateAmbiance", 30 * 44100, 2, 44100, false);
+			});
+
+			GameObject news = Obj("NewsBox", canvas);
+			Add<CMHeadlinerEp2MainMenuNewsBox>(news, n =>
+			{
+				n._uiNewsBoxPanel = Add<CanvasGroup>(news);
+				n._uiTextToSet = Txt(news, "txtNews", "");
+			});
 		}
 
 		static void GameLoader()

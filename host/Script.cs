@@ -42,6 +42,7 @@ namespace Host
 				case "type": Report(UIInput.Type(Find(words[1]), words.Length > 2 ? words[2] : ""), line); Frames(1); break;
 				case "set": Report(UIInput.Set(Find(words[1]), words[2]), line); Frames(1); break;
 				case "screen": Screen(); break;
+				case "sounds": Sounds(); break;
 				case "quit": Quit(); break;
 				default: Console.Out.WriteLine("Host: unknown command: " + words[0]); break;
 			}
@@ -108,6 +109,15 @@ namespace Host
 			Input.Release("Mouse0");
 			Frames(2);
 			return true;
+		}
+
+		/// <summary>Every sound playing (what a player hears): its clip's name.</summary>
+		static void Sounds()
+		{
+			foreach (AudioSource a in UnityEngine.Object.FindObjectsOfType<AudioSource>())
+			{
+				if (a.isPlaying && a.clip != null) Console.Out.WriteLine("sound: " + a.clip.name);
+			}
 		}
 
 		/// <summary>The active scene's name and every visible text with its path.</summary>

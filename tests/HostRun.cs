@@ -13,6 +13,9 @@ namespace Game.Tests
 	{
 		public string Dir { get; } = Path.Combine(Path.GetTempPath(), "hostrun-" + Guid.NewGuid().ToString("N"));
 
+		/// <summary>The build's flags (the host's HOST_BUILD), e.g. "_IsTesterBuild _IsDemo".</summary>
+		public string Build { get; set; }
+
 		public HostRun(string config = null)
 		{
 			Directory.CreateDirectory(Dir);
@@ -32,6 +35,7 @@ namespace Game.Tests
 		{
 			ProcessStartInfo info = new ProcessStartInfo("dotnet", "Host.dll") { WorkingDirectory = Dir, RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false };
 			info.Environment["PERSISTENT_DATA_PATH"] = Path.Combine(Dir, "persistent");
+			info.Environment["HOST_BUILD"] = Build ?? "";
 			using Process p = Process.Start(info);
 			var output = p.StandardOutput.ReadToEndAsync();
 			p.StandardInput.Write(script.Replace("\\n", "\n"));

@@ -139,7 +139,7 @@ public class CMHeadlinerEp2MainMenuNewsBox : MonoBehaviour
 				}
 			}
 			// Actually fetch the remote text.
-			else if( _IsAvailabe == true && _wwwText != null && _wwwText.isDone ) {
+			else if( _wwwAvailability == null && _wwwText != null && _wwwText.isDone ) {
 				if( !string.IsNullOrEmpty( _wwwText.error ) ) {
 					OnFailedToLoad( _wwwText.error );
 					return;
