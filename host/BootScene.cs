@@ -73,7 +73,8 @@ namespace Host
 			Add<CMHeadlinerEp2TextPreparer>(Obj("TextPreparer"));
 			Add<CMHeadlinerEp2ScriptEvaluator>(Obj("ScriptEvaluator"));
 			Add<CHeadlinerEp2PersistentData>(Obj("PersistentData"));
-			Add<CPingster>(Obj("Pingster"));
+			// The stats ping stays on this machine unless config.cfg names its server (PINGSTER.BaseUrl).
+			Add<CPingster>(Obj("Pingster"), p => p._BaseUrl = "http://127.0.0.1/gameapi/headliner2/ping");
 
 			GameObject canvas = Obj("SplashCanvas");
 			Add<KSplashScreensFader>(canvas, f => f._NextSceneName = "MainMenu");

@@ -348,6 +348,7 @@ namespace HeadlinerEp2
             // and the first call makes day 0.
             _CurrentDay += 1;
             UpdateTotals();
+            UpdateNewsBiases();
 
             // Rolled again every day, so rain never carries over from one day to the next.
             _IsRaining = K.Math.Chance(0.5f);
