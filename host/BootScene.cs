@@ -25,6 +25,7 @@ namespace Host
 				s._OfficeTopicInfluencesEnable = true;
 				s._ShowCityBiasFromDay = 1;
 				s._ShowCityBiasFromPlaythruN = 0;
+				s._FungusStagePrefab = FungusStagePrefab();
 			});
 			Add<CMNewspaperData>(info, d =>
 			{

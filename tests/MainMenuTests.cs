@@ -13,7 +13,7 @@ namespace Game.Tests
 		const string ToMenu = "seconds 16\\n";
 		const string Slots = "uiMainMenu/Panels/LoadGame/Slots/";
 
-		static void Save(string inPersistent, string inFirst, int inDay, int inMoney)
+		internal static void Save(string inPersistent, string inFirst, int inDay, int inMoney)
 		{
 			World.NewGame(inPersistent);
 			World.Vars._PlayerFirstName = inFirst;
