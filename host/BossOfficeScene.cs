@@ -42,10 +42,10 @@ namespace Host
 		}
 
 		/// <summary>
-		/// The boss's conversation as its flowchart holds it: Start greets the player by name, checks the
-		/// money (H: Var Check / ElseIf / Else), then offers the night desk; Accept pays an advance
-		/// (H: Var Script), Decline sends the player to the street (SkipOfficeAfterThis); both end with
-		/// OnFungusFinished.
+		/// The boss's conversation as its flowchart holds it: Start fades in the stage's background (H: Fade
+		/// Stage UI), greets the player by name, checks the money (H: Var Check / ElseIf / Else), then offers
+		/// the night desk; Accept pays an advance (H: Var Script), Decline sends the player to the street
+		/// (SkipOfficeAfterThis); both end with OnFungusFinished.
 		/// </summary>
 		static void BossConvo(GameObject logic)
 		{
@@ -57,6 +57,7 @@ namespace Host
 			start.CommandList.AddRange(new Command[]
 			{
 				Add<FungusSetDefaultSayDialogue>(go),
+				Add<FungusFadeUI>(go, f => { f.targetAlpha = 1f; f.duration = new FloatData(0.5f); }),
 				FungusSay(go, boss, "Morning, [PlayerFirstName]. Sit down."),
 				Inspector(Add<FungusScenarioVarCondition>(go), "_Condition", "_Money>=100"),
 				FungusSay(go, boss, "I hear you have been saving. Good."),
