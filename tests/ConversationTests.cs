@@ -49,6 +49,14 @@ namespace Game.Tests
 			Assert.Contains("> press Submit\nSay: Boss: Good. Here is an advance.", log);
 		}
 
+		[Fact]
+		public void APrecachedStageIsTheOneTheConversationShowsOn()
+		{
+			string log = SavedGame("[STREET]\nFungusEnvironmentPrecache = 1\n", 120).Run(ToBossOffice + "screen\npress Submit\n");
+			Assert.Contains("SayDialog/StoryText: Morning, Bob. Sit down.", log);
+			Assert.Contains("> press Submit\nSay: Boss: I hear you have been saving. Good.", log);
+		}
+
 		// In this process: a conversation of H: commands (one a line: "if", "elseif", "else", "end", or
 		// "do" for an H: Var Script) ending with OnFungusFinished, under a ready scene.
 		static Flowchart Convo(bool inSync, params string[] inSteps)

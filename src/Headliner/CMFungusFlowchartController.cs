@@ -219,10 +219,10 @@ namespace Headliner
 			_LiveFungiCounter += 1;
 			sCurrentConvo = this;
 
-			// The stage is found in this order: an assigned one, the existing one, the precached
-			// one, then a new copy of the scenario prefab.
+			// The stage is found in this order: an assigned one, the existing one (unless that is
+			// the inactive precached one), the precached one, then a new copy of the scenario prefab.
 			if (_FungusStage == null)
-			{	_FungusStage = CMFungusEnvironmentController.Get();
+			{	_FungusStage = (CMFungusEnvironmentController.Get() != _CachedFungusStage) ? CMFungusEnvironmentController.Get() : null;
 				if (_FungusStage == null)
 				{
 					if (_CachedFungusStage)
