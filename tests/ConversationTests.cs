@@ -52,7 +52,7 @@ namespace Game.Tests
 		[Fact]
 		public void APrecachedStageIsTheOneTheConversationShowsOn()
 		{
-			string log = SavedGame("[STREET]\nFungusEnvironmentPrecache = 1\n", 120).Run(ToBossOffice + "screen\npress Submit\n");
+			string log = SavedGame("[STREET]\nFungusEnvironmentPrecache = 1\n", 120).Run(ToBossOffice + "screen\\npress Submit\\n");
 			Assert.Contains("SayDialog/StoryText: Morning, Bob. Sit down.", log);
 			Assert.Contains("> press Submit\nSay: Boss: I hear you have been saving. Good.", log);
 		}
