@@ -171,15 +171,6 @@ namespace Host
 			return s;
 		}
 
-		static GameObject ScreenFaderPrefab()
-		{
-			GameObject fader = Engine.NewPrefab("uiScreenFader");
-			Add<Canvas>(fader);
-			Image overlay = Add<Image>(Obj("Overlay", fader), i => i.color = Color.black);
-			Add<CMScreenFader>(fader, f => { f._OverlayPanel = overlay; f._AutoFadeInOnStart = true; });
-			return fader;
-		}
-
 		/// <summary>The neighbour's few lines: a flowchart that says them in its own dialog box, then tells its controller it is done.</summary>
 		static GameObject ConversationPrefab()
 		{

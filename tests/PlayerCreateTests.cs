@@ -29,7 +29,7 @@ namespace Game.Tests
 			Assert.Single(log.Split("Starting new game for ").Skip(1));
 			Assert.Contains("Starting new game for ann Lee, , He. Avatar Model: 3, Material: 1", log);
 			Assert.Contains("CSceneLoader: Loading Scene: DayAdvance", log);
-			Assert.StartsWith("DayAdvance", screens[3]);
+			Assert.StartsWith("DayStart", screens[3]);
 		}
 
 		// In this process: the PlayerCreate scene as the host builds it, and only that scene.

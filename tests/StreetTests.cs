@@ -94,7 +94,7 @@ namespace Game.Tests
 		{
 			string log = new HostRun().Run(ToStreet + "hold D 11\\nseconds 1\\nscreen\\n");
 			Assert.Matches(@"Street End reached!\n(.*\n)*?.*Loading Scene: DayAdvance", log);
-			Assert.Contains("scene: DayAdvance", log);
+			Assert.Contains("Host: scene DayAdvance is active", log);
 		}
 
 		[Fact]
