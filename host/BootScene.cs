@@ -30,7 +30,7 @@ namespace Host
 			{
 				d._SourceAsset = Data("newspapers.csv");
 				foreach (string topic in new[] { "_Health", "_Alcohol", "_Nationalism", "_Police", "note" }) d._Topics.Add(new CNewspaperTopic { _ID = topic });
-				foreach (string author in new[] { "evie", "evie_standin", "hugo", "marta", "editor", "reader" }) d._Authors.Add(new CNewspaperAuthor { _ID = author, _Name = author });
+				foreach (string author in new[] { "evie", "evie_standin", "hugo", "marta", "editor", "reader" }) d._Authors.Add(new CNewspaperAuthor { _ID = author, _Name = author, _Tagline = "Staff writer" });
 			});
 			Add<CMNewspaperQuotasData>(info, q =>
 			{

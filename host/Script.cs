@@ -92,7 +92,7 @@ namespace Host
 			return true;
 		}
 
-		/// <summary>Press on one object, move the mouse to the other over a few frames, release there.</summary>
+		/// <summary>Press on one object, move the mouse to the other over a few frames, hold it there a moment, release.</summary>
 		static bool Drag(GameObject from, GameObject to)
 		{
 			if (!PointAt(from) || to == null) return false;
@@ -105,6 +105,8 @@ namespace Host
 				Input.mousePosition = Vector3.Lerp(start, end, i / 10f);
 				Frames(1);
 			}
+			// Held still over the target a moment, as a hand does, so what lies under it is known.
+			Frames(2);
 			Input.Release("Mouse0");
 			Frames(2);
 			return true;

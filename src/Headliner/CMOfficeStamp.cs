@@ -126,9 +126,9 @@ namespace Headliner
                             CMOfficeNewspaper paper = _myColliderTracker._Colliders[i].gameObject.GetComponent<CMOfficeNewspaper>();
                             if (paper)
                             {
-                                // Among overlapping papers the one with the greatest z wins. Equal
-                                // z lets the later collider replace the earlier one.
-                                if (newOverlapPaper == null || paper.transform.position.z >= newOverlapPaper.transform.position.z )
+                                // Among overlapping papers the one nearest the camera (smallest z)
+                                // wins. Equal z lets the later collider replace the earlier one.
+                                if (newOverlapPaper == null || paper.transform.position.z <= newOverlapPaper.transform.position.z )
                                 {
                                     // Both trackers must agree: the stamp trigger touches the
                                     // paper, and the paper's StampingArea contains the stamp

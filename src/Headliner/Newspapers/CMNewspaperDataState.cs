@@ -27,6 +27,7 @@ namespace Headliner.Newspapers
 
 		public CNewspaperState GetPaperState(string inID)
 		{
+			inID = inID.ToLower();
 			if (_NewspaperStates.ContainsKey(inID))
 				return _NewspaperStates[inID];
 			return null;
@@ -83,7 +84,7 @@ namespace Headliner.Newspapers
 			if (state == null)
 			{
 				state = new CNewspaperState(inPaper);
-				_NewspaperStates.Add(inPaper._ID, state);
+				_NewspaperStates.Add(inPaper._ID.ToLower(), state);
 			} 
 
 			state._DayShown = CMScenarioProgress.Get().Vars._CurrentDay;
@@ -113,7 +114,7 @@ namespace Headliner.Newspapers
 			if (state == null)
 			{
 				state = new CNewspaperState(paper);
-				_NewspaperStates.Add(inID, state);
+				_NewspaperStates.Add(inID.ToLower(), state);
 			}
 
 			// Status is set before the script runs, so a script that queries this paper already
