@@ -11,7 +11,7 @@ namespace Host
 {
 	public static partial class Scenes
 	{
-		const int IgnoreRaycast = 2;
+		const int OfficeIgnoreRaycast = 2;
 
 		static void Office()
 		{
@@ -29,15 +29,15 @@ namespace Host
 
 			CMHeadlinerEp2OfficeLogic office = Add<CMHeadlinerEp2OfficeLogic>(Obj("OfficeLogic"));
 			office._NextScene = "Street";
-			office._NewspaperPrefab = NewspaperPrefab();
+			office._NewspaperPrefab = OfficePaperPrefab();
 			office._NewspapersParent = papers;
 			office._SpawnSpread = new Vector2(6f, 0.6f);
 			office._Table = tableCollider;
 			office._StampMarkOK = new Sprite { name = "StampMarkOK" };
 			office._StampMarkBad = new Sprite { name = "StampMarkBad" };
 
-			CMOfficeStamp ok = Stamp("StampOK", CMOfficeStamp.EType.Ok, new Vector3(8.5f, -1.6f, 0f));
-			CMOfficeStamp bad = Stamp("StampBad", CMOfficeStamp.EType.Bad, new Vector3(8.5f, -3.6f, 0f));
+			CMOfficeStamp ok = OfficeStamp("StampOK", CMOfficeStamp.EType.Ok, new Vector3(8.5f, -1.6f, 0f));
+			CMOfficeStamp bad = OfficeStamp("StampBad", CMOfficeStamp.EType.Bad, new Vector3(8.5f, -3.6f, 0f));
 
 			GameObject door = Obj("Door");
 			door.transform.position = new Vector3(8.5f, 2.5f, 0.5f);
@@ -46,30 +46,30 @@ namespace Host
 
 			GameObject pad = Obj("ControllerMode");
 			CMHeadlinerEp2Office_ControllerMode mode = Add<CMHeadlinerEp2Office_ControllerMode>(pad);
-			mode._wpNewspapersLeftStack = Waypoint("wpLeftStack", pad, -7f, -2.6f);
-			mode._wpNewspapersRightStack = Waypoint("wpRightStack", pad, 5.5f, -2.6f);
-			mode._wpNewspapersCenter = Waypoint("wpCenter", pad, 0f, -1.2f);
-			mode._wpNewspapersCenterLinked = Waypoint("wpCenterLinked", pad, -1f, -1.2f);
+			mode._wpNewspapersLeftStack = OfficeSpot("wpLeftStack", pad, -7f, -2.6f);
+			mode._wpNewspapersRightStack = OfficeSpot("wpRightStack", pad, 5.5f, -2.6f);
+			mode._wpNewspapersCenter = OfficeSpot("wpCenter", pad, 0f, -1.2f);
+			mode._wpNewspapersCenterLinked = OfficeSpot("wpCenterLinked", pad, -1f, -1.2f);
 			mode._StampOK = ok;
 			mode._StampBad = bad;
 			mode._InputCheckInterval = 0.3f;
 			mode._MoveSpeed = 12f;
 
-			CityBiasBox();
+			OfficeCityBiasBox();
 
-			CMHeadlinerEp2OfficeTutorial_PC_Mouse mouse = Tutorial<CMHeadlinerEp2OfficeTutorial_PC_Mouse>("uiTutorialMouse", 0);
+			CMHeadlinerEp2OfficeTutorial_PC_Mouse mouse = OfficeTutorial<CMHeadlinerEp2OfficeTutorial_PC_Mouse>("uiTutorialMouse", 0);
 			mouse._ControllerMode = mode;
-			mouse._DropPaperWaypoint = Waypoint("wpDropPaper", null, 0f, -3f);
+			mouse._DropPaperWaypoint = OfficeSpot("wpDropPaper", null, 0f, -3f);
 			mouse._StamperOK = ok.gameObject;
 			mouse._StamperBad = bad.gameObject;
 			mouse._ShowExitMessage = true;
-			Tutorial<CMHeadlinerEp2OfficeTutorial_PC_KeyboardOrJoy>("uiTutorialKeys", 0)._ControllerMode = mode;
-			Tutorial<CMHeadlinerEp2OfficeTutorial_StapledArticles>("uiTutorialStapled", 1)._ControllerMode = mode;
-			Tutorial<CMHeadlinerEp2OfficeTutorial_OfficeNotesAndLetters>("uiTutorialNotes", 0)._ControllerMode = mode;
+			OfficeTutorial<CMHeadlinerEp2OfficeTutorial_PC_KeyboardOrJoy>("uiTutorialKeys", 0)._ControllerMode = mode;
+			OfficeTutorial<CMHeadlinerEp2OfficeTutorial_StapledArticles>("uiTutorialStapled", 1)._ControllerMode = mode;
+			OfficeTutorial<CMHeadlinerEp2OfficeTutorial_OfficeNotesAndLetters>("uiTutorialNotes", 0)._ControllerMode = mode;
 			// Made for the console build only: on this one it goes at wake.
 			GameObject switchOnly = Obj("SwitchOnly");
 			Add<CPlatformSpecificGameObject>(switchOnly, p => { p._PC = false; p._NintendoSwich = true; p._Behavior = CPlatformSpecificGameObject.EBehavior.Destroy; });
-			Tutorial<CMHeadlinerEp2OfficeTutorial_Switch>("uiTutorialSwitch", 0, switchOnly)._ControllerMode = mode;
+			OfficeTutorial<CMHeadlinerEp2OfficeTutorial_Switch>("uiTutorialSwitch", 0, switchOnly)._ControllerMode = mode;
 
 			GameObject evie = Obj("Evie");
 			evie.transform.position = new Vector3(-7f, 2f, 2f);
@@ -84,7 +84,7 @@ namespace Host
 			Add<HeadlinerEp2_CS_EvieOfficeDeport>(deport);
 		}
 
-		static GameObject NewspaperPrefab()
+		static GameObject OfficePaperPrefab()
 		{
 			GameObject paper = Engine.NewPrefab("Newspaper");
 			Add<SpriteRenderer>(paper, s => s.size = new Vector2(2f, 2.6f));
@@ -97,11 +97,11 @@ namespace Host
 			Txt(canvas, "Body", "");
 			Txt(canvas, "Author", "");
 			foreach (string image in new[] { "AuthorImage", "Image", "TopicIcon", "TopicInfluencePro", "TopicInfluenceNeg" }) Add<Image>(Obj(image, canvas));
-			Tracker("StampingArea", paper, new Vector3(1.2f, 1.6f, 0.4f));
+			OfficeTracker("StampingArea", paper, new Vector3(1.2f, 1.6f, 0.4f));
 			return paper;
 		}
 
-		static CMOfficeStamp Stamp(string name, CMOfficeStamp.EType type, Vector3 position)
+		static CMOfficeStamp OfficeStamp(string name, CMOfficeStamp.EType type, Vector3 position)
 		{
 			GameObject stamp = Obj(name);
 			stamp.transform.position = position;
@@ -110,27 +110,27 @@ namespace Host
 			CMOfficeStamp s = Add<CMOfficeStamp>(stamp, x => x._StamperType = type);
 			Add<SpriteRenderer>(Obj("Top", stamp));
 			Add<SpriteRenderer>(Obj("Bottom", stamp));
-			Tracker("StampingTrigger", stamp, new Vector3(0.3f, 0.3f, 1f));
+			OfficeTracker("StampingTrigger", stamp, new Vector3(0.3f, 0.3f, 1f));
 			return s;
 		}
 
 		/// <summary>A trigger that lists what is inside it, out of the mouse ray's way.</summary>
-		static void Tracker(string name, GameObject parent, Vector3 size)
+		static void OfficeTracker(string name, GameObject parent, Vector3 size)
 		{
 			GameObject go = Obj(name, parent);
-			go.layer = IgnoreRaycast;
+			go.layer = OfficeIgnoreRaycast;
 			Add<BoxCollider>(go, c => { c.size = size; c.isTrigger = true; });
 			Add<CMOfficeColliderTracker>(go);
 		}
 
-		static GameObject Waypoint(string name, GameObject parent, float x, float y)
+		static GameObject OfficeSpot(string name, GameObject parent, float x, float y)
 		{
 			GameObject go = Obj(name, parent);
 			go.transform.position = new Vector3(x, y, 0f);
 			return go;
 		}
 
-		static void CityBiasBox()
+		static void OfficeCityBiasBox()
 		{
 			GameObject canvas = Obj("uiCityBias");
 			Add<Canvas>(canvas);
@@ -150,7 +150,7 @@ namespace Host
 			});
 		}
 
-		static T Tutorial<T>(string name, int day, GameObject parent = null) where T : CMTutorialBase
+		static T OfficeTutorial<T>(string name, int day, GameObject parent = null) where T : CMTutorialBase
 		{
 			GameObject go = Obj(name, parent);
 			Add<RectTransform>(go, r => r.sizeDelta = new Vector2(1920f, 1080f));
@@ -158,15 +158,15 @@ namespace Host
 			return Add<T>(go, t =>
 			{
 				t._ShowOnDay = day;
-				t._TemplateLeftArrowText = Template(go, "tplLeftArrow");
-				t._TemplateRightArrowText = Template(go, "tplRightArrow");
-				t._TemplateUpArrowText = Template(go, "tplUpArrow");
-				t._TemplateText = Template(go, "tplText");
-				t._TemplateTextOnObject = Template(go, "tplTextOnObject");
+				t._TemplateLeftArrowText = OfficeTutorialTemplate(go, "tplLeftArrow");
+				t._TemplateRightArrowText = OfficeTutorialTemplate(go, "tplRightArrow");
+				t._TemplateUpArrowText = OfficeTutorialTemplate(go, "tplUpArrow");
+				t._TemplateText = OfficeTutorialTemplate(go, "tplText");
+				t._TemplateTextOnObject = OfficeTutorialTemplate(go, "tplTextOnObject");
 			});
 		}
 
-		static GameObject Template(GameObject parent, string name)
+		static GameObject OfficeTutorialTemplate(GameObject parent, string name)
 		{
 			GameObject go = Obj(name, parent);
 			Add<RectTransform>(go);
