@@ -153,6 +153,7 @@ namespace Host
 			logic._sldSpeechBubbleSpeed.minValue = 0.25f;
 			logic._sldSpeechBubbleSpeed.maxValue = 3f;
 			Btn(main, "btnQuit", "Quit", logic, "OnQuitClick");
+			Btn(main, "btnOpenDebugScreen", "Debug", logic, "OpenDebugScreen");
 			GameObject confirm = Obj("QuitConfirm", menu);
 			logic._QuitConfirmPanel = Add<Image>(confirm);
 			Txt(confirm, "Text", "Quit to the main menu?");
