@@ -1,12 +1,13 @@
 // The main menu: the menu logic with its save-slot list, its panels (shown by animator state) and
 // the buttons wired to its handlers; its music, the logo with the piracy checker's pirate look, and the
-// news box.
+// news box; the settings (language, graphics, audio) and the sounds and rumble of every control.
 using System.Collections.Generic;
 using Headliner;
 using Headliner.Audio;
 using Headliner.UI;
 using HeadlinerEp2;
 using HeadlinerEp2.UI;
+using K;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -66,12 +67,20 @@ namespace Host
 
 			GameObject settings = Panel(panels, "Settings");
 			CHeadlinerEp2LanguageSettingsUI language = LanguageSettings(settings);
-			Btn(settings, "btnBack", "Back", menu, "OnReturnToMainMenuClick").onClick.AddPersistentListener(language, "OnSettingsClosed");
+			CSettingsUIMisterManagerMan graphics = GraphicsSettings(settings);
+			CAudioSettingsUIMisterManagerMan audio = AudioSettings(settings);
+			Button back = Btn(settings, "btnBack", "Back", menu, "OnReturnToMainMenuClick");
+			back.onClick.AddPersistentListener(language, "OnSettingsClosed");
+			back.onClick.AddPersistentListener(graphics, "OnSettingsClosed");
+			back.onClick.AddPersistentListener(audio, "OnSettingsClosed");
+			Add<KOnActivateSelectUIElement>(settings)._TargetObject = language.transform.Find("btnLeft").gameObject;
+			MenuFeedback(canvas);
 
 			Add<CMSceneMusicController>(Obj("SceneMusic"), m =>
 			{
 				m._MusicClips.Add(AudioClip.Create("MenuTheme", 90 * 44100, 2, 44100, false));
 				m._AmbianceClips.Add(AudioClip.Create("MenuAmbiance", 30 * 44100, 2, 44100, false));
+				m._DebugLog = true;
 			});
 			GameObject logo = Obj("Logo", canvas);
 			GameObject storeLink = Btn(canvas, "btnStorePage", "Store Page").gameObject;

@@ -1,5 +1,6 @@
 // Player creation: the form (names, pronoun and tutorial toggles, start button) whose labels the canvas
-// text preparer localizes, the avatar arrows, and the player model with its appearance setter.
+// text preparer localizes (its fields usable only with the pointer), the avatar arrows, and the player model
+// with its appearance setter.
 using Headliner;
 using HeadlinerEp2;
 using UnityEngine;
@@ -80,6 +81,7 @@ namespace Host
 			logic._txtFirstName = Field(canvas, "txtFirstName", "");
 			logic._txtLastName = Field(canvas, "txtLastName", "");
 			logic._txtDoNotFill = Field(canvas, "txtDoNotFill", "Do not fill this in.");
+			Add<CDisableInputFieldsInNonPointerMode>(canvas);
 
 			GameObject avatar = Obj("Avatar", canvas);
 			Arrow(avatar, "btnModelLeft", logic, "OnModelLeft");

@@ -9,7 +9,7 @@ using UnityEngine.EventSystems;
 
 namespace Host
 {
-	public class Script
+	public partial class Script
 	{
 		public bool Done { get; private set; }
 
@@ -43,6 +43,8 @@ namespace Host
 				case "set": Report(UIInput.Set(Find(words[1]), words[2]), line); Frames(1); break;
 				case "screen": Screen(); break;
 				case "sounds": Sounds(); break;
+				case "rumble": Console.Out.WriteLine("rumble: " + Handheld.sVibrateCount); break;
+				case "inspect": Inspect(Find(line.Trim().Substring(8)), line); break;
 				case "quit": Quit(); break;
 				default: Console.Out.WriteLine("Host: unknown command: " + words[0]); break;
 			}
@@ -113,12 +115,13 @@ namespace Host
 			return true;
 		}
 
-		/// <summary>Every sound playing (what a player hears): its clip's name.</summary>
+		/// <summary>The master volume, then every sound playing (what a player hears): its clip's name, then its source's volume.</summary>
 		static void Sounds()
 		{
+			Console.Out.WriteLine("volume: " + Num(AudioListener.volume));
 			foreach (AudioSource a in UnityEngine.Object.FindObjectsOfType<AudioSource>())
 			{
-				if (a.isPlaying && a.clip != null) Console.Out.WriteLine("sound: " + a.clip.name);
+				if (a.isPlaying && a.clip != null) Console.Out.WriteLine("sound: " + a.clip.name + "\n  volume: " + Num(a.volume));
 			}
 		}
 

@@ -1,6 +1,7 @@
 // The street: its logic (bounds, factions, next scene), the player, the following camera, the HUD, three
 // interact zones (a conversation, an object to enable, an event), the end trigger, the street tutorial,
-// and the prefabs the street hands out (the pause menu, the screen fader, the zone's conversation).
+// and the prefabs the street hands out (the pause menu, the screen fader, the zone's conversation); the
+// camera's post-processing by config, the notice board's tune, the doorbell's chime, the conversation's music.
 using Fungus;
 using Headliner;
 using Headliner.AI;
@@ -9,6 +10,7 @@ using K;
 using UnityEngine;
 using UnityEngine.AI;
 using UnityEngine.EventSystems;
+using UnityEngine.Rendering.PostProcessing;
 using UnityEngine.UI;
 
 namespace Host
@@ -39,6 +41,8 @@ namespace Host
 			GameObject cam = At(Obj("Main Camera"), 0f, 1.5f, -10f);
 			cam.tag = "MainCamera";
 			Add<Camera>(cam);
+			Add<PostProcessLayer>(cam);
+			Add<CCameraPostprocessingEnableBasedOnConfig>(cam);
 			Add<CMStreetCameraFollow>(cam, f => { f._Target = player; f._MaxSpeed = 8f; f._Acceleration = 16f; });
 
 			GameObject hud = Obj("uiGameHUD");
@@ -56,18 +60,22 @@ namespace Host
 			Txt(board, "txtNotice", "Lost: a brown dog. Answers to nothing.");
 			board.SetActive(false);
 			notice._EnableGameObject = board;
+			Add<CMOnActivateMusicator>(board)._Music = AudioClip.Create("LostDogTune", 20 * 44100, 2, 44100, false);
 			GameObject door = At(Obj("Door"), 30f, 0f, 2f);
 			Add<Canvas>(door);
 			Text ring = Txt(door, "txtDoor", "");
 			CMStreetInteractZone bell = InteractZone("izDoorbell", 30f);
 			bell._ActivatedCallback = new UnityEngine.Events.UnityEvent();
 			bell._ActivatedCallback.AddPersistentListener(ring, "set_text", "Ding dong. Nobody answers.");
+			CMSfxPlayer chime = Add<CMSfxPlayer>(door, p => { p._PlayOnGameStart = false; p._Is3D = true; p._Volume = 0.8f; p._Clips = new[] { AudioClip.Create("sfxDoorbell", 2 * 44100, 1, 44100, false) }; });
+			bell._ActivatedCallback.AddPersistentListener(chime, "PlaySfx");
 
 			GameObject end = At(Obj("EndTrigger"), 45f);
 			Add<BoxCollider>(end, c => { c.isTrigger = true; c.size = new Vector3(2f, 4f, 10f); });
 			Add<KColliderCallbacks>(end)._OnTriggerEnter.AddPersistentListener(logic, "OnPlayerReachEnd");
 
 			StreetTutorial();
+			StreetAtmosphere();
 		}
 
 		static GameObject At(GameObject go, float x, float y = 0f, float z = 0f)
@@ -149,10 +157,9 @@ namespace Host
 			logic._sldGlobalVolume = PauseSlider(main, "sldGlobalVolume", "Volume", logic, "UpdateVolumeFromControls");
 			logic._sldMusicVolume = PauseSlider(main, "sldMusicVolume", "Music", logic, "UpdateVolumeFromControls");
 			logic._sldSfxVolume = PauseSlider(main, "sldSfxVolume", "Sounds", logic, "UpdateVolumeFromControls");
-			logic._sldSpeechBubbleSpeed = PauseSlider(main, "sldSpeechBubbleSpeed", "Speech bubble speed", logic, "OnChangeSpeechBubbleSpeed");
-			logic._sldSpeechBubbleSpeed.minValue = 0.25f;
-			logic._sldSpeechBubbleSpeed.maxValue = 3f;
+			logic._sldSpeechBubbleSpeed = PauseSlider(main, "sldSpeechBubbleSpeed", "Speech bubble speed", logic, "OnChangeSpeechBubbleSpeed", 0.25f, 3f);
 			Btn(main, "btnQuit", "Quit", logic, "OnQuitClick");
+			PauseSettings(menu, main);
 			GameObject confirm = Obj("QuitConfirm", menu);
 			logic._QuitConfirmPanel = Add<Image>(confirm);
 			Txt(confirm, "Text", "Quit to the main menu?");
@@ -162,10 +169,11 @@ namespace Host
 			return menu;
 		}
 
-		static Slider PauseSlider(GameObject parent, string name, string label, Object target, string method)
+		/// <summary>A slider with its range (set before its handler is wired, as saved data raises no change).</summary>
+		static Slider PauseSlider(GameObject parent, string name, string label, Object target, string method, float min = 0f, float max = 1f)
 		{
 			GameObject go = Obj(name, parent);
-			Slider s = Add<Slider>(go);
+			Slider s = Add<Slider>(go, x => { x.minValue = min; x.maxValue = max; });
 			Txt(go, "Label", label);
 			s.onValueChanged.AddPersistentListener(target, method);
 			return s;
@@ -175,7 +183,11 @@ namespace Host
 		static GameObject ConversationPrefab()
 		{
 			GameObject convo = Engine.NewPrefab("convoNeighbour");
-			Add<CMHeadlinerEp2StreetFungusController>(convo);
+			Add<CMHeadlinerEp2StreetFungusController>(convo, c =>
+			{
+				c._MusicClip = AudioClip.Create("NeighbourTheme", 30 * 44100, 2, 44100, false);
+				c._AmbianceClip = AudioClip.Create("BackyardAmbiance", 10 * 44100, 2, 44100, false);
+			});
 			GameObject box = Obj("SayDialog", convo);
 			Add<Canvas>(box);
 			SayDialog dialog = Add<SayDialog>(box, d => { d.nameText = Txt(box, "txtName", ""); d.storyText = Txt(box, "txtStory", ""); });

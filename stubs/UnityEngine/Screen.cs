@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Screen: a 1920x1080 full-screen display at 60 Hz unless SetResolution
-// changes it (the host may call it too); resolutions lists the modes the display offers.
+// changes it (the host may call it too; each change is logged); resolutions lists the modes the display offers.
 namespace UnityEngine
 {
 	public static class Screen
@@ -18,6 +18,6 @@ namespace UnityEngine
 		public static Resolution[] resolutions { get { return (Resolution[])sModes.Clone(); } }
 		public static Resolution currentResolution { get { return new Resolution { width = width, height = height, refreshRate = 60 }; } }
 
-		public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
+		public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; Debug.Log("Screen.SetResolution: " + w + " x " + h + (full ? ", full screen" : ", windowed")); }
 	}
 }

@@ -365,7 +365,7 @@ namespace Headliner.UI
 				// NOTE: We're trying to split this C+ code away from Unity's graphics settings as much as possible, but we've hardcoded a few fields
 				// Our quality preset system is based on is hardcoded to match the order of Unity's QualityPresets , so Custom means
 				// that we need to allow the player to choose their own values.
-				_ShadowQuality = _QualityPreset;
+				_ShadowQuality = Mathf.Min( _QualityPreset, 2 );
 				// No effect here because the preset is not -1, but _ShadowQuality is still saved
 				// by OnSettingChanged.
 				UpdateShadowsQuality();
