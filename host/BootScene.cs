@@ -52,7 +52,7 @@ namespace Host
 		{
 			GameObject progress = Engine.NewPrefab("ScenarioProgress");
 			Add<CMHeadlinerEp2ScenarioVars>(progress)._CurrentDay = -1;
-			Add<CMShopDataState>(progress);
+			Add<CMShopDataState>(progress)._dbgPrebuyEnable = true;
 			Add<CMNewspaperDataState>(progress);
 			Add<CMEndTextDataState>(progress);
 			Add<CMHeadlinerEp2RadioDataProgress>(progress);
