@@ -31,14 +31,7 @@ namespace Game.Tests
 			Engine.SceneBuilder = null;
 		}
 
-		static void Frames(int inCount)
-		{
-			for (int i = 0; i < inCount; ++i)
-			{
-				Engine.Step(1f / 30f);
-				Input.EndFrame();
-			}
-		}
+		static void Frames(int inCount) { Host.Script.Frames(inCount); }
 
 		/// <summary>The street, then the shop screen through its fade-in and first refresh.</summary>
 		void OpenShop()
