@@ -76,6 +76,7 @@ namespace Host
 
 			StreetTutorial();
 			StreetAtmosphere();
+			StreetShop();
 		}
 
 		static GameObject At(GameObject go, float x, float y = 0f, float z = 0f)
