@@ -70,6 +70,7 @@ namespace Host
 				b._ScenarioInfoProgressPrefab = ScenarioProgressPrefab().GetComponent<CMHeadlinerEp2ScenarioProgress>();
 				SetBuildFlags(b);
 			});
+			Add<CAchievements>(Obj("Achievements", buildInfo));
 			Add<CLocalizer>(Obj("Localizer", buildInfo), l => l._LanguageFiles = new Dictionary<string, TextAsset> { { "french", Data("lang_french.csv") } });
 			Add<CTextTable>(Obj("TextTable"))._SourceAsset = Data("text_table.csv");
 			Add<CMHeadlinerEp2TextPreparer>(Obj("TextPreparer"));

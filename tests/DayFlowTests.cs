@@ -181,7 +181,8 @@ namespace Game.Tests
 				Assert.Equal(inDayAfter, World.Vars._CurrentDay);
 				Assert.Equal(inScene, SceneManager.GetActiveScene().name);
 				Assert.Equal(inDay != inDayAfter, log.Contains("Money Bonus Today"));
-				Assert.Equal(inSaved, Directory.Exists(Path.Combine(persistent, "saves")) && Directory.GetFiles(Path.Combine(persistent, "saves")).Length > 0);
+				// DayAdvance's own save; the end screen then saves the completed game itself.
+				Assert.Equal(inSaved, Directory.Exists(Path.Combine(persistent, "saves")) && Directory.GetFiles(Path.Combine(persistent, "saves")).Any(f => !File.ReadAllText(f).Contains("_IsPlaythruCompleted: True")));
 			}
 			finally { CGameBuildInfo.Get()._IsDemo = CGameBuildInfo.Get()._IsPAXDemo = false; }
 		}
