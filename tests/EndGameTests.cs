@@ -207,5 +207,30 @@ namespace Game.Tests
 			Assert.InRange(counts[1], 140, 260);
 			Assert.InRange(counts[2], 140, 260);
 		}
+
+		[Fact]
+		public void AchievementCallsAreNotAppliedWhileSteamIsNotRunning()
+		{
+			World.NewGame(World.TempDir());
+			TextWriter console = System.Console.Out;
+			StringWriter log = new StringWriter();
+			System.Console.SetOut(log);
+			try
+			{
+				foreach (COnActivateSetAchievement.EActionType action in System.Enum.GetValues<COnActivateSetAchievement.EActionType>())
+					new GameObject("achievement").AddComponent<COnActivateSetAchievement>()._Action = action;
+				Engine.Step(1f / 30f);
+				CAchievements.UnlockAchievement("a");
+				CAchievements.ClearAchievement("a");
+				CAchievements.SetStat("s", 1);
+				CAchievements.ClearAllAchievements();
+			}
+			finally { System.Console.SetOut(console); }
+			Assert.False(CAchievements.Get().ShouldTrack);
+			Assert.Contains(" = ClearAll [0]", log.ToString());
+			Assert.Contains("Attempting to clear all achievemets...", log.ToString());
+			Assert.DoesNotContain("Steam_SetAchievement", log.ToString());
+			Assert.DoesNotContain("STEAM ACHIEVEMENT", log.ToString());
+		}
 	}
 }
