@@ -77,6 +77,7 @@ namespace Host
 			StreetTutorial();
 			StreetAtmosphere();
 			StreetShop();
+			StreetOutro();
 		}
 
 		static GameObject At(GameObject go, float x, float y = 0f, float z = 0f)
