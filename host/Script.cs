@@ -43,6 +43,7 @@ namespace Host
 				case "set": Report(UIInput.Set(Find(words[1]), words[2]), line); Frames(1); break;
 				case "screen": Screen(); break;
 				case "sounds": Sounds(); break;
+				case "where": Where(words[1]); break;
 				case "quit": Quit(); break;
 				default: Console.Out.WriteLine("Host: unknown command: " + words[0]); break;
 			}
@@ -118,6 +119,13 @@ namespace Host
 			{
 				if (a.isPlaying && a.clip != null) Console.Out.WriteLine("sound: " + a.clip.name);
 			}
+		}
+
+		/// <summary>Where an object stands in the world (what a player sees of a 3D object).</summary>
+		static void Where(string path)
+		{
+			GameObject go = Find(path);
+			Console.Out.WriteLine("where: " + path + " " + (go == null ? "nowhere" : go.transform.position.ToString()));
 		}
 
 		/// <summary>The active scene's name and every visible text with its path.</summary>

@@ -68,6 +68,10 @@ namespace Host
 			Add<KColliderCallbacks>(end)._OnTriggerEnter.AddPersistentListener(logic, "OnPlayerReachEnd");
 
 			StreetTutorial();
+			StreetSounds(logic);
+			StreetPeople();
+			StreetScenes();
+			StreetGameIntro(end);
 		}
 
 		static GameObject At(GameObject go, float x, float y = 0f, float z = 0f)

@@ -68,7 +68,7 @@ namespace UnityEngine
 			foreach (Rigidbody rb in Rigidbody.sAll.ToArray())
 			{
 				GameObject g = rb.gameObject;
-				if (!g.activeInHierarchy || rb.isKinematic || g.GetComponent<AI.NavMeshAgent>() != null) continue;
+				if (!g.activeInHierarchy || rb.isKinematic || (g.GetComponent<AI.NavMeshAgent>() is AI.NavMeshAgent a && a.isActiveAndEnabled)) continue;
 				if (rb.useGravity) rb.velocity += gravity * dt;
 				g.transform.position += rb.velocity * dt;
 				if (rb.angularVelocity != Vector3.zero) g.transform.Rotate(rb.angularVelocity * (Mathf.Rad2Deg * dt));

@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.Rigidbody: a body that is not kinematic moves by its velocity each frame,
 // falling by Physics.gravity when useGravity; nothing stops it (no contacts). An object with a
-// NavMeshAgent is moved by its agent instead.
+// enabled NavMeshAgent is moved by its agent instead.
 namespace UnityEngine
 {
 	public class Rigidbody : Component

@@ -74,7 +74,7 @@ namespace Headliner.AI {
 				_ContemplateDuration -= CMSceneLogic.Get ().SceneTimeDelta;
 				if (_ContemplateDuration <= 0) {
 					if (HeadlinerEp2.CMHeadlinerEp2ScenarioProgress.Get ().Vars._BroEnding == HeadlinerEp2.CMHeadlinerEp2ScenarioVars.EBroEnding.Suicide) {
-						_Stage = EStage.FallForward;
+						ChangeStage (EStage.FallForward);
 						_myRigidBody.isKinematic = false;
 						SetAnim (_AnimLoseBalanceFallName);
 					} else {
