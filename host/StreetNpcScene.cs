@@ -129,13 +129,13 @@ namespace Host
 			GameObject walker = Npc(people, "NPC_Walker", 26f);
 			Voice(walker);
 			Add<CMStreetAI_Wander>(walker, w => w._WanderDistance = 4f);
-			Brain(walker, Add<CMStreetAI_WalkInDirection>(walker, w => { w._PlayerDistanceToActivate = 12f; w._ChangeToWanderAfterX = true; w._StopMovementAtPositionIsX = 2f; }));
+			Brain(walker, Add<CMStreetAI_WalkInDirection>(walker, w => { w._PlayerDistanceToActivate = 12f; w._ChangeToWanderAfterX = true; w._StopMovementAtPositionIsX = 8f; }));
 
 			GameObject follower = Npc(people, "NPC_Follower", 36f, 2f);
 			Voice(follower);
 			Brain(follower, Add<CMStreetAI_FollowPlayer>(follower, f => { f._DistanceTresholdToFollow = 8f; f._StoppingDistance = 1.5f; }));
 
-			GameObject drunk = Npc(people, "NPC_Drunk", 40f, 2f);
+			GameObject drunk = Npc(people, "NPC_Drunk", 24f, 1f);
 			Voice(drunk);
 			Brain(drunk, Add<CMStreetAI_Idle>(drunk, i => i._CustomAnimation = "DrunkIdle"), Add<CMStreetAI_Puke>(drunk));
 
@@ -171,7 +171,7 @@ namespace Host
 		static void StreetFight(GameObject inDay)
 		{
 			GameObject thug = Npc(inDay, "NPC_Thug", 14f);
-			Voice(thug);
+			Voice(thug, false);
 			Fighter(thug, "Gang", true, true, 2f);
 			Brain(thug, Add<CMStreetAI_Idle>(thug));
 			GameObject victim = Npc(inDay, "NPC_Victim", 17f);

@@ -1,5 +1,10 @@
+// The street's people and scripted scenes through the host: a new game's street (day -1, the intro), and
+// saved games on the days the scenes show, reached through the boss's office. NPC brains log their state
+// changes ("Transition State from A to B IN [brain] path"), the scene's music controller the sounds it plays.
 using System;
 using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
 using HeadlinerEp2;
 using Xunit;
 
@@ -9,13 +14,13 @@ namespace Game.Tests
 	{
 		const string ToStreet = "seconds 16\\nclick uiMainMenu/Panels/Main/btnLoadOrStart\\nseconds 3\\n";
 		// From a save, through the boss's office, turning down his offer, to the street.
-		const string ToDayStreet = "seconds 16\\nclick uiMainMenu/Panels/Main/btnContinue\\nseconds 2\\npress Submit\\npress Submit\\npress Submit\\npress Submit\\n"
+		internal const string ToDayStreet = "seconds 16\\nclick uiMainMenu/Panels/Main/btnContinue\\nseconds 2\\npress Submit\\npress Submit\\npress Submit\\npress Submit\\n"
 			+ "click FungusStage(Clone)/MenuDialog/ButtonPanel/Option2\\nframes 2\\npress Submit\\nseconds 3\\n";
 
 		/// <summary>A saved game on the day, its vars set as given, played to the street and on by the script.</summary>
-		static string OnDay(int inDay, Action<CMHeadlinerEp2ScenarioVars> inVars, string inScript)
+		static string OnDay(int inDay, Action<CMHeadlinerEp2ScenarioVars> inVars, string inScript, string inConfig = null)
 		{
-			HostRun host = new HostRun();
+			HostRun host = new HostRun(inConfig);
 			World.NewGame(Path.Combine(host.Dir, "persistent"));
 			World.Vars._CurrentDay = inDay;
 			World.Vars._Money = 10;
@@ -24,19 +29,151 @@ namespace Game.Tests
 			return host.Run(ToDayStreet + inScript);
 		}
 
-		[Theory]
-		[InlineData(4, 0, "")]
-		[InlineData(5, 0, "")]
-		[InlineData(5, 1, "")]
-		[InlineData(6, 0, "")]
-		[InlineData(7, 0, "")]
-		[InlineData(9, 1, "")]
-		[InlineData(11, 0, "")]
-		[InlineData(12, 0, "")]
-		public void Explore(int inDay, int inPolice, string inX)
+		static string Change(string inFrom, string inTo, string inPath)
 		{
-			string log = OnDay(inDay, v => { v._Police = inPolice; v._BroEnding = CMHeadlinerEp2ScenarioVars.EBroEnding.Suicide; }, "screen\\nhold RightArrow 3\\nseconds 1\\nscreen\\nhold RightArrow 2\\nseconds 2\\nscreen\\nwhere StreetScenes/_CurrentDay==12/Brother\\nseconds 3\\nscreen\\nsounds\\nwhere StreetScenes/_CurrentDay==12/Brother\\nhold RightArrow 3\\nseconds 3\\nscreen\\nseconds 10\\nscreen\\n" + inX);
-			File.WriteAllText("/tmp/i11/day" + inDay + "_" + inPolice + ".log", log);
+			return "Transition State from Headliner.AI.CMStreetAI_" + inFrom + " to Headliner.AI.CMStreetAI_" + inTo + " IN [Headliner.AI.CMStreetCompAIBrain] " + inPath;
+		}
+
+		static float X(string inLog, string inPath, int inNth = 0)
+		{
+			MatchCollection m = Regex.Matches(inLog, "where: " + Regex.Escape(inPath) + @" \((-?[\d.]+),");
+			return float.Parse(m[inNth].Groups[1].Value, System.Globalization.CultureInfo.InvariantCulture);
+		}
+
+		[Fact]
+		public void PeopleIdleWalkWanderFollowAndPukeByTheirStatesAndOneFarOffSleepsTillThePlayerComes()
+		{
+			const string Far = "StreetPeople/NPC_FarWanderer";
+			string log = new HostRun().Run(ToStreet + "seconds 2\\nwhere " + Far + "\\nseconds 3\\nwhere " + Far
+				+ "\\nhold RightArrow 7\\nwhere StreetPeople/NPC_Follower\\nseconds 2\\nwhere StreetPeople/NPC_Follower\\nwhere Player\\nseconds 6\\nwhere " + Far + "\\n");
+			Assert.Contains("Transition State from NULL to Headliner.AI.CMStreetAI_Idle IN [Headliner.AI.CMStreetCompAIBrain] StreetPeople/NPC_Idler", log);
+			Assert.Contains("Transition State from NULL to Headliner.AI.CMStreetAI_IdleCustomAnim IN [Headliner.AI.CMStreetCompAIBrain] StreetPeople/NPC_Smoker", log);
+			Assert.Contains(Change("WalkInDirection", "Wander", "StreetPeople/NPC_Walker"), log);
+			Assert.Contains(Change("Puke", "Idle", "StreetPeople/NPC_Drunk"), log);
+			Assert.Equal(X(log, Far, 0), X(log, Far, 1));
+			Assert.NotEqual(X(log, Far, 1), X(log, Far, 2));
+			Assert.True(Math.Abs(X(log, "Player") - X(log, "StreetPeople/NPC_Follower", 1)) < 3f);
+		}
+
+		[Fact]
+		public void AThugFightsAPasserByWhenThePlayerIsNearHitsHurtAndTheLastKillsWithBarksInBubblesThatFollow()
+		{
+			const string Day = "StreetScenes/_CurrentDay==4/";
+			string log = OnDay(4, null, "where StreetGameIntro\\nseconds 1\\nhold RightArrow 3\\nframes 3\\nscreen\\nwhere Bubble0\\nwhere " + Day + "NPC_Thug\\nseconds 8\\n");
+			Assert.Contains("where: StreetGameIntro nowhere", log);
+			Assert.Contains(Change("Idle", "AttackMelee", Day + "NPC_Thug"), log);
+			Assert.Contains(Change("Wander", "AttackMelee", Day + "NPC_Victim"), log);
+			Assert.Matches(@"Bubble0/Canvas/Text: (You asked for it!|Come here!)", log);
+			Assert.True(Math.Abs(X(log, "Bubble0") - X(log, Day + "NPC_Thug")) <= 1.5f);
+			Assert.Matches(@"PlaySfx: sfx_punch at .*\n(.*\n)*.*PlaySfx: sfx_pain", log);
+			Assert.Contains("to Headliner.AI.CMStreetAI_Dead IN [Headliner.AI.CMStreetCompAIBrain] " + Day + "NPC_Victim", log);
+			Assert.Contains("PlaySfx: sfx_die", log);
+			Assert.DoesNotContain("CMStreetAI_Dead IN [Headliner.AI.CMStreetCompAIBrain] " + Day + "NPC_Thug", log);
+		}
+			[Fact]
+		public void AMolotovThrowIsACrimeThePoliceInvestigateADroneShootsTheThrowerAndTheFireBurnsOut()
+		{
+			const string Day = "StreetScenes/_CurrentDay==6/";
+			string log = OnDay(6, null, "hold RightArrow 7\\nseconds 1.5\\nsounds\\nseconds 12\\nsounds\\n");
+			Assert.Contains(Change("CS_ThrowMolotovAtSomething", "Throw", Day + "NPC_Thrower"), log);
+			Assert.Contains("Street Crime Commited by NPC_Thrower", log);
+			Assert.Contains(Change("Idle", "CS_Investigate", Day + "StreetNPC_Cop"), log);
+			Assert.Contains(Change("Idle", "AttackRanged_Drone", Day + "StreetNPC_Drone"), log);
+			Assert.Matches(@"PlaySfx: sfx_shoot(.*\n)*.*CMStreetAI_Dead IN \[Headliner.AI.CMStreetCompAIBrain\] " + Regex.Escape(Day) + "NPC_Thrower", log);
+			Assert.Matches(@"PlaySfx: sfxMolotovExplode at \(33\.0.*\n.*Street Panic Started at: \(33\.0, .*\) for 15s", log);
+			string[] sounds = log.Split("> sounds").Skip(1).ToArray();
+			Assert.Contains("sound: musCrime", sounds[0]);
+			Assert.Contains("sound: sfxFireLoop", sounds[0]);
+			Assert.DoesNotContain("sound: sfxFireLoop", sounds[1]);
+		}
+
+		[Fact]
+		public void RoompSpeaksIsShotAndTheCrowdScreamsAndFleesForThePanicsDurationWhileThePoliceCome()
+		{
+			const string Cs = "StreetScenes/_CurrentDay==7/CS_RoompSpeech/";
+			string log = OnDay(7, null, "hold RightArrow 3\\nseconds 1\\nscreen\\nseconds 6\\nwhere " + Cs + "Listener3\\nseconds 1\\nwhere " + Cs + "Listener3\\nseconds 4\\n",
+				"[STREET]\nPanicDuration = 4\n");
+			Assert.Contains("Timeline: CS_RoompSpeech plays", log);
+			Assert.Contains("Bubble0/Canvas/Text: My fellow citizens!", log);
+			Assert.Contains(Change("Idle", "Dead", Cs + "Roomp"), log);
+			Assert.Contains("Street Panic Started at: (20.0, 0.0, 5.0) for 4s", log);
+			Assert.Contains("Street Summoning Police at: (20.0, 0.0, 5.0)", log);
+			Assert.Contains(Change("Idle", "CS_Investigate", Cs + "StreetNPC_Cop"), log);
+			Assert.Contains(Change("Idle", "Panic", Cs + "Listener3"), log);
+			Assert.True(X(log, Cs + "Listener3", 1) > X(log, Cs + "Listener3", 0));
+			Assert.Contains("PlaySfx: sfx_scream at", log);
+			Assert.Contains(Change("Panic", "Idle", Cs + "Listener3"), log);
+		}
+
+		[Fact]
+		public void TheMuggersAreStoppedByThePoliceWhenThePoliceVarIsHighElseThePlayerIsMuggedToDeath()
+		{
+			const string Cs = "StreetScenes/_CurrentDay==5/CS_PlayerMugging/";
+			const string Script = "where " + Cs + "Cop0\\nhold RightArrow 3\\nseconds 1\\nscreen\\nseconds 4\\n";
+			string log = OnDay(5, v => v._Police = 1, Script);
+			Assert.Contains("Timeline: CS_PlayerMugging plays", log);
+			Assert.Contains(Change("Idle", "AttackMelee", Cs + "Cop0"), log);
+			Assert.Contains(Change("Idle", "AttackMelee", Cs + "Mugger0"), log);
+			Assert.Contains("Bubble0/Canvas/Text: Police! Let them go!", log);
+			Assert.Contains("Bubble0/Canvas/Text: Cops! Run!", log);
+			Assert.Contains(Change("AttackMelee", "Dead", Cs + "Mugger0"), log);
+			Assert.DoesNotContain("PlayerMuggedToDeath", log);
+
+			log = OnDay(5, v => v._Police = 0, Script);
+			Assert.Contains("where: " + Cs + "Cop0 nowhere", log);
+			Assert.Contains("PlaySfx: sfxMugging", log);
+			Assert.Contains(Change("Idle", "IdleCustomAnim", Cs + "Mugger0"), log);
+			Assert.Contains("Host: scene PlayerMuggedToDeath is active", log);
+		}
+
+		[Fact]
+		public void EviesAttackerIsFoughtByAPolicemanOnlyWhenThePoliceVarBringsOne()
+		{
+			const string Cs = "StreetScenes/_CurrentDay==9/CS_EvieAttacked/";
+			const string Script = "hold RightArrow 3\\nseconds 4\\n";
+			string log = OnDay(9, v => v._Police = 1, Script);
+			Assert.Contains("Timeline: CS_EvieAttacked plays", log);
+			Assert.Contains(Change("Idle", "AttackMelee", Cs + "CopIfPolice/_Police>=1/EvieCop"), log);
+			Assert.Contains(Change("AttackMelee", "Dead", Cs + "EvieAttacker"), log);
+
+			log = OnDay(9, v => v._Police = 0, Script);
+			Assert.Contains("Timeline: CS_EvieAttacked plays", log);
+			Assert.DoesNotContain("EvieCop", log);
+			Assert.DoesNotContain(Cs + "EvieAttacker", log.Substring(log.IndexOf("Timeline: CS_EvieAttacked plays")));
+		}
+
+		[Fact]
+		public void TheDroneDivesAtThePlayerAndBlowsUpWhereItHitsTheStreet()
+		{
+			string log = OnDay(11, null, "hold RightArrow 3\\nseconds 3\\n");
+			Assert.Matches(@"Timeline: CS_DroneAttack plays\n(.*\n)*.*PlaySfx: sfxDroneExplosion at \(1[34]\.\d, -?0\.\d, 0\.0\)", log);
+			Assert.Matches(@"sfxDroneExplosion(.*\n)*.*Street Panic Started at: \(1[34]\.\d, -?0\.\d, 0\.0\)", log);
+		}
+
+		[Fact]
+		public void TheBrotherPausesThenFallsForwardOffTheRoofOnlyInTheSuicideEnding()
+		{
+			const string Script = "where StreetScenes/_CurrentDay==12/Brother\\nhold RightArrow 3\\nseconds 4\\nwhere StreetScenes/_CurrentDay==12/Brother\\n";
+			const string Brother = "StreetScenes/_CurrentDay==12/Brother";
+			string log = OnDay(12, v => v._BroEnding = CMHeadlinerEp2ScenarioVars.EBroEnding.Suicide, Script);
+			Assert.Equal(20f, X(log, Brother, 0));
+			Assert.True(X(log, Brother, 1) < 15f);
+
+			log = OnDay(12, v => v._BroEnding = CMHeadlinerEp2ScenarioVars.EBroEnding.SuicideFailed, Script);
+			Assert.Equal(20f, X(log, Brother, 1));
+			Assert.Matches(@"where: " + Regex.Escape(Brother) + @" \(20\.0, -\d", log);
+		}
+
+		[Fact]
+		public void OnANewGameTheIntroGathersACrowdAtTheEndThenStaticAndBlackBeforePlayerCreation()
+		{
+			string log = new HostRun().Run(ToStreet + "where EndTrigger\\nhold RightArrow 10\\nseconds 3\\nscreen\\nsounds\\nseconds 8\\n");
+			Assert.Contains("where: EndTrigger nowhere", log);
+			Assert.Contains("sound: musIntro", log);
+			Assert.Matches(@"Bubble0/Canvas/Text: (Is that the new one\?|Look, it's them!|Who do they think they are\?|Don't let them get away\.)", log);
+			Assert.Contains("sound: sfxStatic", log);
+			Assert.Matches(@"PlaySfx: sfxDunDun(.*\n)*.*Loading Next Scene: PlayerCreate\n(.*\n)*Host: scene PlayerCreate is active", log);
+			Assert.DoesNotContain("Street End reached!", log);
 		}
 	}
 }

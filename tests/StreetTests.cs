@@ -92,7 +92,10 @@ namespace Game.Tests
 		[Fact]
 		public void ReachingTheEndFadesOutToTheNextScene()
 		{
-			string log = new HostRun().Run(ToStreet + "hold D 11\\nseconds 1\\nscreen\\n");
+			// A new game's end is the intro's (StreetNpcTests); a later day's is the street's own.
+			HostRun host = new HostRun();
+			MainMenuTests.Save(Path.Combine(host.Dir, "persistent"), "Bob", 3, 10);
+			string log = host.Run(StreetNpcTests.ToDayStreet + "hold D 11\\nseconds 1\\nscreen\\n");
 			Assert.Matches(@"Street End reached!\n(.*\n)*?.*Loading Scene: DayAdvance", log);
 			Assert.Contains("Host: scene DayAdvance is active", log);
 		}
