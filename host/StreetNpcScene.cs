@@ -48,7 +48,7 @@ namespace Host
 		static GameObject sBubble;
 
 		/// <summary>A person on the street at x (z toward the back): agent, animator, the NPC and a right hand to hold things.</summary>
-		static GameObject Npc(GameObject inParent, string inName, float inX, float inZ = 3f)
+		public static GameObject Npc(GameObject inParent, string inName, float inX, float inZ = 3f)
 		{
 			GameObject npc = At(Obj(inName, inParent), inX, 0f, inZ);
 			Add<NavMeshAgent>(npc, a => a.stoppingDistance = 0.5f);
@@ -59,13 +59,13 @@ namespace Host
 		}
 
 		/// <summary>The brain: its default state, the state it starts in (none: the default), logging its changes.</summary>
-		static CMStreetCompAIBrain Brain(GameObject inNpc, CMStreetAI_Base inDefault, CMStreetAI_Base inStart = null, bool inLog = true)
+		public static CMStreetCompAIBrain Brain(GameObject inNpc, CMStreetAI_Base inDefault, CMStreetAI_Base inStart = null, bool inLog = true)
 		{
 			return Add<CMStreetCompAIBrain>(inNpc, b => { b._DefaultState = inDefault; b._StartState = inStart; b._PickRandomDefaultState = false; b._DebugLog = inLog; });
 		}
 
 		/// <summary>Its voice: sound barks, speech bubbles with text barks, and the panic it screams in.</summary>
-		static void Voice(GameObject inNpc, bool inCanPanic = true)
+		public static void Voice(GameObject inNpc, bool inCanPanic = true)
 		{
 			if (sBarks == null)
 			{
@@ -85,7 +85,7 @@ namespace Host
 		}
 
 		/// <summary>Its part in fights: faction, whether it starts them and may be hit, HP and the damage of a punch.</summary>
-		static CMStreetCompAttacker Fighter(GameObject inNpc, string inFaction, bool inCanAttack, bool inCanBeAttacked, float inHP = 1f, float inDamage = 0.25f)
+		public static CMStreetCompAttacker Fighter(GameObject inNpc, string inFaction, bool inCanAttack, bool inCanBeAttacked, float inHP = 1f, float inDamage = 0.25f)
 		{
 			return Add<CMStreetCompAttacker>(inNpc, a =>
 			{
@@ -99,7 +99,7 @@ namespace Host
 		}
 
 		/// <summary>A police officer: fights gangs, investigates crimes near, never panics.</summary>
-		static GameObject Cop(GameObject inParent, string inName, float inX, float inZ = 2f, bool inCanAttack = true)
+		public static GameObject Cop(GameObject inParent, string inName, float inX, float inZ = 2f, bool inCanAttack = true)
 		{
 			GameObject cop = Npc(inParent, inName, inX, inZ);
 			Voice(cop, false);
