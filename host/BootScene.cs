@@ -27,6 +27,7 @@ namespace Host
 				s._ShowCityBiasFromPlaythruN = 0;
 				s._FungusStagePrefab = FungusStagePrefab();
 				s._DebugScreenPrefab = DebugScreenPrefab();
+				s._SpeechBubblePrefab = SpeechBubblePrefab();
 			});
 			Add<CMNewspaperData>(info, d =>
 			{

@@ -45,6 +45,7 @@ namespace Host
 				case "sounds": Sounds(); break;
 				case "rumble": Console.Out.WriteLine("rumble: " + Handheld.sVibrateCount); break;
 				case "inspect": Inspect(Find(line.Trim().Substring(8)), line); break;
+				case "where": Where(words[1]); break;
 				case "quit": Quit(); break;
 				default: Console.Out.WriteLine("Host: unknown command: " + words[0]); break;
 			}
@@ -123,6 +124,13 @@ namespace Host
 			{
 				if (a.isPlaying && a.clip != null) Console.Out.WriteLine("sound: " + a.clip.name + "\n  volume: " + Num(a.volume));
 			}
+		}
+
+		/// <summary>Where an object stands in the world (what a player sees of a 3D object).</summary>
+		static void Where(string path)
+		{
+			GameObject go = Find(path);
+			Console.Out.WriteLine("where: " + path + " " + (go == null ? "nowhere" : go.transform.position.ToString()));
 		}
 
 		/// <summary>The active scene's name and every visible text with its path.</summary>

@@ -78,6 +78,10 @@ namespace Host
 			StreetAtmosphere();
 			StreetShop();
 			StreetOutro();
+			StreetSounds(logic);
+			StreetPeople();
+			StreetScenes();
+			StreetGameIntro(end);
 		}
 
 		static GameObject At(GameObject go, float x, float y = 0f, float z = 0f)

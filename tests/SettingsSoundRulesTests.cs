@@ -121,6 +121,7 @@ namespace Game.Tests
 		[Fact]
 		public void ThePlaylistWaitsItsDelayAdvancesWhenATrackEndsAndStaysStoppedUntilToldToPlayOn()
 		{
+			World.Vars._CurrentDay = 0;
 			Engine.SceneBuilder = Host.Scenes.Build;
 			SceneManager.LoadScene("Street");
 			Frames(10);

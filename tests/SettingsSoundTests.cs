@@ -64,7 +64,10 @@ namespace Game.Tests
 		[Fact]
 		public void TheStreetsPlaylistStartsAfterItsDelayAndAdvancesAndAConversationANoticeAndADoorbellPlayTheirOwn()
 		{
-			string log = new HostRun().Run("seconds 16\\nclick uiMainMenu/Panels/Main/btnLoadOrStart\\nseconds 1\\nsounds\\nseconds 2\\nsounds\\nseconds 12\\nsounds\\n"
+			HostRun host = new HostRun();
+			MainMenuTests.Save(Path.Combine(host.Dir, "persistent"), "Bob", 0, 50);
+			string toStreet = StreetNpcTests.ToDayStreet.Replace("seconds 3\\n", "seconds 2\\n");
+			string log = host.Run(toStreet + "sounds\\nseconds 2\\nsounds\\nseconds 12\\nsounds\\n"
 				+ "hold RightArrow 2.8\\nclick izNeighbour/OuterIcon\\nseconds 1.5\\nsounds\\npress Submit\\npress Submit\\nseconds 1.5\\nsounds\\n"
 				+ "press Submit\\nseconds 1\\nhold RightArrow 2.8\\npress Submit\\nseconds 1.5\\nsounds\\nhold RightArrow 2.7\\npress Submit\\nsounds\\n");
 			string[] sounds = log.Split("> sounds\n").Skip(1).Select(s => string.Concat(s.Split('\n').TakeWhile(l => l.StartsWith("volume:") || l.StartsWith("sound:") || l.StartsWith("  volume:")).Select(l => l + "\n"))).ToArray();

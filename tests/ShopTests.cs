@@ -58,7 +58,7 @@ namespace Game.Tests
 		{
 			string log = new HostRun().Run(ToShop + Open + "press Cancel\\nseconds 0.5\\nscreen\\nseconds 1\\nscreen\\n"
 				+ Open + "press Pause\\nseconds 1.5\\nscreen\\n"
-				+ "click izShop/OuterIcon\\nseconds 2\\nclick " + Shop + "btnClose\\nseconds 1.5\\nscreen\\nhold RightArrow 3\\nseconds 1\\n");
+				+ "click izShop/OuterIcon\\nseconds 2\\nclick " + Shop + "btnClose\\nseconds 1.5\\nscreen\\nhold RightArrow 3\\nseconds 20\\n");
 			string[] screens = Screens(log);
 			Assert.Contains(Title("Dog Food"), screens[0]);
 			Assert.DoesNotContain(Shown, screens[1]);
@@ -66,7 +66,7 @@ namespace Game.Tests
 			Assert.DoesNotContain("uiPauseMenu", screens[2]);
 			Assert.DoesNotContain(Shown, screens[3]);
 			Assert.Contains(Hud, screens[3]);
-			Assert.Contains("Street End reached!", log);
+			Assert.Contains("Host: scene PlayerCreate is active", log);
 		}
 
 		[Fact]
@@ -76,7 +76,7 @@ namespace Game.Tests
 			string persistent = Path.Combine(host.Dir, "persistent");
 			Directory.CreateDirectory(persistent);
 			File.WriteAllText(Path.Combine(persistent, "playerprefs.txt"), "HEADLINER_PERSISTENT__ShopData=wall_paint0\n");
-			string log = host.Run(ToShop + Open + "screen\\nclick " + Item + "[1]/btnBuy\\npress Cancel\\nseconds 1.5\\nhold RightArrow 3\\nseconds 3\\n");
+			string log = host.Run(ToShop + Open + "screen\\nclick " + Item + "[1]/btnBuy\\npress Cancel\\nseconds 1.5\\nhold RightArrow 3\\nseconds 20\\nclick uiPlayerCreate/Form/btnStart\\nseconds 2\\n");
 			Assert.Contains("Shop Bought: wall_paint0 [x1]", log);
 			Assert.DoesNotContain(Title("Wall Paint"), Screens(log)[0]);
 			string save = File.ReadAllText(Directory.GetFiles(Path.Combine(persistent, "saves"), "slot_*.sav").Single());
