@@ -45,6 +45,7 @@ namespace Host
 			Add<CMStreetGraffitiData>(info)._SourceAsset = Data("street_graffiti.csv");
 			Add<CMEndTextData>(info, e => { e._SourceAsset = Data("end_texts.csv"); e._GroupOrder = "city\njob\nlife\ndog\nepilogue"; });
 			Add<CMHeadlinerEp2RadioData>(info)._SourceAsset = Data("radio.csv");
+			ScenarioInfoProps(info);
 			return info;
 		}
 
@@ -85,6 +86,7 @@ namespace Host
 			Add<TextMeshProUGUI>(Obj("StudioLogo", list), t => t.text = "A studio production");
 			Add<TextMeshProUGUI>(Obj("EngineLogo", list), t => t.text = "Made with the engine");
 			Add<Graphic>(Obj("Fader", canvas), g => g.color = Color.black);
+			BootProps();
 		}
 	}
 }

@@ -24,6 +24,7 @@ namespace Host
 				l._ScreenFaderPrefab = ScreenFaderPrefab();
 			});
 			BossConvo(logic);
+			BossOfficeProps();
 		}
 
 		/// <summary>A black overlay that fades in as a scene starts and out when it ends.</summary>

@@ -96,6 +96,7 @@ namespace Host
 				n._uiNewsBoxPanel = Add<CanvasGroup>(news);
 				n._uiTextToSet = Txt(news, "txtNews", "");
 			});
+			MainMenuProps(canvas);
 		}
 
 		static void GameLoader()

@@ -43,6 +43,7 @@ namespace Host
 				case "set": Report(UIInput.Set(Find(words[1]), words[2]), line); Frames(1); break;
 				case "screen": Screen(); break;
 				case "sounds": Sounds(); break;
+				case "look": Look(words[1]); break;
 				case "quit": Quit(); break;
 				default: Console.Out.WriteLine("Host: unknown command: " + words[0]); break;
 			}
@@ -121,6 +122,30 @@ namespace Host
 				if (a.isPlaying && a.clip != null) Console.Out.WriteLine("sound: " + a.clip.name);
 			}
 		}
+
+		/// <summary>What a player sees of an object: where it stands, how it is turned, its size, whether its mesh
+		/// shows, which mesh in what material, its alpha, a camera's field of view, a post-processing volume's weight.</summary>
+		static void Look(string path)
+		{
+			GameObject go = Find(path);
+			if (go == null) { Console.Out.WriteLine("look " + path + ": not there"); return; }
+			Transform t = go.transform;
+			string s = "look " + path + ": at " + F(t.position) + " turned " + F(t.eulerAngles) + " size " + F(t.localScale);
+			Renderer r = go.GetComponent<Renderer>();
+			if (r != null) s += (r.enabled ? " shows " : " hidden ") + (r.sharedMaterial != null ? r.sharedMaterial.name + " queue " + r.sharedMaterial.renderQueue : "");
+			MeshFilter mf = go.GetComponent<MeshFilter>();
+			if (mf != null && mf.sharedMesh != null) s += " mesh " + mf.sharedMesh.name;
+			UnityEngine.UI.Graphic g = go.GetComponent<UnityEngine.UI.Graphic>();
+			CanvasGroup cg = go.GetComponent<CanvasGroup>();
+			if (g != null || cg != null) s += " alpha " + F(cg != null ? cg.alpha : g.color.a * g.canvasRenderer.GetAlpha());
+			Camera cam = go.GetComponent<Camera>();
+			if (cam != null) s += " fov " + F(cam.fieldOfView);
+			UnityEngine.Rendering.PostProcessing.PostProcessVolume v = go.GetComponent<UnityEngine.Rendering.PostProcessing.PostProcessVolume>();
+			if (v != null) s += " weight " + F(v.weight);
+			Console.Out.WriteLine(s);
+		}
+		static string F(float f) { return f.ToString("0.##", CultureInfo.InvariantCulture); }
+		static string F(Vector3 v) { return "(" + F(v.x) + ", " + F(v.y) + ", " + F(v.z) + ")"; }
 
 		/// <summary>The active scene's name and every visible text with its path.</summary>
 		static void Screen()

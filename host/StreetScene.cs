@@ -68,6 +68,7 @@ namespace Host
 			Add<KColliderCallbacks>(end)._OnTriggerEnter.AddPersistentListener(logic, "OnPlayerReachEnd");
 
 			StreetTutorial();
+			StreetProps(player, cam);
 		}
 
 		static GameObject At(GameObject go, float x, float y = 0f, float z = 0f)
