@@ -43,6 +43,8 @@ namespace Host
 			door.transform.position = new Vector3(8.5f, 2.5f, 0.5f);
 			Add<BoxCollider>(door, c => c.size = new Vector3(1.5f, 3f, 0.2f));
 			Add<CMHeadlinerEp2OfficeDoorTrigger>(door)._DoorMesh = Obj("DoorMesh", door);
+			// Out of the door straight onto the street, without the scene loader.
+			Add<COnActivateSetSceneLogicToUseSceneLoader>(door)._EnableSceneLoader = false;
 
 			GameObject pad = Obj("ControllerMode");
 			CMHeadlinerEp2Office_ControllerMode mode = Add<CMHeadlinerEp2Office_ControllerMode>(pad);

@@ -43,7 +43,7 @@ namespace Host
 				case "set": Report(UIInput.Set(Find(words[1]), words[2]), line); Frames(1); break;
 				case "screen": Screen(); break;
 				case "sounds": Sounds(); break;
-				case "look": Look(words[1]); break;
+				case "look": Look(string.Join(" ", words.Skip(1))); break;
 				case "quit": Quit(); break;
 				default: Console.Out.WriteLine("Host: unknown command: " + words[0]); break;
 			}

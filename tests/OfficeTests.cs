@@ -149,6 +149,7 @@ namespace Game.Tests
 
 			log = Play(string.Join("\n", Day0Stampable.Split(' ').Select((id, i) => Stamp(i % 2 == 0 ? "OK" : "Bad", id))) + "\nclick Door\nseconds 1\nscreen");
 			Assert.Contains("Office: exiting to Street", log);
+			Assert.Contains("Loading Next Scene: Street", log);
 			Assert.Contains("scene: Street", log);
 		}
 
