@@ -3,7 +3,7 @@
 // the social links, the PC-only quit button and the pirate notice's fade; in the street its dressing
 // (the parallax background, the sky camera, the night grade, the typed entrance sign, a lamp, a sign,
 // a rattling air conditioner, a watching camera, a drifting cloud, the traffic, a stray cat, a dog);
-// in the boss's office the room with its shader fallback and the quick door to the office.
+// in the boss's office the room with its shader fallback.
 using Headliner;
 using Headliner.UI;
 using K;
@@ -156,7 +156,6 @@ namespace Host
 			PropMesh(room, "Wallpaper").GetComponent<MeshRenderer>().sharedMaterial.SetColor("_Color", new Color(0.5f, 0.4f, 0.3f));
 			PropMesh(Obj("Desk", room), "Oak");
 			Add<KReplaceShaders>(Obj("ShaderFallback"))._Replacement = new Material(null) { name = "Unlit" };
-			Add<COnActivateSetSceneLogicToUseSceneLoader>(Obj("QuickDoor"))._EnableSceneLoader = false;
 		}
 	}
 }
