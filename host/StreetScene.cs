@@ -82,6 +82,7 @@ namespace Host
 			StreetPeople();
 			StreetScenes();
 			StreetGameIntro(end);
+			StreetProps(player, cam);
 		}
 
 		static GameObject At(GameObject go, float x, float y = 0f, float z = 0f)
