@@ -26,6 +26,7 @@ namespace Host
 				s._ShowCityBiasFromDay = 1;
 				s._ShowCityBiasFromPlaythruN = 0;
 				s._FungusStagePrefab = FungusStagePrefab();
+				s._SpeechBubblePrefab = SpeechBubblePrefab();
 			});
 			Add<CMNewspaperData>(info, d =>
 			{

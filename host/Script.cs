@@ -129,6 +129,7 @@ namespace Host
 				var text = g.GetType().GetProperty("text");
 				if (text != null && UIInput.IsVisible(g)) Console.Out.WriteLine(K.Unity.GetHierarchicalName(g.gameObject) + ": " + text.GetValue(g));
 			}
+			foreach (TextMesh t in UnityEngine.Object.FindObjectsOfType<TextMesh>()) Console.Out.WriteLine(K.Unity.GetHierarchicalName(t.gameObject) + ": " + t.text);
 		}
 	}
 }

@@ -40,6 +40,7 @@ namespace Host
 			cam.tag = "MainCamera";
 			Add<Camera>(cam);
 			Add<CMStreetCameraFollow>(cam, f => { f._Target = player; f._MaxSpeed = 8f; f._Acceleration = 16f; });
+			StreetLife(player);
 
 			GameObject hud = Obj("uiGameHUD");
 			Add<Canvas>(hud);
@@ -149,9 +150,7 @@ namespace Host
 			logic._sldGlobalVolume = PauseSlider(main, "sldGlobalVolume", "Volume", logic, "UpdateVolumeFromControls");
 			logic._sldMusicVolume = PauseSlider(main, "sldMusicVolume", "Music", logic, "UpdateVolumeFromControls");
 			logic._sldSfxVolume = PauseSlider(main, "sldSfxVolume", "Sounds", logic, "UpdateVolumeFromControls");
-			logic._sldSpeechBubbleSpeed = PauseSlider(main, "sldSpeechBubbleSpeed", "Speech bubble speed", logic, "OnChangeSpeechBubbleSpeed");
-			logic._sldSpeechBubbleSpeed.minValue = 0.25f;
-			logic._sldSpeechBubbleSpeed.maxValue = 3f;
+			logic._sldSpeechBubbleSpeed = PauseSlider(main, "sldSpeechBubbleSpeed", "Speech bubble speed", logic, "OnChangeSpeechBubbleSpeed", 0.25f, 3f);
 			Btn(main, "btnQuit", "Quit", logic, "OnQuitClick");
 			GameObject confirm = Obj("QuitConfirm", menu);
 			logic._QuitConfirmPanel = Add<Image>(confirm);
@@ -162,10 +161,11 @@ namespace Host
 			return menu;
 		}
 
-		static Slider PauseSlider(GameObject parent, string name, string label, Object target, string method)
+		/// <summary>A slider with its range set as in the Inspector, before its handler is wired (so setting it calls nothing).</summary>
+		static Slider PauseSlider(GameObject parent, string name, string label, Object target, string method, float min = 0f, float max = 1f)
 		{
 			GameObject go = Obj(name, parent);
-			Slider s = Add<Slider>(go);
+			Slider s = Add<Slider>(go, x => { x.minValue = min; x.maxValue = max; });
 			Txt(go, "Label", label);
 			s.onValueChanged.AddPersistentListener(target, method);
 			return s;

@@ -282,9 +282,8 @@ namespace Headliner
                     {
                     	if(_Speakers[ii] == null) {
                             K.Log.Msg(K.Unity.GetHierarchicalName(this.gameObject) + " has null speakers");
-                    		
+                    		continue;
                     	}
-                        // A null speaker is only logged here; the call below still runs on it.
                         _Speakers[ii].UnsetDialogue(this);
                     }
                 }

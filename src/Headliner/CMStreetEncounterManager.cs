@@ -398,8 +398,8 @@ public class CMStreetEncounterManager : CMBaseBehaviour
         {
             // Picks a point in 0..totalWeight-1 and walks the cumulative weights. With weights
             // 5,3,2 and a pull of 6, 6-5=1 then 1-3=-2, so the second item is chosen. A pull of 0
-            // always takes the first item, and zero-weight items are reached only as the last
-            // item.
+            // always takes the first weighted item, and zero-weight items are reached only as the
+            // last item.
             int weightPull = Random.Range(0, totalWeight);
             // based on the weight pulled, select an item that would take us closest to it
             for (int i = 0; i < tempRequired.Count; i++)
@@ -408,7 +408,7 @@ public class CMStreetEncounterManager : CMBaseBehaviour
                 // moving 1 over after subtracing it from random weight, if weight pull is above 0, 
                 // that item does not meet the required weight, so we should take that one
                 // OR this is the last item in which case, we just use it, cause we need to remove all eleements
-                if (weightPull <= 0 || i == tempRequired.Count - 1)
+                if (weightPull < 0 || i == tempRequired.Count - 1)
                 {
                     ioPossibleEntries.Add(tempRequired[i]);
                     totalWeight -= tempRequired[i]._Weight;

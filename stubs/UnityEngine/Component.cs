@@ -22,6 +22,7 @@ namespace UnityEngine
 		public T GetComponentInParent<T>() { return _GameObject.GetComponentInParent<T>(); }
 		public void SendMessage(string methodName) { _GameObject.SendMessage(methodName); }
 		public void SendMessage(string methodName, object value) { _GameObject.SendMessage(methodName, value); }
+		public void SendMessage(string methodName, SendMessageOptions options) { _GameObject.SendMessage(methodName, options); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options) { _GameObject.SendMessage(methodName, value, options); }
 		public void BroadcastMessage(string methodName) { _GameObject.BroadcastMessage(methodName); }
 		public void BroadcastMessage(string methodName, object value) { _GameObject.BroadcastMessage(methodName, value); }
