@@ -25,7 +25,7 @@ namespace Host
 			StreetGraffiti();
 			StreetPolice(bubble);
 			StreetAmbience();
-			StreetTriggers(inPlayer);
+			StreetTriggers(inPlayer, bubble);
 		}
 
 		/// <summary>A speech bubble: its canvas (hidden until it speaks) with the bubble and the line.</summary>
@@ -50,7 +50,7 @@ namespace Host
 			Add<CMStreetNPC>(go);
 			Add<CMStreetCompDialoguer>(go)._SpeechBubblePrefab = inBubble;
 			CMStreetAI_Idle idle = Add<CMStreetAI_Idle>(go);
-			Add<CMStreetAI_Panic>(go);
+			Add<CMStreetAI_Panic>(go, p => p._PanicAnimNames = new[] { "PanicRun", "PanicScream" });
 			Add<CMStreetCompAIBrain>(go, b => { b._DefaultState = idle; b._PickRandomDefaultState = false; });
 			return go;
 		}
@@ -175,10 +175,10 @@ namespace Host
 		static void StreetPolice(GameObject inBubble)
 		{
 			GameObject cop = StreetNPC(Engine.NewPrefab("npcCop"), inBubble);
-			Add<CMStreetAI_CS_Investigate>(cop);
+			Add<CMStreetAI_CS_Investigate>(cop, i => i._AnimNames = new[] { "LookAround", "Radio" });
 			GameObject drone = StreetNPC(Engine.NewPrefab("npcDrone"), inBubble);
 			GameObject megaCop = StreetNPC(Engine.NewPrefab("npcMegaCop"), inBubble);
-			Add<CMStreetAI_CS_Investigate>(megaCop);
+			Add<CMStreetAI_CS_Investigate>(megaCop, i => i._AnimNames = new[] { "LookAround" });
 
 			GameObject go = Obj("StreetPoliceManager");
 			Add<CMHeadlinerEp2StreetPoliceManager>(go, p =>
@@ -286,7 +286,7 @@ namespace Host
 			return go;
 		}
 
-		static void StreetTriggers(GameObject inPlayer)
+		static void StreetTriggers(GameObject inPlayer, GameObject inBubble)
 		{
 			// The day's scripted happenings: each child shows only when the script it is named after is true.
 			GameObject events = Obj("StreetEvents");
@@ -302,15 +302,20 @@ namespace Host
 			Add<CMActivateGameObjectAfterDelay>(raid, a => { a._Delay = 3f; a._ObjectsToActivate.Add(tape); });
 			Obj("//_CurrentDay==5", events);
 
-			// Walking up to the corner at x 40 plays a little scene: the camera pulls back, passers-by
-			// stop and look at the corner, and after a while the crowd there is gone.
+			// Walking up to the corner at x 40 plays a little scene: the camera pulls back, a sting plays,
+			// passers-by stop and look at the corner, and after a while the crowd there is gone.
+			GameObject crowd = At(Obj("CornerCrowd"), 41f, 0f, 2f);
+			GameObject gossipA = StreetNPC(At(Obj("GossipA", crowd), 40.5f, 0f, 2f), inBubble);
+			GameObject gossipB = StreetNPC(At(Obj("GossipB", crowd), 41.5f, 0f, 2f), inBubble);
+			ChatterDialogue(crowd, inBubble, new[] { "Did you hear what happened here?", "Everyone did. Nobody saw it." }, gossipA, gossipB)._AttachToFirstSpeaker = false;
 			GameObject scene = At(Obj("CornerScene"), 40f);
 			Add<CDeactivateSelfOnAwake>(scene);
-			Add<BoxCollider>(scene, c => { c.isTrigger = true; c.size = new Vector3(16f, 4f, 10f); });
+			Add<CMOnActivateMusicator>(scene, m => m._Music = Clip("CornerSting", 20f));
+			Add<BoxCollider>(scene, c => { c.isTrigger = true; c.size = new Vector3(7f, 4f, 10f); });
 			Add<CMOnActiveCameraHijack>(scene, h => h._CamOffset = new Vector3(0f, 2f, -16f));
 			Add<CMOnActivateIdleAllNPCs>(scene, i => { i._ShouldFaceObject = true; i._FaceObject = scene; i._ExcludeList.Add(inPlayer); });
 			GameObject clear = Panel(scene, "CornerCleared", false);
-			Add<BoxCollider>(clear, c => { c.isTrigger = true; c.size = new Vector3(16f, 4f, 10f); });
+			Add<BoxCollider>(clear, c => { c.isTrigger = true; c.size = new Vector3(7f, 4f, 10f); });
 			Add<CMOnActivateDestroyAllNPCs>(clear, d => d._ExcludeList.Add(inPlayer));
 			Add<CMActivateGameObjectAfterDelay>(scene, a => { a._Delay = 2f; a._ObjectsToActivate.Add(clear); });
 			CMStreetInteractZone corner = InteractZone("izCorner", 40f);
