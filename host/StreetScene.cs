@@ -44,6 +44,7 @@ namespace Host
 			Add<PostProcessLayer>(cam);
 			Add<CCameraPostprocessingEnableBasedOnConfig>(cam);
 			Add<CMStreetCameraFollow>(cam, f => { f._Target = player; f._MaxSpeed = 8f; f._Acceleration = 16f; });
+			StreetLife(player);
 
 			GameObject hud = Obj("uiGameHUD");
 			Add<Canvas>(hud);

@@ -41,6 +41,7 @@ namespace Game.Tests
 			p.StandardInput.Write(script.Replace("\\n", "\n"));
 			p.StandardInput.Close();
 			Assert.True(p.WaitForExit(120000), "host timed out");
+			File.WriteAllText(Path.Combine(Dir, "log.txt"), output.Result);
 			return output.Result;
 		}
 	}
