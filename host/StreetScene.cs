@@ -68,6 +68,7 @@ namespace Host
 			Add<KColliderCallbacks>(end)._OnTriggerEnter.AddPersistentListener(logic, "OnPlayerReachEnd");
 
 			StreetTutorial();
+			StreetCompanions(logic);
 		}
 
 		static GameObject At(GameObject go, float x, float y = 0f, float z = 0f)
@@ -149,9 +150,7 @@ namespace Host
 			logic._sldGlobalVolume = PauseSlider(main, "sldGlobalVolume", "Volume", logic, "UpdateVolumeFromControls");
 			logic._sldMusicVolume = PauseSlider(main, "sldMusicVolume", "Music", logic, "UpdateVolumeFromControls");
 			logic._sldSfxVolume = PauseSlider(main, "sldSfxVolume", "Sounds", logic, "UpdateVolumeFromControls");
-			logic._sldSpeechBubbleSpeed = PauseSlider(main, "sldSpeechBubbleSpeed", "Speech bubble speed", logic, "OnChangeSpeechBubbleSpeed");
-			logic._sldSpeechBubbleSpeed.minValue = 0.25f;
-			logic._sldSpeechBubbleSpeed.maxValue = 3f;
+			logic._sldSpeechBubbleSpeed = PauseSlider(main, "sldSpeechBubbleSpeed", "Speech bubble speed", logic, "OnChangeSpeechBubbleSpeed", 0.25f, 3f);
 			Btn(main, "btnQuit", "Quit", logic, "OnQuitClick");
 			GameObject confirm = Obj("QuitConfirm", menu);
 			logic._QuitConfirmPanel = Add<Image>(confirm);
@@ -162,10 +161,11 @@ namespace Host
 			return menu;
 		}
 
-		static Slider PauseSlider(GameObject parent, string name, string label, Object target, string method)
+		/// <summary>A slider with its range set as serialized (before its listener, so setting it changes no setting).</summary>
+		static Slider PauseSlider(GameObject parent, string name, string label, Object target, string method, float min = 0f, float max = 1f)
 		{
 			GameObject go = Obj(name, parent);
-			Slider s = Add<Slider>(go);
+			Slider s = Add<Slider>(go, x => { x.minValue = min; x.maxValue = max; });
 			Txt(go, "Label", label);
 			s.onValueChanged.AddPersistentListener(target, method);
 			return s;

@@ -39,7 +39,8 @@ namespace UnityEngine.EventSystems
 		}
 
 		/// <summary>The value a player gives a control on the object: an InputField's text, a Toggle's isOn (true/false,
-		/// by clicking it), a Slider's value (a number), a Dropdown's option (its text, or else its index).</summary>
+		/// by clicking it), a Slider's value (a number), a colour picker's colour (#rrggbb, picked with the pointer), a Dropdown's option
+		/// (its text, or else its index).</summary>
 		public static bool Set(GameObject target, string value)
 		{
 			if (!Reachable(target)) return false;
@@ -59,6 +60,14 @@ namespace UnityEngine.EventSystems
 				if (!float.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out f) || !Usable(slider)) return false;
 				Select(target);
 				Guard(() => slider.value = f);
+				return true;
+			}
+			UI.Extensions.ColorPicker.ColorPickerControl picker = target.GetComponent<UI.Extensions.ColorPicker.ColorPickerControl>();
+			if (picker != null)
+			{
+				Color c;
+				if (!ColorUtility.TryParseHtmlString(value, out c)) return false;
+				Guard(() => picker.CurrentColor = c);
 				return true;
 			}
 			Dropdown dropdown = target.GetComponent<Dropdown>();
