@@ -93,8 +93,8 @@ namespace Game.Tests
 		public void ReachingTheEndFadesOutToTheNextScene()
 		{
 			string log = new HostRun().Run(ToStreet + "hold D 11\\nseconds 1\\nscreen\\n");
-			Assert.Matches(@"Street End reached!\n(.*\n)*?.*Loading Scene: DayAdvance", log);
-			Assert.Contains("Host: scene DayAdvance is active", log);
+			Assert.Matches(@"Street End reached!\n(.*\n)*?.*Loading Scene: Home", log);
+			Assert.Contains("Host: scene Home is active", log);
 		}
 
 		[Fact]
