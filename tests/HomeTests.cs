@@ -69,7 +69,7 @@ namespace Game.Tests
 			string namer = "uiDogNamer_instance/";
 			string log = host.Run("seconds 16\\nclick uiMainMenu/Panels/Main/btnLoadOrStart\\nseconds 3\\nhold RightArrow 8\\nseconds 3\\n"
 				+ "hold LeftArrow 0.4\\nseconds 0.5\\npress Submit\\nseconds 1\\npress Submit\\npress Submit\\n" + Option + "1\\nframes 2\\npress Submit\\nseconds 2\\n"
-				+ "hold RightArrow 5\\nseconds 3\\nscreen\\ntype " + namer + "txtName rex\\nclick " + namer + "chkMale\\nset " + namer + "sldAge 7\\nscreen\\n"
+				+ "hold RightArrow 5\\nseconds 3\\nscreen\\ntype " + namer + "txtName rex\\nclick " + namer + "chkMale\\nset " + namer + "sldAge 7\\npress Pause\\nseconds 1.5\\nscreen\\n"
 				+ "click " + namer + "btnDone\\nseconds 1\\nhold LeftArrow 1.3\\nseconds 0.5\\npress Submit\\nseconds 1\\npress Submit\\npress Submit\\nseconds 2\\n"
 				+ "hold RightArrow 6.4\\npress Submit\\nseconds 3\\n");
 			Assert.Contains("Say: Dog: Woof! Woof!", log);
@@ -77,6 +77,7 @@ namespace Game.Tests
 			Assert.Matches(@"Street End reached!\n(.*\n)*?.*Loading Scene: Home\n", log);
 			Assert.Contains("uiDogNamer_instance/txtAge: 3", log);
 			Assert.Contains("uiDogNamer_instance/txtAge: 7", log);
+			Assert.DoesNotContain("Paused", log);
 			Assert.Contains("Say: rex: Woof!", log);
 			Assert.Contains("Say: John: Who's a good dog, Rex? Yes, you are.", log);
 			Assert.Contains("Loading Scene: DayAdvance", log);
