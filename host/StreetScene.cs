@@ -84,6 +84,7 @@ namespace Host
 			StreetScenes();
 			StreetGameIntro(end);
 			StreetProps(player, cam);
+			StreetCompanions(logic);
 		}
 
 		static GameObject At(GameObject go, float x, float y = 0f, float z = 0f)

@@ -96,8 +96,8 @@ namespace Game.Tests
 			HostRun host = new HostRun();
 			MainMenuTests.Save(Path.Combine(host.Dir, "persistent"), "Bob", 3, 10);
 			string log = host.Run(StreetNpcTests.ToDayStreet + "hold D 11\\nseconds 1\\nscreen\\n");
-			Assert.Matches(@"Street End reached!\n(.*\n)*?.*Loading Scene: DayAdvance", log);
-			Assert.Contains("Host: scene DayAdvance is active", log);
+			Assert.Matches(@"Street End reached!\n(.*\n)*?.*Loading Scene: Home", log);
+			Assert.Contains("Host: scene Home is active", log);
 		}
 
 		[Fact]
