@@ -47,39 +47,25 @@ namespace K
 
 		public bool GetBool(string inKey, bool inDefault)
 		{
-			string _Str;
-			if (!_Values.TryGetValue(inKey, out _Str))
-			{
-				return inDefault;
-			}
-
-			bool _Value;
-			if (Parse.BoolTryParse(_Str, out _Value))
-			{
-				return _Value;
-			}
-			Log.WarnOnce("CMultiVarContainer: value [" + _Str + "] of key [" + inKey + "] is not a valid bool, using default");
-			return inDefault;
+			return GetParsed(inKey, inDefault, "bool", Parse.BoolTryParse);
 		}
 
 		public int GetInt(string inKey, int inDefault)
 		{
-			string _Str;
-			if (!_Values.TryGetValue(inKey, out _Str))
-			{
-				return inDefault;
-			}
-
-			int _Value;
-			if (_Str != null && int.TryParse(_Str.Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out _Value))
-			{
-				return _Value;
-			}
-			Log.WarnOnce("CMultiVarContainer: value [" + _Str + "] of key [" + inKey + "] is not a valid int, using default");
-			return inDefault;
+			return GetParsed(inKey, inDefault, "int", (string inStr, out int oValue) => int.TryParse(inStr, NumberStyles.Integer, CultureInfo.InvariantCulture, out oValue));
 		}
 
 		public float GetFloat(string inKey, float inDefault)
+		{
+			return GetParsed(inKey, inDefault, "float", (string inStr, out float oValue) => float.TryParse(inStr, NumberStyles.Float, CultureInfo.InvariantCulture, out oValue));
+		}
+
+		protected delegate bool TryParser<T>(string inStr, out T oValue);
+
+		/// <summary>
+		/// The stored value read by inParser; the default when the key is missing or the value doesn't parse.
+		/// </summary>
+		protected T GetParsed<T>(string inKey, T inDefault, string inTypeName, TryParser<T> inParser)
 		{
 			string _Str;
 			if (!_Values.TryGetValue(inKey, out _Str))
@@ -87,12 +73,12 @@ namespace K
 				return inDefault;
 			}
 
-			float _Value;
-			if (_Str != null && float.TryParse(_Str.Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out _Value))
+			T _Value;
+			if (_Str != null && inParser(_Str.Trim(), out _Value))
 			{
 				return _Value;
 			}
-			Log.WarnOnce("CMultiVarContainer: value [" + _Str + "] of key [" + inKey + "] is not a valid float, using default");
+			Log.WarnOnce("CMultiVarContainer: value [" + _Str + "] of key [" + inKey + "] is not a valid " + inTypeName + ", using default");
 			return inDefault;
 		}
 
