@@ -22,6 +22,13 @@ namespace Host
 			Add<CMChildrenScriptEvaluator>(strays);
 			StrayDog(Obj("_DogAdopted==0", strays));
 			StrayDronno(Obj("_DronnoAdopted==0", strays));
+			// The corner's scene (host/StreetLifeScene.cs, by Dronno's trigger) leaves them be.
+			GameObject corner = GameObject.Find("CornerScene");
+			foreach (CMStreetNPC who in strays.GetComponentsInChildren<CMStreetNPC>())
+			{
+				corner.GetComponent<CMOnActivateIdleAllNPCs>()._ExcludeList.Add(who.gameObject);
+				corner.GetComponentInChildren<CMOnActivateDestroyAllNPCs>(true)._ExcludeList.Add(who.gameObject);
+			}
 		}
 
 		/// <summary>A companion's zone: small, riding along with it (so the player walks up to it to talk), off until it offers.</summary>

@@ -235,9 +235,11 @@ namespace Host
 					n._BrokenFlickerSpeed = 2f;
 				});
 			}
-			foreach (float x in new[] { 0f, 15f, 35f })
+			// The lamp at x 15 is the scene props' (host/SceneProps.cs).
+			GameObject lamps = Obj("StreetLamps");
+			foreach (float x in new[] { 0f, 35f })
 			{
-				GameObject lamp = At(Obj("StreetLamp"), x, 0f, 4f);
+				GameObject lamp = At(Obj("StreetLamp", lamps), x, 0f, 4f);
 				GameObject flare = At(Obj("Flare", lamp), x, 5f, 4f);
 				Add<CMAutoRotate>(flare);
 				Add<MeshRenderer>(flare, r => r.material = new Material(null) { name = "Flare" });
@@ -270,7 +272,7 @@ namespace Host
 			// The day's scripted happenings: each child shows only when the script it is named after is true.
 			GameObject events = Obj("StreetEvents");
 			Add<CMHeadlinerEp2StreetEncounterPicker>(events, p => { p._DelayInFrames = 2; p._DebugLog = true; });
-			GameObject brawl = At(Obj("_CurrentDay>=1&&_Police<=1", events), 33f);
+			GameObject brawl = At(Obj("_CurrentDay==1&&_Police<=1", events), 33f);
 			Add<CMOnActivateCausePanic>(brawl, c => c._AlsoSummonPolice = true);
 			GameObject raid = At(Obj("_Police>=2", events), 22f);
 			Add<CMOnActivateSummonPolice>(raid, s => s._Delay = 1f);

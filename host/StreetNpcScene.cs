@@ -355,9 +355,10 @@ namespace Host
 		}
 
 		// The first day ------------------------------------------------------
-		/// <summary>A new game's street (day -1): an arrow shows the way, the street's end becomes the intro's end, where a
-		/// crowd gathers round the player, static fills the screen, and it cuts to black before player creation.</summary>
-		static void StreetGameIntro(GameObject inStreetEnd)
+		/// <summary>A new game's street (day -1): an arrow shows the way, the street's end (and what else is the later days'
+		/// only) goes, the intro's end is where a crowd gathers round the player, static fills the screen, and it cuts to black
+		/// before player creation.</summary>
+		static void StreetGameIntro(params GameObject[] inLaterDaysOnly)
 		{
 			GameObject intro = Obj("StreetGameIntro");
 			GameObject spawn = At(Obj("IntroPlayerSpawn", intro), 0f);
@@ -382,7 +383,7 @@ namespace Host
 				i._MoveArrow = Add<SpriteRenderer>(arrow, s => s.sprite = new Sprite());
 				i._Music = Clip("musIntro", 120f);
 				i._ObjectToEnable = end;
-				i._ObjectsToDestroy = new[] { inStreetEnd };
+				i._ObjectsToDestroy = inLaterDaysOnly;
 				i._NextScene = "PlayerCreate";
 				i._sfxEndingDunDun = Clip("sfxDunDun", 2f);
 				i._EndingCrowdPersonTemplate = person;

@@ -71,9 +71,16 @@ namespace Host
 			CMSfxPlayer chime = Add<CMSfxPlayer>(door, p => { p._PlayOnGameStart = false; p._Is3D = true; p._Volume = 0.8f; p._Clips = new[] { AudioClip.Create("sfxDoorbell", 2 * 44100, 1, 44100, false) }; });
 			bell._ActivatedCallback.AddPersistentListener(chime, "PlaySfx");
 
-			GameObject end = At(Obj("EndTrigger"), 45f);
-			Add<BoxCollider>(end, c => { c.isTrigger = true; c.size = new Vector3(2f, 4f, 10f); });
-			Add<KColliderCallbacks>(end)._OnTriggerEnter.AddPersistentListener(logic, "OnPlayerReachEnd");
+			// The end: a zone that goes off by itself as the player (no one else) walks in.
+			CMStreetInteractZone endZone = InteractZone("EndTrigger", 45f);
+			GameObject end = endZone.gameObject;
+			BoxCollider endBox = end.GetComponent<BoxCollider>();
+			endBox.center = Vector3.zero;
+			endBox.size = new Vector3(2f, 4f, 10f);
+			endZone._AutoActivate = true;
+			endZone._ShowIndicatorIcon = false;
+			endZone._ActivatedCallback = new UnityEngine.Events.UnityEvent();
+			endZone._ActivatedCallback.AddPersistentListener(logic, "OnPlayerReachEnd");
 
 			StreetTutorial();
 			StreetAtmosphere();
@@ -82,7 +89,7 @@ namespace Host
 			StreetSounds(logic);
 			StreetPeople();
 			StreetScenes();
-			StreetGameIntro(end);
+			StreetGameIntro(end, GameObject.Find("izCorner"), GameObject.Find("CornerCrowd"));
 			StreetProps(player, cam);
 			StreetCompanions(logic);
 		}

@@ -40,6 +40,7 @@ namespace Game.Tests
 			v._CityEnding = CMHeadlinerEp2ScenarioVars.ECityEnding.War;
 			v._PlayerJobEnding = CMHeadlinerEp2ScenarioVars.EPlayerJobEnding.Fired;
 			v._DogAdopted = true;
+			v._DogWasNamed = true;
 			v._DogName = "rex";
 			World.SaveGameMan().SaveGame();
 			return host;
@@ -129,7 +130,7 @@ namespace Game.Tests
 		{
 			HostRun host = Saved("[SOCIAL]\nTwitterURL = https://social.example/studio\nSteamURL = https://store.example/page\n", 2);
 			host.Build = "_IsDemo";
-			string log = host.Run(ToStreet + "hold RightArrow 11\\nseconds 3\\nscreen\\nseconds 7\\nscreen\\n"
+			string log = host.Run(ToStreet + "hold RightArrow 11\\nseconds 1\\n" + StreetNpcTests.ToBed + "seconds 5\\nscreen\\nseconds 7\\nscreen\\n"
 				+ "click uiDemoEnd/Buttons/btnTwitter\\nclick uiDemoEnd/Buttons/btnStorePage\\nclick uiDemoEnd/Buttons/btnContinue\\nseconds 2\\nscreen\\n");
 			string[] screens = Screens(log);
 			Assert.Contains("Advanced to Day 3", log);

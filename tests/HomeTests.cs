@@ -65,9 +65,11 @@ namespace Game.Tests
 		[Fact]
 		public void TheStrayDogAdoptedInTheStreetIsNamedAtHomeAndAnswersToItsName()
 		{
+			// A day's street (a new game's is the intro, which ends before home).
 			HostRun host = new HostRun();
+			MainMenuTests.Save(Path.Combine(host.Dir, "persistent"), "John", 3, 10);
 			string namer = "uiDogNamer_instance/";
-			string log = host.Run("seconds 16\\nclick uiMainMenu/Panels/Main/btnLoadOrStart\\nseconds 3\\nhold RightArrow 8\\nseconds 3\\n"
+			string log = host.Run(StreetNpcTests.ToDayStreet + "hold RightArrow 8\\nseconds 3\\n"
 				+ "hold LeftArrow 0.4\\nseconds 0.5\\npress Submit\\nseconds 1\\npress Submit\\npress Submit\\n" + Option + "1\\nframes 2\\npress Submit\\nseconds 2\\n"
 				+ "hold RightArrow 5\\nseconds 3\\nscreen\\ntype " + namer + "txtName rex\\nclick " + namer + "chkMale\\nset " + namer + "sldAge 7\\npress Pause\\nseconds 1.5\\nscreen\\n"
 				+ "click " + namer + "btnDone\\nseconds 1\\nhold LeftArrow 1.3\\nseconds 0.5\\npress Submit\\nseconds 1\\npress Submit\\npress Submit\\nseconds 2\\n"
@@ -94,6 +96,7 @@ namespace Game.Tests
 		public void ACompanionFollowsOffersToTalkAndIsAdoptedOrLeftByTheAnswer(string inWho, int inOption)
 		{
 			bool dog = inWho == "dog";
+			World.Vars._CurrentDay = 0; // a day's street (a new game's is the intro)
 			Play("Street", "");
 			Transform who = (dog ? (Component)One<CMHeadlinerEp2StreetAI_Dog>() : One<CMHeadlinerEp2StreetAI_Dronno_Streets>()).transform;
 			GameObject zone = who.Find(dog ? "izStrayDog" : "izDronno").gameObject;
@@ -187,7 +190,7 @@ namespace Game.Tests
 		public void TheJukeboxPlaysTheNextSongTheMirrorTalksBackAndTheCouchSeatsThePlayer()
 		{
 			string log = Play("Home", "hold RightArrow 1.3\npress Submit\nsounds\npress Submit\npress Submit\npress Submit\nsounds");
-			Assert.Matches(@"sound: sfxJukeboxClick\nsound: songSwing\n", log);
+			Assert.Matches(@"sound: sfxJukeboxClick\n(  volume: .*\n)?sound: songSwing\n", log);
 			Assert.Matches(@"sound: songSwing\n(.*\n)*sound: songPolka\n(.*\n)*sound: songSwing\n", log.Substring(log.LastIndexOf("> sounds")));
 
 			log = Run("hold RightArrow 1.3\npress Submit\nseconds 0.2\nscreen\nseconds 3\nscreen");

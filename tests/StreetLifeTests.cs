@@ -42,7 +42,7 @@ namespace Game.Tests
 		public void EncountersSpawnTheMustShowsAndWeightedPicksSayTheirCsvLinesAndTheirDaysAreSaved()
 		{
 			HostRun host = Saved(1);
-			string log = host.Run(ToStreet + Walk(13) + "hold RightArrow 2\\nseconds 2\\n");
+			string log = host.Run(ToStreet + Walk(13) + "hold RightArrow 2\\nseconds 2\\n" + StreetNpcTests.ToBed + "seconds 2\\n");
 			Assert.Matches(@"Spawned Street Encounters: 2 required and randoms: \n\[shop\] spawned 0 \(out of 0\)\n\[companions\] spawned 0 \(out of 0\)\n"
 				+ @"\[street\] spawned 1 \(out of \d\)\n\[politics\] spawned 1 \(out of 1\)\n\[crime\] spawned 1 \(out of 1\)", log);
 			// The shopkeeper says its CSV line, the mugger (whose line reads "null") its template's own.
@@ -109,13 +109,13 @@ namespace Game.Tests
 			string[] heard = log.Split("> sounds");
 			Assert.Contains("sound: RainLoop", heard[1]);
 			Assert.Contains("sound: CarEngine", heard[1]);
-			Assert.Contains("sound: StreetTheme", heard[1]);
+			Assert.Contains("sound: StreetTheme", heard[2]); // after its delay
 			// The bakery's sign at x 15 fades in and out; the bar at x 24 plays its jukebox over the
 			// street's music and ambience, which come back after it.
 			int sign = Array.FindIndex(heard, s => s.Contains("BakerySign/txtSign: Fresh bread every morning"));
 			int bar = Array.FindIndex(heard, s => s.Contains("sound: BarJukebox") && !s.Contains("sound: StreetTheme"));
 			Assert.True(sign > 1 && bar > sign);
-			Assert.DoesNotContain("txtSign", heard[bar]);
+			Assert.DoesNotContain("BakerySign/txtSign", heard[bar]);
 			Assert.Contains("sound: StreetTheme", heard.Last());
 			Assert.DoesNotContain("BarJukebox", heard.Last());
 
@@ -128,7 +128,7 @@ namespace Game.Tests
 		public void ScriptNamedEventsPanicSummonPoliceChangeTheMusicAndShowTheirObjectAfterTheDelay()
 		{
 			string log = Saved(1, v => v._Police = 2).Run(ToStreet + "sounds\\nscreen\\nseconds 3\\nscreen\\n");
-			Assert.Contains("Script Child Disabled: _CurrentDay>=1&&_Police<=1", log);
+			Assert.Contains("Script Child Disabled: _CurrentDay==1&&_Police<=1", log);
 			Assert.Contains("Script Child Enabled: _Police>=2", log);
 			Assert.Contains("Script Child Ignored: //_CurrentDay==5", log);
 			Assert.Contains("Street Summoning Police at: (22.0, 0.0, 0.0)", log);

@@ -16,6 +16,8 @@ namespace Game.Tests
 		// From a save, through the boss's office, turning down his offer, to the street.
 		internal const string ToDayStreet = "seconds 16\\nclick uiMainMenu/Panels/Main/btnContinue\\nseconds 2\\npress Submit\\npress Submit\\npress Submit\\npress Submit\\n"
 			+ "click FungusStage(Clone)/MenuDialog/ButtonPanel/Option2\\nframes 2\\npress Submit\\nseconds 3\\n";
+		// Home (where the street's end leads) from its door to the bed, which goes on to DayAdvance.
+		internal const string ToBed = "hold RightArrow 5.3\\npress Submit\\n";
 
 		/// <summary>A saved game on the day, its vars set as given, played to the street and on by the script.</summary>
 		static string OnDay(int inDay, Action<CMHeadlinerEp2ScenarioVars> inVars, string inScript, string inConfig = null)
@@ -59,12 +61,14 @@ namespace Game.Tests
 		public void AThugFightsAPasserByWhenThePlayerIsNearHitsHurtAndTheLastKillsWithBarksInBubblesThatFollow()
 		{
 			const string Day = "StreetScenes/_CurrentDay==4/";
-			string log = OnDay(4, null, "where StreetGameIntro\\nseconds 1\\nhold RightArrow 3\\nframes 3\\nscreen\\nwhere Bubble0\\nwhere " + Day + "NPC_Thug\\nseconds 8\\n");
+			// Without the street's chatters and encounters, whose bubbles are named alike.
+			string log = OnDay(4, null, "where StreetGameIntro\\nseconds 1\\nhold RightArrow 3\\nframes 3\\nscreen\\nwhere Bubble0\\nwhere " + Day + "NPC_Thug\\nseconds 8\\n",
+				"[STREET]\nChattersEnable = 0\nEncountersEnable = 0\n");
 			Assert.Contains("where: StreetGameIntro nowhere", log);
 			Assert.Contains(Change("Idle", "AttackMelee", Day + "NPC_Thug"), log);
 			Assert.Contains(Change("Wander", "AttackMelee", Day + "NPC_Victim"), log);
 			Assert.Matches(@"Bubble0/Canvas/Text: (You asked for it!|Come here!)", log);
-			Assert.True(Math.Abs(X(log, "Bubble0") - X(log, Day + "NPC_Thug")) <= 1.5f);
+			Assert.True(Math.Abs(X(log, "Bubble0") - X(log, Day + "NPC_Thug")) <= 1.6f); // 1.5 to its side, as printed to 0.1
 			Assert.Matches(@"PlaySfx: sfx_punch at .*\n(.*\n)*.*PlaySfx: sfx_pain", log);
 			Assert.Contains("to Headliner.AI.CMStreetAI_Dead IN [Headliner.AI.CMStreetCompAIBrain] " + Day + "NPC_Victim", log);
 			Assert.Contains("PlaySfx: sfx_die", log);
@@ -74,7 +78,8 @@ namespace Game.Tests
 		public void AMolotovThrowIsACrimeThePoliceInvestigateADroneShootsTheThrowerAndTheFireBurnsOut()
 		{
 			const string Day = "StreetScenes/_CurrentDay==6/";
-			string log = OnDay(6, null, "hold RightArrow 7\\nseconds 1.5\\nsounds\\nseconds 12\\nsounds\\n");
+			// The player stops short of the bar (x 22 to 26), whose way out brings the street's own music back.
+			string log = OnDay(6, null, "hold RightArrow 5\\nseconds 3.5\\nsounds\\nseconds 12\\nsounds\\n");
 			Assert.Contains(Change("CS_ThrowMolotovAtSomething", "Throw", Day + "NPC_Thrower"), log);
 			Assert.Contains("Street Crime Commited by NPC_Thrower", log);
 			Assert.Contains(Change("Idle", "CS_Investigate", Day + "StreetNPC_Cop"), log);
