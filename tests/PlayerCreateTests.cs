@@ -41,6 +41,9 @@ namespace Game.Tests
 			try
 			{
 				Load("PlayerCreate");
+				// The mouse moves: fields take typing in pointer mode only, which keys pressed in earlier tests here may have left off.
+				Input.mousePosition += Vector3.right;
+				Frames(1);
 				inTest(UnityEngine.Object.FindObjectOfType<CMHeadlinerEp2PlayerCreateLogic>());
 			}
 			finally
