@@ -12,6 +12,13 @@ namespace Game.Tests
 	{
 		static bool sBuilt;
 
+		/// <summary>Each test run starts from no config.cfg beside the tests: in-process tests save settings there.</summary>
+		[System.Runtime.CompilerServices.ModuleInitializer]
+		internal static void FreshConfig()
+		{
+			File.Delete(Path.Combine(AppContext.BaseDirectory, "config.cfg"));
+		}
+
 		public static CMHeadlinerEp2ScenarioVars Vars { get { return CMHeadlinerEp2ScenarioProgress.Get().Vars; } }
 
 		/// <summary>A new game's scenario objects; saves go under inPersistentPath.</summary>
