@@ -45,7 +45,6 @@ namespace Host
 				case "sounds": Sounds(); break;
 				case "rumble": Console.Out.WriteLine("rumble: " + Handheld.sVibrateCount); break;
 				case "inspect": Inspect(Find(line.Trim().Substring(8)), line); break;
-				case "where": Where(words[1]); break;
 				case "look": Look(string.Join(" ", words.Skip(1))); break;
 				case "quit": Quit(); break;
 				default: Console.Out.WriteLine("Host: unknown command: " + words[0]); break;
@@ -127,12 +126,6 @@ namespace Host
 			}
 		}
 
-		/// <summary>Where an object stands in the world (what a player sees of a 3D object).</summary>
-		static void Where(string path)
-		{
-			GameObject go = Find(path);
-			Console.Out.WriteLine("where: " + path + " " + (go == null ? "nowhere" : go.transform.position.ToString()));
-		}
 		/// <summary>What a player sees of an object: where it stands, how it is turned, its size, whether its mesh
 		/// shows, which mesh in what material, its alpha, a camera's field of view, a post-processing volume's weight.</summary>
 		static void Look(string path)

@@ -38,7 +38,7 @@ namespace Game.Tests
 
 		static float X(string inLog, string inPath, int inNth = 0)
 		{
-			MatchCollection m = Regex.Matches(inLog, "where: " + Regex.Escape(inPath) + @" \((-?[\d.]+),");
+			MatchCollection m = Regex.Matches(inLog, "look " + Regex.Escape(inPath) + @": at \((-?[\d.]+),");
 			return float.Parse(m[inNth].Groups[1].Value, System.Globalization.CultureInfo.InvariantCulture);
 		}
 
@@ -46,8 +46,8 @@ namespace Game.Tests
 		public void PeopleIdleWalkWanderFollowAndPukeByTheirStatesAndOneFarOffSleepsTillThePlayerComes()
 		{
 			const string Far = "StreetPeople/NPC_FarWanderer";
-			string log = new HostRun().Run(ToStreet + "seconds 2\\nwhere " + Far + "\\nseconds 3\\nwhere " + Far
-				+ "\\nhold RightArrow 7\\nwhere StreetPeople/NPC_Follower\\nseconds 2\\nwhere StreetPeople/NPC_Follower\\nwhere Player\\nseconds 6\\nwhere " + Far + "\\n");
+			string log = new HostRun().Run(ToStreet + "seconds 2\\nlook " + Far + "\\nseconds 3\\nlook " + Far
+				+ "\\nhold RightArrow 7\\nlook StreetPeople/NPC_Follower\\nseconds 2\\nlook StreetPeople/NPC_Follower\\nlook Player\\nseconds 6\\nlook " + Far + "\\n");
 			Assert.Contains("Transition State from NULL to Headliner.AI.CMStreetAI_Idle IN [Headliner.AI.CMStreetCompAIBrain] StreetPeople/NPC_Idler", log);
 			Assert.Contains("Transition State from NULL to Headliner.AI.CMStreetAI_IdleCustomAnim IN [Headliner.AI.CMStreetCompAIBrain] StreetPeople/NPC_Smoker", log);
 			Assert.Contains(Change("WalkInDirection", "Wander", "StreetPeople/NPC_Walker"), log);
@@ -62,9 +62,9 @@ namespace Game.Tests
 		{
 			const string Day = "StreetScenes/_CurrentDay==4/";
 			// Without the street's chatters and encounters, whose bubbles are named alike.
-			string log = OnDay(4, null, "where StreetGameIntro\\nseconds 1\\nhold RightArrow 3\\nframes 3\\nscreen\\nwhere Bubble0\\nwhere " + Day + "NPC_Thug\\nseconds 8\\n",
+			string log = OnDay(4, null, "look StreetGameIntro\\nseconds 1\\nhold RightArrow 3\\nframes 3\\nscreen\\nlook Bubble0\\nlook " + Day + "NPC_Thug\\nseconds 8\\n",
 				"[STREET]\nChattersEnable = 0\nEncountersEnable = 0\n");
-			Assert.Contains("where: StreetGameIntro nowhere", log);
+			Assert.Contains("look StreetGameIntro: not there", log);
 			Assert.Contains(Change("Idle", "AttackMelee", Day + "NPC_Thug"), log);
 			Assert.Contains(Change("Wander", "AttackMelee", Day + "NPC_Victim"), log);
 			Assert.Matches(@"Bubble0/Canvas/Text: (You asked for it!|Come here!)", log);
@@ -96,7 +96,7 @@ namespace Game.Tests
 		public void RoompSpeaksIsShotAndTheCrowdScreamsAndFleesForThePanicsDurationWhileThePoliceCome()
 		{
 			const string Cs = "StreetScenes/_CurrentDay==7/CS_RoompSpeech/";
-			string log = OnDay(7, null, "hold RightArrow 3\\nseconds 1\\nscreen\\nseconds 6\\nwhere " + Cs + "Listener3\\nseconds 1\\nwhere " + Cs + "Listener3\\nseconds 4\\n",
+			string log = OnDay(7, null, "hold RightArrow 3\\nseconds 1\\nscreen\\nseconds 6\\nlook " + Cs + "Listener3\\nseconds 1\\nlook " + Cs + "Listener3\\nseconds 4\\n",
 				"[STREET]\nPanicDuration = 4\n");
 			Assert.Contains("Timeline: CS_RoompSpeech plays", log);
 			Assert.Contains("Bubble0/Canvas/Text: My fellow citizens!", log);
@@ -114,7 +114,7 @@ namespace Game.Tests
 		public void TheMuggersAreStoppedByThePoliceWhenThePoliceVarIsHighElseThePlayerIsMuggedToDeath()
 		{
 			const string Cs = "StreetScenes/_CurrentDay==5/CS_PlayerMugging/";
-			const string Script = "where " + Cs + "Cop0\\nhold RightArrow 3\\nseconds 1\\nscreen\\nseconds 4\\n";
+			const string Script = "look " + Cs + "Cop0\\nhold RightArrow 3\\nseconds 1\\nscreen\\nseconds 4\\n";
 			string log = OnDay(5, v => v._Police = 1, Script);
 			Assert.Contains("Timeline: CS_PlayerMugging plays", log);
 			Assert.Contains(Change("Idle", "AttackMelee", Cs + "Cop0"), log);
@@ -125,7 +125,7 @@ namespace Game.Tests
 			Assert.DoesNotContain("PlayerMuggedToDeath", log);
 
 			log = OnDay(5, v => v._Police = 0, Script);
-			Assert.Contains("where: " + Cs + "Cop0 nowhere", log);
+			Assert.Contains("look " + Cs + "Cop0: not there", log);
 			Assert.Contains("PlaySfx: sfxMugging", log);
 			Assert.Contains(Change("Idle", "IdleCustomAnim", Cs + "Mugger0"), log);
 			Assert.Contains("Host: scene PlayerMuggedToDeath is active", log);
@@ -158,7 +158,7 @@ namespace Game.Tests
 		[Fact]
 		public void TheBrotherPausesThenFallsForwardOffTheRoofOnlyInTheSuicideEnding()
 		{
-			const string Script = "where StreetScenes/_CurrentDay==12/Brother\\nhold RightArrow 3\\nseconds 4\\nwhere StreetScenes/_CurrentDay==12/Brother\\n";
+			const string Script = "look StreetScenes/_CurrentDay==12/Brother\\nhold RightArrow 3\\nseconds 4\\nlook StreetScenes/_CurrentDay==12/Brother\\n";
 			const string Brother = "StreetScenes/_CurrentDay==12/Brother";
 			string log = OnDay(12, v => v._BroEnding = CMHeadlinerEp2ScenarioVars.EBroEnding.Suicide, Script);
 			Assert.Equal(20f, X(log, Brother, 0));
@@ -166,14 +166,14 @@ namespace Game.Tests
 
 			log = OnDay(12, v => v._BroEnding = CMHeadlinerEp2ScenarioVars.EBroEnding.SuicideFailed, Script);
 			Assert.Equal(20f, X(log, Brother, 1));
-			Assert.Matches(@"where: " + Regex.Escape(Brother) + @" \(20\.0, -\d", log);
+			Assert.Matches(@"look " + Regex.Escape(Brother) + @": at \(20, -\d", log);
 		}
 
 		[Fact]
 		public void OnANewGameTheIntroGathersACrowdAtTheEndThenStaticAndBlackBeforePlayerCreation()
 		{
-			string log = new HostRun().Run(ToStreet + "where EndTrigger\\nhold RightArrow 10\\nseconds 3\\nscreen\\nsounds\\nseconds 8\\n");
-			Assert.Contains("where: EndTrigger nowhere", log);
+			string log = new HostRun().Run(ToStreet + "look EndTrigger\\nhold RightArrow 10\\nseconds 3\\nscreen\\nsounds\\nseconds 8\\n");
+			Assert.Contains("look EndTrigger: not there", log);
 			Assert.Contains("sound: musIntro", log);
 			Assert.Matches(@"Bubble0/Canvas/Text: (Is that the new one\?|Look, it's them!|Who do they think they are\?|Don't let them get away\.)", log);
 			Assert.Contains("sound: sfxStatic", log);
