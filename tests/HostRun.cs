@@ -11,7 +11,9 @@ namespace Game.Tests
 {
 	public class HostRun
 	{
-		public string Dir { get; } = Path.Combine(Path.GetTempPath(), "hostrun-" + Guid.NewGuid().ToString("N"));
+		/// <summary>Runs of this test process, each in its own folder (the log is kept there as log.txt).</summary>
+		public static readonly string sRuns = Path.Combine(Path.GetTempPath(), "hostruns");
+		public string Dir { get; } = Path.Combine(sRuns, Guid.NewGuid().ToString("N"));
 
 		/// <summary>The build's flags (the host's HOST_BUILD), e.g. "_IsTesterBuild _IsDemo".</summary>
 		public string Build { get; set; }

@@ -12,11 +12,13 @@ namespace Game.Tests
 	{
 		static bool sBuilt;
 
-		/// <summary>Each test run starts from no config.cfg beside the tests: in-process tests save settings there.</summary>
+		/// <summary>Each test run starts from no config.cfg beside the tests (in-process tests save settings there)
+		/// and without the last run's host folders.</summary>
 		[System.Runtime.CompilerServices.ModuleInitializer]
-		internal static void FreshConfig()
+		internal static void FreshStart()
 		{
 			File.Delete(Path.Combine(AppContext.BaseDirectory, "config.cfg"));
+			if (Directory.Exists(HostRun.sRuns)) Directory.Delete(HostRun.sRuns, true);
 		}
 
 		public static CMHeadlinerEp2ScenarioVars Vars { get { return CMHeadlinerEp2ScenarioProgress.Get().Vars; } }
@@ -48,7 +50,7 @@ namespace Game.Tests
 
 		public static string TempDir()
 		{
-			string dir = Path.Combine(Path.GetTempPath(), "world-" + Guid.NewGuid().ToString("N"));
+			string dir = Path.Combine(HostRun.sRuns, "world-" + Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(dir);
 			return dir;
 		}
