@@ -137,6 +137,18 @@ namespace Game.Tests
 			Assert.Equal(ENewspaperStatus.Unstamped, Status("d0_alcohol_tax"));
 			Assert.Equal(ENewspaperStatus.Unstamped, Status("d0_editor_memo"));
 			Assert.Equal(cops + 1, World.Vars._CopAttitude);
+
+			// Day 1: the stapled pair is listed once (its left paper, the last one) and comes to the middle as one.
+			Office(1, 17);
+			Play("press RightArrow\nseconds 1.5");
+			Assert.Equal(4, UnityEngine.Object.FindObjectOfType<CMHeadlinerEp2Office_ControllerMode>().CurrentPaperIndex);
+			Assert.Equal("(-1.0, -1.2)", ((Vector2)Paper("d1_bridge:0").transform.position).ToString());
+			Assert.Equal("(1.0, -1.2)", ((Vector2)Paper("d1_bridge:1").transform.position).ToString());
+			// Then the reader's letter (not a paper to stamp) and the bar hours.
+			Play("press Submit\nseconds 2\npress RightArrow\nseconds 0.5\npress RightArrow\nseconds 0.5\npress Cancel\nseconds 2");
+			Assert.Equal(ENewspaperStatus.Approved, Status("d1_bridge:0"));
+			Assert.Equal(ENewspaperStatus.Banned, Status("d1_bridge:1"));
+			Assert.Equal(ENewspaperStatus.Banned, Status("d1_bar_hours"));
 		}
 
 		[Fact]

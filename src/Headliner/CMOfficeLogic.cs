@@ -99,6 +99,8 @@ namespace Headliner
 
 				left._LinkedTo = right;
 				right._LinkedTo = left;
+				left._LinkedIsLeft = true;
+				right._LinkedIsLeft = false;
 
 				// Side by side, the right one a sprite width further on.
 				left.transform.position = GetSpawnPosition(parent);
