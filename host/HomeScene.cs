@@ -30,8 +30,7 @@ namespace Host
 			GameObject logicGO = Obj("HomeLogic");
 			CMStreetLogic logic = Add<CMStreetLogic>(logicGO, l =>
 			{
-				l._WorldBoundLeft = At(Obj("WorldBoundLeft", logicGO), -11f);
-				l._WorldBoundRight = At(Obj("WorldBoundRight", logicGO), 27f);
+				WorldBounds(l, -11f, 27f);
 				l._AllowPauseMenu = true;
 				l._PauseMenuPrefab = PauseMenuPrefab();
 				l._ScreenFaderPrefab = ScreenFaderPrefab();

@@ -13,10 +13,10 @@ namespace Host
 	{
 		public const int PlayerModels = 4, PlayerMaterials = 3;
 
-		/// <summary>The player model: one skinned mesh a body model, the outfit materials to dress them in.</summary>
-		public static CMHeadlinerEp2_PlayerAppearanceSetter PlayerModel(GameObject parent = null)
+		/// <summary>The player model on the player's object (here and in the street and at home): one skinned mesh a body
+		/// model, the outfit materials to dress them in.</summary>
+		public static CMHeadlinerEp2_PlayerAppearanceSetter PlayerModel(GameObject player)
 		{
-			GameObject player = Obj("PlayerAvatar", parent);
 			CMHeadlinerEp2_PlayerAppearanceSetter setter = Add<CMHeadlinerEp2_PlayerAppearanceSetter>(player);
 			for (int i = 0; i < PlayerModels; ++i) Add<SkinnedMeshRenderer>(Obj("Model" + i, player));
 			for (int i = 0; i < PlayerMaterials; ++i) setter._Materials.Add(new Material((Shader)null) { name = "Outfit" + i });
@@ -92,7 +92,7 @@ namespace Host
 			Arrow(avatar, "btnTextureRight", logic, "OnTextureRight");
 
 			logic._PlayerAvatarCamera = Add<Camera>(Obj("AvatarCamera"));
-			logic._PlayerAvatar = PlayerModel().gameObject;
+			logic._PlayerAvatar = PlayerModel(Obj("PlayerAvatar")).gameObject;
 		}
 	}
 }

@@ -24,8 +24,7 @@ namespace Host
 			GameObject logicGO = Obj("StreetLogic");
 			CMStreetLogic logic = Add<CMStreetLogic>(logicGO, l =>
 			{
-				l._WorldBoundLeft = At(Obj("WorldBoundLeft", logicGO), -10f);
-				l._WorldBoundRight = At(Obj("WorldBoundRight", logicGO), 60f);
+				WorldBounds(l, -10f, 60f);
 				l._Factions.Add(new CFaction { _ID = "Player", _CanFight = false });
 				l._Factions.Add(new CFaction { _ID = "Civilian", _CanFight = true });
 				l._Factions.Add(new CFaction { _ID = "Police", _CanFight = true });
@@ -44,6 +43,7 @@ namespace Host
 			Add<PostProcessLayer>(cam);
 			Add<CCameraPostprocessingEnableBasedOnConfig>(cam);
 			Add<CMStreetCameraFollow>(cam, f => { f._Target = player; f._MaxSpeed = 8f; f._Acceleration = 16f; });
+			StreetAtmosphere();
 			StreetLife(player);
 
 			GameObject hud = Obj("uiGameHUD");
@@ -83,7 +83,6 @@ namespace Host
 			endZone._ActivatedCallback.AddPersistentListener(logic, "OnPlayerReachEnd");
 
 			StreetTutorial();
-			StreetAtmosphere();
 			StreetShop();
 			StreetOutro();
 			StreetSounds(logic);
@@ -100,6 +99,14 @@ namespace Host
 			return go;
 		}
 
+		/// <summary>A street logic's world bounds at x inLeft and inRight, and the scene's walkable area (its baked navmesh) between them.</summary>
+		static void WorldBounds(CMStreetLogic inLogic, float inLeft, float inRight)
+		{
+			inLogic._WorldBoundLeft = At(Obj("WorldBoundLeft", inLogic.gameObject), inLeft);
+			inLogic._WorldBoundRight = At(Obj("WorldBoundRight", inLogic.gameObject), inRight);
+			NavMesh.SetWalkableArea(new Bounds(new Vector3((inLeft + inRight) / 2f, 0f, 0f), new Vector3(inRight - inLeft, 100f, 100f)));
+		}
+
 		static GameObject StreetPlayer()
 		{
 			GameObject player = Obj("Player");
@@ -110,12 +117,7 @@ namespace Host
 			Add<CMStreetNPC>(player, n => n._CanPanic = false);
 			CMStreetAI_Player walk = Add<CMStreetAI_Player>(player);
 			Add<CMStreetCompAIBrain>(player, b => { b._DefaultState = walk; b._PickRandomDefaultState = false; });
-			CMHeadlinerEp2_PlayerAppearanceSetter looks = Add<CMHeadlinerEp2_PlayerAppearanceSetter>(player);
-			for (int i = 0; i < 2; ++i)
-			{
-				Add<SkinnedMeshRenderer>(Obj("Model" + i, player));
-				looks._Materials.Add(new Material(null) { name = "Outfit" + i });
-			}
+			PlayerModel(player);
 			return player;
 		}
 

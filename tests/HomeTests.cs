@@ -214,6 +214,32 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ThePlayerSpeedMultiplierAppliesOnceSoTheWalkIsTheSameBeforeAndAfterTheCouch()
+		{
+			Globals.sCfg.SetFloat("GAME.PlayerSpeedMul", 2f);
+			try
+			{
+				Play("Home", "hold RightArrow 1");
+				Assert.Equal(6f, PlayerX, 1);
+				Run("seconds 0.2\nhold RightArrow 1.7\npress Submit\nseconds 2.5\npress A\nseconds 1.2\npress A\nseconds 3");
+				float x = PlayerX;
+				Run("hold LeftArrow 1");
+				Assert.Equal(x - 6f, PlayerX, 1);
+			}
+			finally { Globals.sCfg.Remove("GAME.PlayerSpeedMul"); }
+		}
+
+		[Fact]
+		public void ThePlayerWalksNoFurtherThanTheStreetsAndTheHomesBounds()
+		{
+			World.Vars._CurrentDay = 0; // a day's street (a new game's is the intro)
+			Play("Street", "hold LeftArrow 8");
+			Assert.Equal(-10f, PlayerX, 1);
+			Play("Home", "hold RightArrow 8");
+			Assert.Equal(27f, PlayerX, 1);
+		}
+
+		[Fact]
 		public void TheRadioPlaysAShowOfEntriesThatPassTheirScriptsWithoutRepeatingTheMainOnes()
 		{
 			World.Vars._Police = 0;

@@ -107,6 +107,7 @@ namespace Game.Tests
 		{
 			string log = Saved(0, v => v._IsRaining = true).Run(ToStreet + "sounds\\n" + Walk(10));
 			string[] heard = log.Split("> sounds");
+			Assert.Contains("sound: StreetAmbiance", heard[1]);
 			Assert.Contains("sound: RainLoop", heard[1]);
 			Assert.Contains("sound: CarEngine", heard[1]);
 			Assert.Contains("sound: StreetTheme", heard[2]); // after its delay

@@ -100,6 +100,25 @@ namespace Game.Tests
 			Assert.Contains("Host: scene Home is active", log);
 		}
 
+		[Theory]
+		[InlineData("btnModelRight btnModelRight btnTextureLeft", 2, 2)]
+		[InlineData("btnModelLeft btnTextureRight", 3, 1)]
+		public void TheAvatarChosenAtPlayerCreationIsThePlayerInTheStreetAndAtHome(string inArrows, int inModel, int inOutfit)
+		{
+			// Without the intro, a new game starts at player creation.
+			HostRun host = new HostRun("[GAME]\nSkipGameIntro = 1\n");
+			host.Run(ToStreet + "type uiPlayerCreate/txtFirstName Ann\\ntype uiPlayerCreate/txtLastName Lee\\n"
+				+ string.Concat(inArrows.Split(' ').Select(a => "click uiPlayerCreate/Avatar/" + a + "\\n")) + "click uiPlayerCreate/Form/btnStart\\nseconds 2\\n");
+			string looks = string.Concat(Enumerable.Range(0, 4).Select(i => "look Player/Model" + i + "\\n"));
+			string log = host.Run(StreetNpcTests.ToDayStreet + looks + "hold D 11\\nseconds 1\\n" + looks);
+			string[] scenes = log.Split("Host: scene Home is active");
+			Assert.Equal(2, scenes.Length);
+			foreach (string scene in scenes)
+				for (int i = 0; i < 4; ++i)
+					Assert.Matches("look Player/Model" + i + (i == inModel ? ": at .* shows Outfit" + inOutfit + " " : ": not there"), scene);
+			Assert.DoesNotContain("Exception", log);
+		}
+
 		[Fact]
 		public void TutorialSaysMoveThenUseTheIconInAZoneThenGoes()
 		{

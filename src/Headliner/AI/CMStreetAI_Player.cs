@@ -35,6 +35,10 @@ namespace Headliner.AI
 
             _myNavMeshAgent = GetComponent<NavMeshAgent>();
             _myAnimator = GetComponent<Animator>();
+
+            float globalPlayerSpeedMul = Globals.sCfg.GetFloat("GAME.PlayerSpeedMul", 1.0f);
+            _WalkSpeed *= globalPlayerSpeedMul;
+            _RunSpeed *= globalPlayerSpeedMul;
         }
 
         public void SetCustomAnimState(string inName)
@@ -55,10 +59,6 @@ namespace Headliner.AI
             {
                 _myNPC.AnimSetDefaultState();
             }
-
-            float globalPlayerSpeedMul = Globals.sCfg.GetFloat("GAME.PlayerSpeedMul", 1.0f);
-            _WalkSpeed *= globalPlayerSpeedMul;
-            _RunSpeed *= globalPlayerSpeedMul;
 
             _NeedsToSetDefaultAnimOnEnter = true;
         }

@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.AI.NavMeshAgent: there is no mesh; each frame (its own Update) the agent walks
 // straight toward its destination at speed * deltaTime and stops within stoppingDistance of it, facing
-// where it goes when updateRotation. It is on the mesh whenever it is enabled on an active object.
+// where it goes when updateRotation. A destination outside the scene's walkable area (NavMesh) is its
+// nearest point in it. It is on the mesh whenever it is enabled on an active object.
 // Disabling it, Warp and ResetPath drop the path.
 namespace UnityEngine.AI
 {
@@ -26,7 +27,7 @@ namespace UnityEngine.AI
 		public bool SetDestination(Vector3 target)
 		{
 			if (!isOnNavMesh) { Debug.LogError("\"SetDestination\" can only be called on an active agent that has been placed on a NavMesh."); return false; }
-			_Destination = target;
+			_Destination = NavMesh.ClosestWalkable(target);
 			_HasPath = true;
 			return true;
 		}
