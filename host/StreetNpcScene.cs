@@ -2,7 +2,7 @@
 // people every day (idle, custom idle, wander, walk, follow, puke, one far off asleep); the day's scenes
 // under a picker, each child named by the script that shows it (a fight on day 4, the mugging on 5, a
 // molotov thrower with police and a drone on 6, Roomp's speech on 7, Evie attacked on 9, the drone
-// attack on 11, the brother's ending on 12); and the first day's intro.
+// attack on 11, the brother's ending on 12, with his roof); the street's ground; and the first day's intro.
 using System.Collections.Generic;
 using Headliner;
 using Headliner.AI;
@@ -28,11 +28,13 @@ namespace Host
 			inLogic._CrimeMusic = new[] { Clip("musCrime", 60f) };
 		}
 
-		/// <summary>A speech bubble: its canvas (hidden until it says something), the bubble and the line.</summary>
+		/// <summary>A speech bubble: its canvas (hidden until it says something), the bubble and the line. The bubble keeps
+		/// 0.8 below the speaker's feet (its position offset), so the canvas stands 3.3 above that: over the speaker's head.</summary>
 		public static GameObject SpeechBubblePrefab()
 		{
 			GameObject bubble = Engine.NewPrefab("SpeechBubble");
 			GameObject canvas = Obj("Canvas", bubble);
+			canvas.transform.localPosition = new Vector3(0f, 3.3f, 0f);
 			Add<CMStreetSpeechBubble>(bubble, b =>
 			{
 				b._Canvas = Add<Canvas>(canvas);
@@ -153,8 +155,15 @@ namespace Host
 			return Add<StreetTimeline>(inCutscene, t => t._Director = director);
 		}
 
+		/// <summary>A solid box whose top is at the object's place, inWidth along the street and inDepth across it.</summary>
+		static void Solid(GameObject inGO, float inWidth, float inDepth)
+		{
+			Add<BoxCollider>(inGO, c => { c.center = new Vector3(0f, -0.5f, 0f); c.size = new Vector3(inWidth, 1f, inDepth); });
+		}
+
 		static void StreetScenes()
 		{
+			Solid(At(Obj("StreetGround"), 25f, 0f, 3f), 80f, 10f);
 			GameObject scenes = Obj("StreetScenes");
 			Add<CMHeadlinerEp2StreetEncounterPicker>(scenes);
 			StreetFight(Obj("_CurrentDay==4", scenes));
@@ -276,7 +285,7 @@ namespace Host
 			return fire;
 		}
 
-		/// <summary>Roomp speaks to a crowd; he is shot: panic, and the police come.</summary>
+		/// <summary>Roomp speaks to a crowd, the street's cars stopped; he is shot: panic, and the police come.</summary>
 		static void StreetRoompSpeech(GameObject inDay)
 		{
 			GameObject cs = At(Obj("CS_RoompSpeech", inDay), 12f);
@@ -300,7 +309,7 @@ namespace Host
 				d._LoadFromTextTable = false;
 				d._SpeechBubblePrefab = sBubble;
 			});
-			HeadlinerEp2_CS_RoompSpeech roompSpeech = Add<HeadlinerEp2_CS_RoompSpeech>(cs, r => r._RoompGO = roomp);
+			HeadlinerEp2_CS_RoompSpeech roompSpeech = Add<HeadlinerEp2_CS_RoompSpeech>(cs, r => { r._RoompGO = roomp; r._CarsManager = GameObject.Find("StreetCars").GetComponent<CMStreetCarsManager>(); });
 			StreetTimeline timeline = Timeline(cs);
 			UnityEvent speak = timeline.Signal(0.5f);
 			speak.AddPersistentListener(speechGO, "SetActive", true);
@@ -344,12 +353,14 @@ namespace Host
 			Timeline(cs).Signal(0f).AddPersistentListener(drone, "SetActive", true);
 		}
 
-		/// <summary>The brother on a roof edge: when the player comes near he pauses, then falls forward or back by his ending.</summary>
+		/// <summary>The brother on a roof edge: when the player comes near he pauses, then falls forward (to the street) or back (onto the roof) by his ending.</summary>
 		static void StreetBrother(GameObject inDay)
 		{
+			Solid(At(Obj("Roof", inDay), 24f, 8f, 4f), 8f, 2f);
 			GameObject brother = Npc(inDay, "Brother", 20f, 4f);
 			brother.transform.position = new Vector3(20f, 8f, 4f);
 			Add<Rigidbody>(brother, r => r.isKinematic = true);
+			Add<CapsuleCollider>(brother, c => c.center = new Vector3(0f, 1f, 0f));
 			Voice(brother, false);
 			Brain(brother, Add<CMHeadlinerEp2StreetAI_BrotherSuicide>(brother));
 		}

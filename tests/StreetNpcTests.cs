@@ -36,11 +36,14 @@ namespace Game.Tests
 			return "Transition State from Headliner.AI.CMStreetAI_" + inFrom + " to Headliner.AI.CMStreetAI_" + inTo + " IN [Headliner.AI.CMStreetCompAIBrain] " + inPath;
 		}
 
-		static float X(string inLog, string inPath, int inNth = 0)
+		/// <summary>Where the nth look at the object saw it: x, y, z.</summary>
+		static float[] At(string inLog, string inPath, int inNth = 0)
 		{
-			MatchCollection m = Regex.Matches(inLog, "look " + Regex.Escape(inPath) + @": at \((-?[\d.]+),");
-			return float.Parse(m[inNth].Groups[1].Value, System.Globalization.CultureInfo.InvariantCulture);
+			Match m = Regex.Matches(inLog, "look " + Regex.Escape(inPath) + @": at \(([^)]+)\)")[inNth];
+			return m.Groups[1].Value.Split(", ").Select(v => float.Parse(v, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
 		}
+
+		static float X(string inLog, string inPath, int inNth = 0) { return At(inLog, inPath, inNth)[0]; }
 
 		[Fact]
 		public void PeopleIdleWalkWanderFollowAndPukeByTheirStatesAndOneFarOffSleepsTillThePlayerComes()
@@ -58,17 +61,18 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void AThugFightsAPasserByWhenThePlayerIsNearHitsHurtAndTheLastKillsWithBarksInBubblesThatFollow()
+		public void AThugFightsAPasserByWhenThePlayerIsNearHitsHurtAndTheLastKillsWithBarksInBubblesThatFollowAboveTheirHeads()
 		{
 			const string Day = "StreetScenes/_CurrentDay==4/";
 			// Without the street's chatters and encounters, whose bubbles are named alike.
-			string log = OnDay(4, null, "look StreetGameIntro\\nseconds 1\\nhold RightArrow 3\\nframes 3\\nscreen\\nlook Bubble0\\nlook " + Day + "NPC_Thug\\nseconds 8\\n",
+			string log = OnDay(4, null, "look StreetGameIntro\\nseconds 1\\nhold RightArrow 3\\nframes 3\\nscreen\\nlook Bubble0\\nlook Bubble0/Canvas\\nlook " + Day + "NPC_Thug\\nseconds 8\\n",
 				"[STREET]\nChattersEnable = 0\nEncountersEnable = 0\n");
 			Assert.Contains("look StreetGameIntro: not there", log);
 			Assert.Contains(Change("Idle", "AttackMelee", Day + "NPC_Thug"), log);
 			Assert.Contains(Change("Wander", "AttackMelee", Day + "NPC_Victim"), log);
 			Assert.Matches(@"Bubble0/Canvas/Text: (You asked for it!|Come here!)", log);
 			Assert.True(Math.Abs(X(log, "Bubble0") - X(log, Day + "NPC_Thug")) <= 1.6f); // 1.5 to its side, as printed to 0.1
+			Assert.True(At(log, "Bubble0/Canvas")[1] > At(log, Day + "NPC_Thug")[1] + 2f); // above its head
 			Assert.Matches(@"PlaySfx: sfx_punch at .*\n(.*\n)*.*PlaySfx: sfx_pain", log);
 			Assert.Contains("to Headliner.AI.CMStreetAI_Dead IN [Headliner.AI.CMStreetCompAIBrain] " + Day + "NPC_Victim", log);
 			Assert.Contains("PlaySfx: sfx_die", log);
@@ -93,13 +97,14 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void RoompSpeaksIsShotAndTheCrowdScreamsAndFleesForThePanicsDurationWhileThePoliceCome()
+		public void RoompSpeaksWithTheCarsStoppedIsShotAndTheCrowdScreamsAndFleesForThePanicsDurationWhileThePoliceCome()
 		{
 			const string Cs = "StreetScenes/_CurrentDay==7/CS_RoompSpeech/";
-			string log = OnDay(7, null, "hold RightArrow 3\\nseconds 1\\nscreen\\nseconds 6\\nlook " + Cs + "Listener3\\nseconds 1\\nlook " + Cs + "Listener3\\nseconds 4\\n",
+			string log = OnDay(7, null, "hold RightArrow 3\\nseconds 1\\nscreen\\nsounds\\nseconds 6\\nlook " + Cs + "Listener3\\nseconds 1\\nlook " + Cs + "Listener3\\nseconds 4\\n",
 				"[STREET]\nPanicDuration = 4\n");
 			Assert.Contains("Timeline: CS_RoompSpeech plays", log);
 			Assert.Contains("Bubble0/Canvas/Text: My fellow citizens!", log);
+			Assert.DoesNotContain("sound: CarEngine", log); // the scene stops the street's cars
 			Assert.Contains(Change("Idle", "Dead", Cs + "Roomp"), log);
 			Assert.Contains("Street Panic Started at: (20.0, 0.0, 5.0) for 4s", log);
 			Assert.Contains("Street Summoning Police at: (20.0, 0.0, 5.0)", log);
@@ -156,17 +161,17 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void TheBrotherPausesThenFallsForwardOffTheRoofOnlyInTheSuicideEnding()
+		public void TheBrotherPausesThenFallsForwardOffTheRoofToTheStreetOnlyInTheSuicideEndingElseBackOntoTheRoof()
 		{
-			const string Script = "look StreetScenes/_CurrentDay==12/Brother\\nhold RightArrow 3\\nseconds 4\\nlook StreetScenes/_CurrentDay==12/Brother\\n";
+			const string Script = "look StreetScenes/_CurrentDay==12/Brother\\nhold RightArrow 3\\nseconds 6\\nlook StreetScenes/_CurrentDay==12/Brother\\n";
 			const string Brother = "StreetScenes/_CurrentDay==12/Brother";
 			string log = OnDay(12, v => v._BroEnding = CMHeadlinerEp2ScenarioVars.EBroEnding.Suicide, Script);
-			Assert.Equal(20f, X(log, Brother, 0));
+			Assert.Equal(new[] { 20f, 8f, 4f }, At(log, Brother, 0));
 			Assert.True(X(log, Brother, 1) < 15f);
+			Assert.Equal(0f, At(log, Brother, 1)[1]);
 
 			log = OnDay(12, v => v._BroEnding = CMHeadlinerEp2ScenarioVars.EBroEnding.SuicideFailed, Script);
-			Assert.Equal(20f, X(log, Brother, 1));
-			Assert.Matches(@"look " + Regex.Escape(Brother) + @": at \(20, -\d", log);
+			Assert.Equal(new[] { 20f, 8f, 4f }, At(log, Brother, 1));
 		}
 
 		[Fact]

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Physics: queries against colliders' world bounds (a ray/box slab test), and
-// the per-frame step the engine runs after Update (Engine.Step calls Step): rigidbodies move; each
+// the per-frame step the engine runs after Update (Engine.Step calls Step): rigidbodies move, and a body
+// falling onto the top of a solid (non-trigger) collider stops there, resting on it; each
 // overlapping pair of live colliders with a trigger among them gets OnTriggerEnter/Stay/Exit (Exit too
 // when one is disabled, deactivated or destroyed), except colliders of one object, of an object and
 // its child, or of one Rigidbody; and the collider under the mouse (first hit of
@@ -71,8 +72,29 @@ namespace UnityEngine
 				if (!g.activeInHierarchy || rb.isKinematic || (g.GetComponent<AI.NavMeshAgent>() is AI.NavMeshAgent a && a.isActiveAndEnabled)) continue;
 				if (rb.useGravity) rb.velocity += gravity * dt;
 				g.transform.position += rb.velocity * dt;
+				if (rb.velocity.y < 0f) Land(rb, rb.velocity.y * dt);
 				if (rb.angularVelocity != Vector3.zero) g.transform.Rotate(rb.angularVelocity * (Mathf.Rad2Deg * dt));
 			}
+		}
+
+		/// <summary>A body that fell by inDrop this frame through the top of a solid collider under one of its own is set on it, and stops.</summary>
+		static void Land(Rigidbody inBody, float inDrop)
+		{
+			Collider[] live = Live();
+			float lift = 0f;
+			foreach (Collider own in live.Where(c => c.attachedRigidbody == inBody))
+			{
+				Bounds b = own.bounds;
+				foreach (Collider solid in live.Where(c => !c.isTrigger && c.attachedRigidbody != inBody))
+				{
+					Bounds s = solid.bounds;
+					bool over = b.min.x < s.max.x && b.max.x > s.min.x && b.min.z < s.max.z && b.max.z > s.min.z;
+					if (over && b.min.y < s.max.y && b.min.y - inDrop >= s.max.y - 0.01f) lift = Mathf.Max(lift, s.max.y - b.min.y);
+				}
+			}
+			if (lift <= 0f) return;
+			inBody.transform.position += new Vector3(0f, lift, 0f);
+			inBody.velocity = Vector3.zero;
 		}
 
 		static void Triggers()

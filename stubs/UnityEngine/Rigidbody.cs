@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.Rigidbody: a body that is not kinematic moves by its velocity each frame,
-// falling by Physics.gravity when useGravity; nothing stops it (no contacts). An object with a
-// enabled NavMeshAgent is moved by its agent instead.
+// falling by Physics.gravity when useGravity; falling onto the top of a solid collider, it stops there
+// (Physics); no other contact stops it. An object with a enabled NavMeshAgent is moved by its agent instead.
 namespace UnityEngine
 {
 	public class Rigidbody : Component
