@@ -1,5 +1,6 @@
 // The end of the game: the end screen (the story typed; the share, review or plain buttons after it;
-// the achievements it sets and the end-game ping), the unlocks screen, the credits, and a demo's end.
+// the achievements it sets and the end-game ping), the unlocks screen, the credits, a demo's end, and
+// the death the mugging ends in when the police can't save the player.
 using Headliner;
 using HeadlinerEp2;
 using UnityEngine;
@@ -75,6 +76,16 @@ namespace Host
 				l._ScreenFaderPrefab = ScreenFaderPrefab();
 			});
 			Btn(canvas, "btnReturn", "Return", logic, "OnReturnToMainMenuClick");
+		}
+
+		static void PlayerMuggedToDeath()
+		{
+			Add<EventSystem>(Obj("EventSystem"));
+			GameObject canvas = Obj("uiPlayerMuggedToDeath");
+			Add<Canvas>(canvas);
+			CMSceneLogic logic = Add<CMSceneLogic>(canvas, l => { l._SetAsReady = true; l._ScreenFaderPrefab = ScreenFaderPrefab(); });
+			Txt(canvas, "txtDeath", "You were mugged to death on the street, and no one came to help.");
+			Btn(canvas, "btnMainMenu", "Main menu").onClick.AddPersistentListener(logic, "FadeOutAndTransitionToNext", "MainMenu");
 		}
 
 		static void EndScreen_Demo()

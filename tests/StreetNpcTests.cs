@@ -116,7 +116,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void TheMuggersAreStoppedByThePoliceWhenThePoliceVarIsHighElseThePlayerIsMuggedToDeath()
+		public void TheMuggersAreStoppedByThePoliceWhenThePoliceVarIsHighElseThePlayerIsMuggedToDeathAndGoesBackToTheMenu()
 		{
 			const string Cs = "StreetScenes/_CurrentDay==5/CS_PlayerMugging/";
 			const string Script = "look " + Cs + "Cop0\\nhold RightArrow 3\\nseconds 1\\nscreen\\nseconds 4\\n";
@@ -129,11 +129,13 @@ namespace Game.Tests
 			Assert.Contains(Change("AttackMelee", "Dead", Cs + "Mugger0"), log);
 			Assert.DoesNotContain("PlayerMuggedToDeath", log);
 
-			log = OnDay(5, v => v._Police = 0, Script);
+			log = OnDay(5, v => v._Police = 0, Script + "seconds 1\\nscreen\\nclick uiPlayerMuggedToDeath/btnMainMenu\\nseconds 8\\nclick uiMainMenu/Panels/Main/btnContinue\\nseconds 3\\n");
 			Assert.Contains("look " + Cs + "Cop0: not there", log);
 			Assert.Contains("PlaySfx: sfxMugging", log);
 			Assert.Contains(Change("Idle", "IdleCustomAnim", Cs + "Mugger0"), log);
 			Assert.Contains("Host: scene PlayerMuggedToDeath is active", log);
+			Assert.Contains("uiPlayerMuggedToDeath/txtDeath: You were mugged to death", log);
+			Assert.Matches(@"Host: scene MainMenu is active\n(.*\n)*.*Loading Game .* Day 5", log.Substring(log.IndexOf("txtDeath")));
 		}
 
 		[Fact]

@@ -77,7 +77,7 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>A body that fell by inDrop this frame through the top of a solid collider under one of its own is set on it, and stops.</summary>
+		/// <summary>A body one of whose colliders fell by inDrop this frame from a solid collider's top to below it is set on that top, and stops.</summary>
 		static void Land(Rigidbody inBody, float inDrop)
 		{
 			Collider[] live = Live();
