@@ -1,7 +1,7 @@
 // The Fungus stage (the scenario's _FungusStagePrefab) that every conversation shows on: its canvas with
 // black bars, background and overlay, the say dialog with its input, the menu dialog with its option
-// buttons, the money line with its +N/-N; and the conversations' Characters, prefabs of their own that
-// the stage and the conversations share (the stage renames the player, the dog and Henri).
+// buttons stacked down, the money line with its +N/-N; and the conversations' Characters, prefabs of
+// their own that the stage and the conversations share (the stage renames the player, the dog and Henri).
 using System.Collections.Generic;
 using Fungus;
 using Headliner;
@@ -50,8 +50,10 @@ namespace Host
 			GameObject menu = Obj("MenuDialog", stage);
 			FungusMenuDialog menuDialog = Add<FungusMenuDialog>(menu);
 			GameObject buttons = Obj("ButtonPanel", menu);
-			Btn(buttons, "Option1", "");
-			Btn(buttons, "Option2", "");
+			Add<RectTransform>(buttons);
+			Add<VerticalLayout>(buttons);
+			foreach (string option in new[] { "Option1", "Option2" })
+				Add<RectTransform>(Btn(buttons, option, "").gameObject).sizeDelta = new Vector2(800f, 80f);
 			Add<FungusMenuDialog_SelectFirstAvailableButton>(Obj("SelectFirst", menu))._ButtonPanel = buttons;
 
 			Add<CMHeadlinerEp2FungusEnvironmentController>(stage, e =>

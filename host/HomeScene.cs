@@ -207,8 +207,8 @@ namespace Host
 		}
 
 		/// <summary>
-		/// The wall painter: the free colour picker (pointer mode) or the preset buttons, each with its "Color" image
-		/// (keys and pad), with the close button; it fades in and out.
+		/// The wall painter: the free colour picker (pointer mode) or the preset buttons in a grid of four across, each
+		/// with its "Color" image (keys and pad), with the close button; it fades in and out.
 		/// </summary>
 		static GameObject WallPainterPrefab()
 		{
@@ -226,6 +226,7 @@ namespace Host
 			for (int i = 0; i < logic._ButtonColors.Length; ++i)
 			{
 				GameObject b = Obj("btnPreset" + i, logic._ButtonContainer);
+				Add<RectTransform>(b, r => { r.sizeDelta = new Vector2(90f, 90f); r.anchoredPosition = new Vector2(i % 4 * 100f, i / 4 * -100f); });
 				Add<Image>(b);
 				Add<Button>(b);
 				Add<Image>(Obj("Color", b));

@@ -31,11 +31,12 @@ namespace Game.Tests
 			Assert.Matches(@"txtMoneyAdded: \+50ʯ\n.*\n.*StoryText: Good\. Here is an advance\.\n.*txtMoney: 170ʯ", log);
 			Assert.Contains("CSceneLoader: Loading Scene: Office", log);
 
+			// By keys alone: the first option is selected, the down arrow moves to the second, Submit takes it.
 			log = SavedGame("[GAME]\nLanguage = french\n", 10).Run(ToBossOffice + "press Submit\\npress Submit\\npress Submit\\npress Submit\\n"
-				+ "click " + Options + "Option2\\nframes 2\\npress Submit\\nseconds 3\\nscreen\\n");
+				+ "press DownArrow\\npress Submit\\npress Submit\\nseconds 3\\nscreen\\n");
 			Assert.Contains("Say: Patron: Bonjour, Bob. Assieds-toi.\n> press Submit\nSay: Patron: Toujours fauch", log);
 			Assert.Contains("Menu: Non, merci.", log);
-			Assert.Contains("Say: Patron: Alors retourne à la rue.", log);
+			Assert.Contains("> press DownArrow\n> press Submit\nSay: Patron: Alors retourne à la rue.", log);
 			Assert.Contains("CSceneLoader: Loading Scene: Street", log);
 			Assert.DoesNotContain("Loading Scene: Office", log);
 		}

@@ -281,10 +281,10 @@ namespace Game.Tests
 			Run("press Submit\nseconds 1");
 			Assert.NotNull(GameObject.Find("uiWallPainter(Clone)/ControllerMode"));
 			Assert.Null(GameObject.Find("uiWallPainter(Clone)/PointerMode"));
-			Run("press Submit\nseconds 1");
-			ColorUtility.TryParseHtmlString("#1abc9c", out Color first);
-			Assert.Equal(first, World.Vars._HomeWallColor);
-			Assert.Equal(inPaint ? first : standard, wall.GetColor("_Color"));
+			Run("press RightArrow\npress Submit\nseconds 1");
+			ColorUtility.TryParseHtmlString("#2ecc71", out Color second);
+			Assert.Equal(second, World.Vars._HomeWallColor);
+			Assert.Equal(inPaint ? second : standard, wall.GetColor("_Color"));
 			Assert.Null(GameObject.Find("uiWallPainter(Clone)"));
 		}
 	}

@@ -40,9 +40,11 @@ namespace Game.Tests
 		public void BuyingTakesThePriceRunsTheOnBuyScriptAndDropsAnItemAtItsCapButNotWithoutMoney()
 		{
 			HostRun host = new HostRun();
-			string log = host.Run(ToShop + Open + "click " + Item + "[2]/btnBuy\\nclick " + Item + "[1]/btnBuy\\nscreen\\n"
+			// The second item by keys (the list's viewport following it), the first by the pointer.
+			string log = host.Run(ToShop + Open + "press DownArrow\\nseconds 0.5\\ninspect " + Shop + "Items\\npress Submit\\nclick " + Item + "[1]/btnBuy\\nscreen\\n"
 				+ "click " + Item + "[4]/btnBuy\\nsounds\\nscreen\\n");
 			string[] screens = Screens(log);
+			Assert.Contains("ScrollRect: enabled=True verticalNormalizedPosition=0.75", log);
 			Assert.Matches(@"Shop Bought: dog_bundle0 \[x1\]\n.*Shop Bought: dog_food0 \[x2\]\n", log);
 			Assert.Matches(@"Shop Bought: dog_food0 \[x1\]\n.*Shop: a bag of dog food was bought", log);
 			Assert.Contains(Shop + "txtMoneys: 37", screens[0]);
