@@ -39,7 +39,7 @@ namespace Host
 				case "hold": Input.Press(words[1]); Frames(FramesFor(words[2])); Input.Release(words[1]); Frames(1); break;
 				case "click": Report(Click(Find(words[1])), line); break;
 				case "drag": Report(Drag(Find(words[1]), Find(words[2])), line); break;
-				case "type": Report(UIInput.Type(Find(words[1]), words.Length > 2 ? words[2] : ""), line); Frames(1); break;
+				case "type": Report(Pointer(Find(words[1]), go => UIInput.Type(go, words.Length > 2 ? words[2] : "")), line); break;
 				case "set": Report(UIInput.Set(Find(words[1]), words[2]), line); Frames(1); break;
 				case "screen": Screen(); break;
 				case "sounds": Sounds(); break;
@@ -69,31 +69,34 @@ namespace Host
 		}
 		static void Report(bool done, string line) { if (!done) Console.Out.WriteLine("Host: nothing took: " + line.Trim()); }
 
-		/// <summary>The mouse onto the object: a UI element under a canvas directly, a 3D object through the main camera.</summary>
+		static bool IsUI(GameObject go) { return go.GetComponentInParent<Canvas>() != null; }
+		/// <summary>Where the object is on the screen: a UI element under a canvas directly, a 3D object through the main camera.</summary>
+		static Vector3 ScreenPoint(GameObject go) { return IsUI(go) ? go.transform.position : Camera.main.WorldToScreenPoint(go.transform.position); }
+
+		/// <summary>The mouse onto the object.</summary>
 		static bool PointAt(GameObject go)
 		{
-			if (go == null || Camera.main == null) return false;
-			Input.mousePosition = Camera.main.WorldToScreenPoint(go.transform.position);
+			if (go == null || (!IsUI(go) && Camera.main == null)) return false;
+			Input.mousePosition = ScreenPoint(go);
 			return true;
 		}
 
-		/// <summary>A pointer click: on a UI element as the UI input module gives it, else with the mouse over the object.</summary>
-		static bool Click(GameObject go)
+		/// <summary>A pointer click: the mouse onto the object, its left button down (a UI element takes the click
+		/// as the UI input module gives it), then up.</summary>
+		static bool Click(GameObject go) { return Pointer(go, g => !IsUI(g) || UIInput.Click(g)); }
+
+		/// <summary>The mouse onto the object for a frame, its left button down for a frame (the game sees the pointer in
+		/// use), then what the UI input module does with the press (a click, typing), and the button up.</summary>
+		static bool Pointer(GameObject go, Func<GameObject, bool> press)
 		{
-			if (go == null) return false;
-			if (go.GetComponentInParent<Canvas>() != null)
-			{
-				bool done = UIInput.Click(go);
-				Frames(1);
-				return done;
-			}
 			if (!PointAt(go)) return false;
 			Frames(1);
 			Input.Press("Mouse0");
 			Frames(1);
+			bool done = press(go);
 			Input.Release("Mouse0");
 			Frames(1);
-			return true;
+			return done;
 		}
 
 		/// <summary>Press on one object, move the mouse to the other over a few frames, hold it there a moment, release.</summary>
@@ -103,7 +106,7 @@ namespace Host
 			Frames(1);
 			Input.Press("Mouse0");
 			Frames(1);
-			Vector3 start = Input.mousePosition, end = Camera.main.WorldToScreenPoint(to.transform.position);
+			Vector3 start = Input.mousePosition, end = ScreenPoint(to);
 			for (int i = 1; i <= 10; ++i)
 			{
 				Input.mousePosition = Vector3.Lerp(start, end, i / 10f);

@@ -10,19 +10,20 @@ namespace Game.Tests
 {
 	public class PlayerCreateTests
 	{
-		const string ToPlayerCreate = "seconds 16\\nclick uiMainMenu/Panels/Main/btnLoadOrStart\\nseconds 3\\n";
+		// A new game's intro street walked with the keys to its end.
+		const string ToPlayerCreate = "seconds 16\\nclick uiMainMenu/Panels/Main/btnLoadOrStart\\nseconds 3\\nhold RightArrow 14\\nseconds 20\\n";
 		const string Form = "uiPlayerCreate/Form/";
 		const string Avatar = "uiPlayerCreate/Avatar/";
-		const string SkipIntro = "[GAME]\nSkipGameIntro = 1\n";
 
 		[Fact]
 		public void TypedNamePronounAndAvatarStartTheFirstDay()
 		{
-			string log = new HostRun(SkipIntro).Run(ToPlayerCreate + "screen\\n"
+			string log = new HostRun().Run(ToPlayerCreate + "screen\\n"
 				+ "type uiPlayerCreate/txtFirstName\\nclick " + Form + "btnStart\\nseconds 1\\nscreen\\n"
 				+ "type uiPlayerCreate/txtFirstName ann\\ntype uiPlayerCreate/txtLastName Lee\\nset " + Form + "Pronouns/chkPronounMale true\\n"
 				+ "click " + Avatar + "btnModelLeft\\nclick " + Avatar + "btnTextureRight\\nscreen\\nclick " + Form + "btnStart\\nseconds 1\\nscreen\\n");
 			string[] screens = log.Split("scene: ").Skip(1).ToArray();
+			Assert.DoesNotContain("nothing took", log);
 			Assert.Contains("uiPlayerCreate/txtFirstName/Text: John", screens[0]);
 			Assert.StartsWith("PlayerCreate", screens[1]);
 			Assert.Contains("uiPlayerCreate/Avatar/txtAvatarModelNum: 3\nuiPlayerCreate/Avatar/txtAvatarMaterialNum: 1", screens[2]);
