@@ -65,7 +65,7 @@ namespace Game.Tests
 		{
 			const string Day = "StreetScenes/_CurrentDay==4/";
 			// Without the street's chatters and encounters, whose bubbles are named alike.
-			string log = OnDay(4, null, "look StreetGameIntro\nseconds 1\nhold RightArrow 3\nseconds 1\nscreen\nlook Bubble0\nlook Bubble0/Canvas\nlook " + Day + "NPC_Thug\nseconds 8\n",
+			string log = OnDay(4, null, "look StreetGameIntro\\nseconds 1\\nhold RightArrow 3\\nseconds 1\\nscreen\\nlook Bubble0\\nlook Bubble0/Canvas\\nlook " + Day + "NPC_Thug\\nseconds 8\\n",
 				"[STREET]\nChattersEnable = 0\nEncountersEnable = 0\n");
 			Assert.Contains("look StreetGameIntro: not there", log);
 			Assert.Contains(Change("Idle", "AttackMelee", Day + "NPC_Thug"), log);
