@@ -233,5 +233,17 @@ namespace Game.Tests
 			Assert.DoesNotContain("Steam_SetAchievement", log.ToString());
 			Assert.DoesNotContain("STEAM ACHIEVEMENT", log.ToString());
 		}
+
+		[Fact]
+		public void TheEndTextsComeFromTheirBundledFileWhenTheirAddressIsUnreachable()
+		{
+			World.NewGame(World.TempDir());
+			CMEndTextData data = new GameObject("EndTextData").AddComponent<CMEndTextData>();
+			data._SourceCSVURL = "http://endtexts.invalid/end_texts.csv";
+			data._SourceAsset = Host.Scenes.Data("end_texts.csv");
+			for (int i = 0; i < 5; ++i) Engine.Step(1f / 30f);
+			UnityEngine.Object.DestroyImmediate(data.gameObject);
+			Assert.Contains(data._Data, e => e._ID == "end_city_war");
+		}
 	}
 }

@@ -313,5 +313,25 @@ namespace Game.Tests
 			Assert.Equal(inPaint ? second : standard, wall.GetColor("_Color"));
 			Assert.Null(GameObject.Find("uiWallPainter(Clone)"));
 		}
+
+		[Fact]
+		public void TheRadioAndTheTextTableComeFromTheirBundledFilesWhenTheirAddressIsUnreachable()
+		{
+			CTextTable live = CTextTable.sInstance;
+			CTextTable.sInstance = null;
+			GameObject data = new GameObject("Data");
+			CTextTable table = data.AddComponent<CTextTable>();
+			table._SourceCSVURL = "http://texts.invalid/text_table.csv";
+			table._SourceAsset = Host.Scenes.Data("text_table.csv");
+			CMHeadlinerEp2RadioData radio = data.AddComponent<CMHeadlinerEp2RadioData>();
+			radio._SourceCSVURL = "http://radio.invalid/radio.csv";
+			radio._SourceAsset = Host.Scenes.Data("radio.csv");
+			for (int i = 0; i < 5; ++i) Engine.Step(1f / 30f);
+			string days = CTextTable.GetNoError("T_DAYSTART_DAYS");
+			UnityEngine.Object.DestroyImmediate(data);
+			CTextTable.sInstance = live;
+			Assert.StartsWith("Monday", days);
+			Assert.Contains(radio._Data, e => e._ID == "radio_intro0");
+		}
 	}
 }

@@ -152,5 +152,17 @@ namespace Game.Tests
 			Assert.True(CMShopDataState.Get().HasPurchased("flowers0"));
 			Assert.True(CMShopDataState.Get().HasPurchased("lottery0"));
 		}
+
+		[Fact]
+		public void TheCatalogueComesFromItsBundledFileWhenItsAddressAnswersAnError()
+		{
+			using StandInServer server = new StandInServer();
+			CMShopData shop = new GameObject("ShopData").AddComponent<CMShopData>();
+			shop._SourceCSVURL = server.Url + "shop.csv";
+			shop._SourceAsset = Host.Scenes.Data("shop.csv");
+			for (int i = 0; i < 90 && !shop.IsReady; ++i) Frames(1);
+			UnityEngine.Object.DestroyImmediate(shop.gameObject);
+			Assert.NotNull(shop.GetEntryByID("dog_food0"));
+		}
 	}
 }

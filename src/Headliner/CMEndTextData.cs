@@ -28,8 +28,8 @@ namespace Headliner
         public string _GroupOrder = string.Empty;
         public bool _OverrideFromURL = true;
         /// <summary>
-        /// The URL takes priority when set and enabled. Otherwise the bundled asset is used. With
-        /// neither, the data never becomes ready.
+        /// The URL takes priority when set and enabled. Otherwise, or when its download fails, the
+        /// bundled asset is used. With neither, the data never becomes ready.
         /// </summary>
         private IEnumerator Start()
         {
@@ -38,9 +38,12 @@ namespace Headliner
                 Log.Msg("CMEndTextData loading from CSV URL: " + _SourceCSVURL);
                 var www = new WWW(_SourceCSVURL);
                 yield return www;
-                _CSV.LoadFromText(www.text);
+                if (string.IsNullOrEmpty(www.error))
+                    _CSV.LoadFromText(www.text);
+                else
+                    Log.Error("CMEndTextData failed to load CSV URL: " + _SourceCSVURL + " (" + www.error + ")");
             }
-            else if (_SourceAsset != null)
+            if (_CSV.IsReady == false && _SourceAsset != null)
             {
                 Log.Msg("CMEndTextData loading from CSV Asset " + _SourceAsset.name );
                 _CSV.LoadFromText(_SourceAsset.text);

@@ -51,9 +51,12 @@ namespace Headliner
                 K.Log.Msg("CMShopData loading from CSV URL: " + _SourceCSVURL);
                 WWW www = new WWW(_SourceCSVURL);
                 yield return www;
-                _CSV.LoadFromText(www.text);
+                if (string.IsNullOrEmpty(www.error))
+                    _CSV.LoadFromText(www.text);
+                else
+                    K.Log.Error("CMShopData failed to load CSV URL: " + _SourceCSVURL + " (" + www.error + ")");
             }
-            else if (_SourceAsset != null)
+            if (!_CSV.IsReady && _SourceAsset != null)
             {
                 K.Log.Msg("CMShopData loading from CSV Asset " + _SourceAsset.name);
                 _CSV.LoadFromText(_SourceAsset.text);

@@ -20,7 +20,7 @@ namespace Headliner
 		public bool					_OverrideFromURL = true;
 
 		/// <summary>
-		/// When the URL override is on and a URL is set, the bundled asset is ignored even if the
+		/// When the URL override is on and a URL is set, the bundled asset is used only if the
 		/// download fails.
 		/// </summary>
 		IEnumerator Start()
@@ -30,9 +30,12 @@ namespace Headliner
 				K.Log.Msg("CMStreetChatterData loading from CSV URL: " + _SourceCSVURL);
 				WWW www = new WWW(_SourceCSVURL);
 				yield return www;
-				_CSV.LoadFromText(www.text);
+				if (string.IsNullOrEmpty(www.error))
+					_CSV.LoadFromText(www.text);
+				else
+					K.Log.Error("CMStreetChatterData failed to load CSV URL: " + _SourceCSVURL + " (" + www.error + ")");
 			}
-			else if (_SourceAsset != null)
+			if (!_CSV.IsReady && _SourceAsset != null)
 			{
 				K.Log.Msg("CMStreetChatterData loading from CSV Asset " + _SourceAsset.name);
 				_CSV.LoadFromText(_SourceAsset.text);

@@ -20,16 +20,19 @@ namespace Headliner
 
 		IEnumerator Start()
 		{
-			// When the URL override is on and a URL is set, the bundled asset is ignored even if
+			// When the URL override is on and a URL is set, the bundled asset is used only if
 			// the download fails.
 			if (_OverrideFromURL && !string.IsNullOrEmpty(_SourceCSVURL))
 			{
 				K.Log.Msg("CMStreetGraffitiData loading from CSV URL: " + _SourceCSVURL);
 				WWW www = new WWW(_SourceCSVURL);
 				yield return www;
-				_CSV.LoadFromText(www.text);
+				if (string.IsNullOrEmpty(www.error))
+					_CSV.LoadFromText(www.text);
+				else
+					K.Log.Error("CMStreetGraffitiData failed to load CSV URL: " + _SourceCSVURL + " (" + www.error + ")");
 			}
-			else if (_SourceAsset != null)
+			if (!_CSV.IsReady && _SourceAsset != null)
 			{
 				K.Log.Msg("CMStreetGraffitiData loading from CSV Asset " + _SourceAsset.name);
 				_CSV.LoadFromText(_SourceAsset.text);

@@ -137,17 +137,19 @@ namespace Headliner
 
         IEnumerator Start()
         {
-            // The URL, when set and allowed, takes priority over the bundled asset; with neither
-            // set, the table never loads and IsReady stays false.
+            // The URL, when set and allowed, takes priority over the bundled asset, which is used when
+            // the download fails; with neither set, the table never loads and IsReady stays false.
             if (_OverrideFromURL && !string.IsNullOrEmpty(_SourceCSVURL))
             {
                 K.Log.Msg("CTextTable loading from CSV URL: " + _SourceCSVURL);
                 WWW www = new WWW(_SourceCSVURL);
                 yield return www;
-                _CSV.LoadFromText(www.text);
+                if (string.IsNullOrEmpty(www.error))
+                    _CSV.LoadFromText(www.text);
+                else
+                    K.Log.Error("CTextTable failed to load CSV URL: " + _SourceCSVURL + " (" + www.error + ")");
             }
-            else
-            if (_SourceAsset != null)
+            if (!_CSV.IsReady && _SourceAsset != null)
             {
                 K.Log.Msg("CTextTable loading from CSV Asset " + _SourceAsset.name);
                 _CSV.LoadFromText(_SourceAsset.text);

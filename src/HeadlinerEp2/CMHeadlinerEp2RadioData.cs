@@ -32,9 +32,12 @@ namespace HeadlinerEp2
                 Log.Msg("CMHeadlinerEp2RadioData loading from CSV URL: "  + _SourceCSVURL);
                 WWW www = new WWW(_SourceCSVURL);
                 yield return www;
-                _CSV.LoadFromText(www.text);
+                if (string.IsNullOrEmpty(www.error))
+                    _CSV.LoadFromText(www.text);
+                else
+                    Log.Error("CMHeadlinerEp2RadioData failed to load CSV URL: " + _SourceCSVURL + " (" + www.error + ")");
             }
-            else if (_SourceAsset != null)
+            if (!_CSV.IsReady && _SourceAsset != null)
             {
                 Log.Msg("CMHeadlinerEp2RadioData loading from CSV Asset " + _SourceAsset.name);
                 _CSV.LoadFromText(_SourceAsset.text);

@@ -34,9 +34,12 @@ namespace Headliner.Newspapers
                 Log.Msg("CMNewspaperData loading from CSV URL: " + _SourceCSVURL);
                 var www = new WWW(_SourceCSVURL);
                 yield return www;
-                _CSV.LoadFromText(www.text);
+                if (string.IsNullOrEmpty(www.error))
+                    _CSV.LoadFromText(www.text);
+                else
+                    Log.Error("CMNewspaperData failed to load CSV URL: " + _SourceCSVURL + " (" + www.error + ")");
             }
-            else if (_SourceAsset != null)
+            if (_CSV.IsReady == false && _SourceAsset != null)
             {
                 Log.Msg("CMNewspaperData loading from CSV Asset " + _SourceAsset.name );
                 _CSV.LoadFromText(_SourceAsset.text);
