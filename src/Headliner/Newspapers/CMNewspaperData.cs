@@ -83,8 +83,8 @@ namespace Headliner.Newspapers
                     var paper = _Newspapers[i];
                     if (paper._ID.EndsWith(":0"))
                     {
-                        // Replace changes every ":0" in the ID, not only the trailing one.
-                        string matchID = paper._ID.Replace(":0", ":1");
+                        // Only the trailing ":0" becomes ":1".
+                        string matchID = paper._ID.Substring(0, paper._ID.Length - 2) + ":1";
                         var matchingPaper = GetPaper(matchID);
                         if (matchingPaper == null)
                         {
