@@ -34,9 +34,12 @@ namespace Headliner.Newspapers
                 Log.Msg("CMNewspaperData loading from CSV URL: " + _SourceCSVURL);
                 var www = new WWW(_SourceCSVURL);
                 yield return www;
-                _CSV.LoadFromText(www.text);
+                if (string.IsNullOrEmpty(www.error))
+                    _CSV.LoadFromText(www.text);
+                else
+                    Log.Error("CMNewspaperData failed to load CSV URL: " + _SourceCSVURL + " (" + www.error + ")");
             }
-            else if (_SourceAsset != null)
+            if (_CSV.IsReady == false && _SourceAsset != null)
             {
                 Log.Msg("CMNewspaperData loading from CSV Asset " + _SourceAsset.name );
                 _CSV.LoadFromText(_SourceAsset.text);
@@ -80,8 +83,8 @@ namespace Headliner.Newspapers
                     var paper = _Newspapers[i];
                     if (paper._ID.EndsWith(":0"))
                     {
-                        // Replace changes every ":0" in the ID, not only the trailing one.
-                        string matchID = paper._ID.Replace(":0", ":1");
+                        // Only the trailing ":0" becomes ":1".
+                        string matchID = paper._ID.Substring(0, paper._ID.Length - 2) + ":1";
                         var matchingPaper = GetPaper(matchID);
                         if (matchingPaper == null)
                         {
