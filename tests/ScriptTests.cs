@@ -1,5 +1,8 @@
+using System.Collections.Generic;
+using System.Globalization;
 using Headliner;
 using Headliner.Newspapers;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
@@ -22,6 +25,7 @@ namespace Game.Tests
 			Assert.True(s.Check("_Money<10 || _CurrentDay<=-1"));
 			Assert.False(s.Check("_Money<10 || _CurrentDay!=-1"));
 			Assert.False(s.Check("!_Money==50"));
+			Assert.False(s.Check(" !_Money==50"));
 			Assert.True(s.Check("_Money[40:60]"));
 			Assert.False(s.Check("_Money[51:60]"));
 			Assert.True(s.Check("_PlayerFirstName==John"));
@@ -60,6 +64,31 @@ namespace Game.Tests
 			Assert.True(s.Check("NEWS_APPROVED d0_health_clinics && NEWS_BANNED d0_alcohol_tax"));
 			Assert.Equal(ENewspaperStatus.Banned, CMNewspaperDataState.Get().GetPaperStatus("d0_alcohol_tax"));
 			Assert.True(s.Effect("LOG a note"));
+		}
+
+		class CDecimalEntry { public float _Chance; }
+		class CDecimalData : CMScenarioDataBase
+		{
+			public List<CDecimalEntry> Load(Dictionary<string, string>[] inData) { var entries = new List<CDecimalEntry>(); CreateEntriesFromCSV(inData, entries); return entries; }
+		}
+
+		[Fact]
+		public void ScriptsAndDataReadDecimalsWithAPointUnderACommaLocale()
+		{
+			CScriptEvaluator s = NewGame();
+			CultureInfo culture = CultureInfo.CurrentCulture;
+			CultureInfo.CurrentCulture = new CultureInfo("fr-FR");
+			try
+			{
+				Assert.True(s.Effect("_PlayTime=2.5"));
+				Assert.Equal(2.5f, World.Vars._PlayTime);
+				Assert.True(s.Check("_PlayTime>2.4 && _PlayTime[2.4:2.6]"));
+				Assert.True(K.KScriptEvaluator.CompareGameVars("2.5", ">2.49", false));
+				CDecimalData data = new GameObject("DecimalData").AddComponent<CDecimalData>();
+				Assert.Equal(0.25f, data.Load(new[] { new Dictionary<string, string> { { "_Chance", "0.25" } } })[0]._Chance);
+				Object.Destroy(data.gameObject);
+			}
+			finally { CultureInfo.CurrentCulture = culture; }
 		}
 
 		[Fact]

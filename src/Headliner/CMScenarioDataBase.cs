@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Reflection;
 using System;
 
@@ -59,7 +60,7 @@ namespace Headliner
 					else if (field.FieldType == typeof(float))
 					{
 						float fval = 0;
-						if (float.TryParse(dict[key], out fval))
+						if (float.TryParse(dict[key], NumberStyles.Float, CultureInfo.InvariantCulture, out fval))
 						{
 							field.SetValue(entry, fval);
 						}

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Reflection;
 using UnityEngine;
 
@@ -415,7 +416,7 @@ namespace Headliner
                     if (field.FieldType == typeof(int))
                         res = CheckRangeInt(leftStr, int.Parse(parts[0]), int.Parse(parts[1]));
                     else if (field.FieldType == typeof(float))
-                        res = CheckRangeFloat(leftStr, float.Parse(parts[0]), float.Parse(parts[1]));
+                        res = CheckRangeFloat(leftStr, float.Parse(parts[0], CultureInfo.InvariantCulture), float.Parse(parts[1], CultureInfo.InvariantCulture));
                     else
                     {
                         K.Log.Error("ScenarioGameVar CheckReqs invalid type of key for range comparer: " + inString);
@@ -426,7 +427,7 @@ namespace Headliner
                 else if (field.FieldType == typeof(int))
                     res = Check(leftStr, foundSplitter, int.Parse(rightStr));
                 else if (field.FieldType == typeof(float))
-                    res = Check(leftStr, foundSplitter, float.Parse(rightStr));
+                    res = Check(leftStr, foundSplitter, float.Parse(rightStr, CultureInfo.InvariantCulture));
                 else if (field.FieldType == typeof(string))
                     res = Check(leftStr, foundSplitter, rightStr);
                 else if (field.FieldType == typeof(bool))
@@ -665,7 +666,7 @@ namespace Headliner
                 if (field.FieldType == typeof(int))
                     Effect(leftStr, foundSplitter, int.Parse(rightStr));
                 else if (field.FieldType == typeof(float))
-                    Effect(leftStr, foundSplitter, float.Parse(rightStr));
+                    Effect(leftStr, foundSplitter, float.Parse(rightStr, CultureInfo.InvariantCulture));
                 else if (field.FieldType == typeof(string))
                     Effect(leftStr, foundSplitter, rightStr);
                 else if (field.FieldType == typeof(bool))

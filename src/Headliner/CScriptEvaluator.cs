@@ -141,9 +141,8 @@ namespace Headliner {
             bool negate = false;
             if (inScript.Trim().StartsWith("!")) {
                 negate = true;
-                // Only the leading "!" is removed after the check, so leading spaces before it
-                // stay and Trim handles them below.
-                inScript = inScript.Substring(1);
+                // Leading spaces are trimmed before the "!" is removed.
+                inScript = inScript.Trim().Substring(1);
             }
 
             // Split the scripts into words and get the command
@@ -363,7 +362,9 @@ namespace Headliner {
             else if (command == "NEWS_APPROVED" || command == "NEWS_BANNED" || command == "NEWS_IS_APPROVED" || command == "NEWS_IS_BANNED") {
                 // Only checks that progress exists; the paper lookup itself goes through the
                 // newspaper database.
-                if (CMScenarioProgress.sInstance != null) {
+                if (words.Length <= 1)
+                    LogError("Not enough params", inScript);
+                else if (CMScenarioProgress.sInstance != null) {
                     var newspaperDatabase = CMNewspaperDataBase.Get();
                     if (!newspaperDatabase.PaperExists(words[1])) {
                         LogError("Failed to find Newspaper of ID [" + words[1] + "]", inScript);

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using K;
@@ -194,7 +195,7 @@ namespace K
 					}
 					// numerical compare: done
 				}
-				else if (float.TryParse(varA, out floatsA[0]) && float.TryParse(varB, out floatsA[1]))
+				else if (float.TryParse(varA, NumberStyles.Float, CultureInfo.InvariantCulture, out floatsA[0]) && float.TryParse(varB, NumberStyles.Float, CultureInfo.InvariantCulture, out floatsA[1]))
 				{
 					// approximately equal float comparison
 					switch (compare)
