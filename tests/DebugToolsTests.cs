@@ -141,6 +141,35 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ClosingWithANumberRowClearedKeepsThatVarAndSavesTheOthers()
+		{
+			CDebugScreen screen = OpenScreen();
+			int money = World.Vars._Money;
+			Value<InputField>(screen, "_Money").text = "";
+			Value<InputField>(screen, "_PlayTime").text = "abc";
+			Value<Toggle>(screen, "_EnableTutorial").isOn = false;
+			screen.CloseScreen();
+			Engine.Step(1f / 30f);
+			Assert.True(screen == null);
+			Assert.Equal(money, World.Vars._Money);
+			Assert.False(World.Vars._EnableTutorial);
+		}
+
+		[Fact]
+		public void AVarControlsInputFieldSetsANumberVar()
+		{
+			World.NewGame(World.TempDir());
+			GameObject go = new GameObject("MoneyInput");
+			InputField input = go.AddComponent<InputField>();
+			go.AddComponent<CDebugScenarioVarUIController>()._ScenarioVarName = "_Money";
+			Engine.Step(1f / 30f);
+			Engine.Step(1f / 30f);
+			input.text = "120";
+			Assert.Equal(120, World.Vars._Money);
+			UnityEngine.Object.Destroy(go);
+		}
+
+		[Fact]
 		public void AVarControlTakesItsSlidersRangeFromTheVarsTypeAndGivesUpOnAnUnknownVar()
 		{
 			World.NewGame(World.TempDir());

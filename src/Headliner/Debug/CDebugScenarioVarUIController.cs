@@ -179,7 +179,7 @@ namespace Headliner.Debug
 		protected void UpdateInput()
 		{
 			// Only string fields are pushed into the input; other types keep whatever the user
-			// typed, yet every edit is written back as a string.
+			// typed, and an edit that reads as the var's number is written back.
 			if(_VarField.FieldType == typeof(string))
 			{
 				_myInput.text = (string)_VarField.GetValue(_Vars);
@@ -190,7 +190,14 @@ namespace Headliner.Debug
 		
 		protected void OnChangeInput()
 		{
-			_VarField.SetValue(_Vars, _myInput.text);
+			int ival;
+			float fval;
+			if(_VarField.FieldType == typeof(string))
+				_VarField.SetValue(_Vars, _myInput.text);
+			else if(_VarField.FieldType == typeof(int) && int.TryParse(_myInput.text, out ival))
+				_VarField.SetValue(_Vars, ival);
+			else if(_VarField.FieldType == typeof(float) && float.TryParse(_myInput.text, out fval))
+				_VarField.SetValue(_Vars, fval);
 		}
 		
 		

@@ -126,13 +126,16 @@ namespace Headliner.Debug
 				}
 				else if(field.FieldType == typeof(int))
 				{
-					// Parse throws on empty or non-numeric text, which stops the save loop partway
-					// through, leaving later fields unsaved.
-					field.SetValue(_ScenarioVars, int.Parse(((InputField)ui).text));
+					// Empty or non-numeric text keeps the var's current value.
+					int ival;
+					if(int.TryParse(((InputField)ui).text, out ival))
+						field.SetValue(_ScenarioVars, ival);
 				}
 				else if(field.FieldType == typeof(float))
 				{
-					field.SetValue(_ScenarioVars, float.Parse(((InputField)ui).text));
+					float fval;
+					if(float.TryParse(((InputField)ui).text, out fval))
+						field.SetValue(_ScenarioVars, fval);
 				}
 				else if(field.FieldType.IsEnum)
 				{
