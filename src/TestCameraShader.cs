@@ -12,6 +12,11 @@ public class TestCameraShader : MonoBehaviour {
 		material = new Material( Shader.Find("Test/TestCameraShader") );
 	}
 
+	// Destroys the private material with the component
+	void OnDestroy ()
+	{
+		DestroyImmediate (material);
+	}
 
 	// Postprocess the image
 	void OnRenderImage (RenderTexture source, RenderTexture destination)

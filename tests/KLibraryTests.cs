@@ -34,32 +34,43 @@ namespace Game.Tests
 			Assert.Equal(2.5f, back.GetFloat("game.speed", 0f));
 			Assert.Equal("two words", back.GetStr("GAME.Title", ""));
 			Assert.True(back.GetBool("ENGINE.VERBOSE", false));
-			// A key without a section can't be written under one: the save fails and says so.
+			// A key without a section is saved under an empty one and read back bare, the rest kept.
 			back.SetInt("loose", 1);
-			Assert.False(back.Save());
+			Assert.True(back.Save());
+			K.CConfig again = new K.CConfig(name);
+			Assert.Equal(1, again.GetInt("loose", 0));
+			Assert.Equal(2.5f, again.GetFloat("game.speed", 0f));
 		}
 
 		[Fact]
 		public void KLangLoadsALanguagesFilesAndGivesTheirTaggedLines()
 		{
 			string folder = "lang-" + Guid.NewGuid().ToString("N");
-			string english = Path.Combine(K.Unity.GetExecutablePath(), folder, "english");
+			// The languages are the folders under the configured path; their texts come from the resources.
+			string english = Path.Combine(Application.dataPath, folder, "english");
 			Directory.CreateDirectory(english);
 			File.WriteAllText(Path.Combine(english, "gui.txt"), "##Greeting\nHello, $0$!\n  Welcome back.\n##--\nnotes nobody reads\n--##\n##Bye\nSee you.\n");
+			Directory.CreateDirectory(Path.Combine(Application.dataPath, folder, "french"));
+			File.WriteAllText(Path.Combine(Application.dataPath, folder, "french", "gui.txt"), "##Bye\nÀ bientôt.\n");
+			Directory.CreateDirectory(Path.Combine(K.Unity.GetExecutablePath(), folder + "\\", "french"));
 			Headliner.Globals.sCfg.SetStr("LOCALIZATION.FilePath", folder + "\\");
 			Headliner.Globals.sCfg.SetStr("Localization.Categories", "gui;quests");
 			try
 			{
 				string log = Printed(() => Lang.sLocalizationManager = new Lang.CLocalizationManager());
-				Assert.Contains("resource (" + K.Unity.GetExecutablePath() + folder + "/english/quests)", log);
+				Assert.Contains("resource (" + folder + "/english/quests)", log);
 				Assert.Equal("Hello, Ann!" + Environment.NewLine + "Welcome back.", Lang.GetStr("GUI", "greeting", "Ann"));
 				Assert.Equal("See you.", Lang.GetStr("gui", "bye"));
 				Assert.True(Lang.HasStr("gui.bye"));
 				Assert.False(Lang.HasStr("gui", "notes nobody reads"));
 				Assert.Equal("Missing", Lang.GetStr("gui", "Missing"));
+
+				Lang.sLocalizationManager.ChangeLanguage("French");
+				Assert.Equal("À bientôt.", Lang.GetStr("gui", "bye"));
 			}
 			finally
 			{
+				Headliner.Globals.sCfg.Remove("LOCALIZATION.Language");
 				Headliner.Globals.sCfg.Remove("LOCALIZATION.FilePath");
 				Headliner.Globals.sCfg.Remove("Localization.Categories");
 				Lang.sLocalizationManager = new Lang.CLocalizationManager();

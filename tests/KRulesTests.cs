@@ -35,6 +35,38 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ACsvLoaderLoadsAgainWithTheNewHeaders()
+		{
+			K.CCsvLoader csv = new K.CCsvLoader();
+			csv.LoadFromText("ID,Text\na,one\n");
+			csv.LoadFromText("ID,Text\nb,two\n");
+			Assert.Equal(new[] { "ID", "Text" }, csv._Headers);
+			Assert.Equal("two", csv._Data[0]["Text"]);
+		}
+
+		[Theory]
+		[InlineData(1)]
+		[InlineData(7)]
+		public void TheBrightnessControllerSetsEveryChildLight(int inCount)
+		{
+			GameObject rig = new GameObject("Rig");
+			Light[] lights = new Light[inCount];
+			for (int i = 0; i < inCount; ++i)
+			{
+				GameObject lamp = new GameObject("Lamp" + i);
+				lamp.transform.SetParent(rig.transform);
+				lights[i] = lamp.AddComponent<Light>();
+			}
+			KBrightnessController brightness = rig.AddComponent<KBrightnessController>();
+			brightness._SyncToConfigVar = false;
+			Engine.Step(1f / 30f);
+			brightness.SetBrightness(0.7f);
+			brightness.SetEnabled(false);
+			Assert.All(lights, l => { Assert.Equal(0.7f, l.intensity); Assert.False(l.gameObject.activeSelf); });
+			Object.Destroy(rig);
+		}
+
+		[Fact]
 		public void ChildLookUpsSearchBelowTheObjectByNameIncludingInactive()
 		{
 			GameObject root = new GameObject("Root");

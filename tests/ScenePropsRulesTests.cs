@@ -42,6 +42,25 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void RepeatedShaderReplacementDestroysTheMaterialsItReplaces()
+		{
+			GameObject prop = new GameObject("Prop");
+			MeshRenderer r = prop.AddComponent<MeshRenderer>();
+			r.sharedMaterial = new Material(null) { name = "Wood" };
+			KReplaceShaders replacer = new GameObject("Replacer").AddComponent<KReplaceShaders>();
+			replacer._ReplaceInterval = 0.1f;
+			replacer._Replacement = new Material(null) { name = "Unlit" };
+			Frames(1);
+			Material first = r.material;
+			Frames(4);
+			Assert.NotSame(first, r.material);
+			Assert.True(first == null);
+			Object.Destroy(replacer.gameObject);
+			Object.Destroy(prop);
+			Frames(1);
+		}
+
+		[Fact]
 		public void APanelFadesInWhatEverTheTimeScaleTakesInputOnlyWhenFullAndFadesOutOfExistence()
 		{
 			GameObject panel = new GameObject("Panel");

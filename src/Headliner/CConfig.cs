@@ -118,7 +118,7 @@ namespace Headliner
                 if (string.IsNullOrEmpty(this._FilePath) == false)
                 {
                     K.Log.Msg("KConfig: Saving to " + this._FilePath);
-                    StreamWriter theStream = new StreamWriter(this._FilePath, false);
+                    using StreamWriter theStream = new StreamWriter(this._FilePath, false);
 
 
                     //1) List of sections with a list of key values

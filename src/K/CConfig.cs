@@ -102,8 +102,8 @@ namespace K
 
 		/// <summary>
 		/// Writes only after Load has set _FilePath. Otherwise it returns true without writing.
-		/// Every key needs a '.'; a key without one throws in Substring, and the exception is
-		/// caught and returns false.
+		/// Keys without a '.' are written under an empty "[]" section, which parses back to the
+		/// bare name.
 		/// </summary>
 		public bool Save()
 		{
@@ -112,7 +112,7 @@ namespace K
 	            if (!string.IsNullOrEmpty(_FilePath))
 	            {
 	                Log.Msg("KConfig: Saving to " + _FilePath);
-	                StreamWriter _Writer = new StreamWriter(_FilePath, false);
+	                using StreamWriter _Writer = new StreamWriter(_FilePath, false);
 
 	                Dictionary<string, List<KeyValuePair<string, string>>> _Sections = new Dictionary<string, List<KeyValuePair<string, string>>>();
 	                foreach (CIStrStrKVP kvp in _Values.KeyValuePairs)
@@ -121,7 +121,7 @@ namespace K
 	                    // "ENGINE" and name "EnableVerboseLogging". Parsing lower-cases the
 	                    // section again.
 	                    int _Index = kvp.Key.IndexOf(".");
-	                    string _SectionName = kvp.Key.Substring(0, _Index).ToUpper();
+	                    string _SectionName = _Index < 0 ? string.Empty : kvp.Key.Substring(0, _Index).ToUpper();
 	                    string _ValueName = kvp.Key.Substring(_Index + 1);
 
 	                    if (!_Sections.ContainsKey(_SectionName))
@@ -239,7 +239,7 @@ namespace K
 	        foreach (CIStrStrKVP kvp in _Values.KeyValuePairs)
 	        {
 	            int _Index = kvp.Key.IndexOf(".");
-	            string _SectionName = kvp.Key.Substring(0, _Index).ToUpper();
+	            string _SectionName = _Index < 0 ? string.Empty : kvp.Key.Substring(0, _Index).ToUpper();
 	            string _ValueName = kvp.Key.Substring(_Index + 1);
 
 	            if (!_Sections.ContainsKey(_SectionName))

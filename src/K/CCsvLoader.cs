@@ -43,8 +43,7 @@ namespace K
 		{
 			string[][] csvGrid = CsvParser2.Parse( inText );
 
-			// Headers are appended, not replaced, so loading twice duplicates them and makes
-			// dict.Add throw.
+			_Headers.Clear();
 			for( int i = 0; i < csvGrid[0].Length; ++i )
 			{
 				_Headers.Add( csvGrid[0][i] );

@@ -10,10 +10,9 @@ namespace K
 		public float _Brightness = 0.2f;
 
 		/// <summary>
-		/// Fixed capacity of six. A seventh child light overruns the array, and unused slots stay
-		/// null, which makes UpdateLights throw.
+		/// The direct child lights, gathered in Start.
 		/// </summary>
-		protected Light[] _Lights = new Light[6];
+		protected Light[] _Lights = new Light[0];
 		protected bool _IsEnabled = true;
 
 
@@ -25,6 +24,7 @@ namespace K
 		void Start()
 		{
 			int count = 0;
+			_Lights = new Light[transform.childCount];
 			// Only direct children are scanned, not deeper descendants.
 			foreach( Transform child in transform )
 			{
@@ -35,6 +35,7 @@ namespace K
 					count++;
 				}
 			}
+			System.Array.Resize( ref _Lights, count );
 
 			UpdateLights();
 		}

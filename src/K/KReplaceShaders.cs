@@ -41,7 +41,8 @@ namespace K
 				
 				_Debug += "> Replacing Material for " + _R.gameObject.name  + "\n";
 				// Each renderer gets its own copy of _Replacement, taking the old color and main
-				// texture where the old material has them.
+				// texture where the old material has them. The old material is destroyed.
+				Material _OldMat = _R.material;
 				Material _NewMat = GameObject.Instantiate(_Replacement);
 				if (_R.material.HasProperty("Main Color"))
 				{
@@ -63,6 +64,7 @@ namespace K
 				}
 				_R.material = _NewMat;
 				_R.material.shader = _R.material.shader;
+				Destroy(_OldMat);
 			}
 			Log.Error(_Debug);
 		}

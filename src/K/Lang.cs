@@ -106,8 +106,7 @@ namespace K
 					return;
 				}
 
-				// Throws if GetAvailableLanguages has not run yet, since _AvailableLanguages is
-				// filled lazily there.
+				GetAvailableLanguages();
 				for (int i = 0; i < _AvailableLanguages.Count; ++i)
 				{
 					if (_AvailableLanguages[i].ToLower() == inLanguage)
@@ -211,7 +210,7 @@ namespace K
 						{
 							// Resource path mirrors the folder layout, e.g.
 							// "Localization/english/gui" with the default settings.
-							LoadResource (_DirectoryPath.Replace ("\\","/") + _CurrentLanguage + "/" + resourceName, resourceName);
+							LoadResource (_DirectoryPath.Substring (Unity.GetExecutablePath().Length).Replace ("\\","/") + _CurrentLanguage + "/" + resourceName, resourceName);
 
 						}
 					}
@@ -320,7 +319,7 @@ namespace K
 							//when we reach a tag or EOF: process the queued data from the previous tag and reset the data
 							if (!string.IsNullOrEmpty(tag))
 							{
-								data.TrimEnd (trimChars);
+								data = data.TrimEnd (trimChars);
 
 								//save previous tag + data
 								if (string.IsNullOrEmpty (data))
