@@ -78,7 +78,8 @@ namespace Game.Tests
 			Assert.Contains("Set Max Graffitis to 5 (_Police: 0", log);
 			Assert.Contains("Graffitis/graffiti_wall(Clone): THE NEWS IS WHAT\nWE SAY IT IS", log);
 			Assert.Contains("Graffitis/graffiti_wall(Clone)/Canvas/txtGraffitiLocalized: L'INFO C'EST NOUS QUI LA FAISONS", log);
-			Assert.Equal(4, Regex.Matches(log, @"Graffitis/graffiti_\w+\(Clone\): ").Count);
+			// One of the two in the "random" group.
+			Assert.Equal(3, Regex.Matches(log, @"Graffitis/graffiti_\w+\(Clone\): ").Count);
 
 			log = Saved(0, v => v._Police = 4).Run(ToStreet + "screen\\n");
 			Assert.Contains("Set Max Graffitis to 1 (_Police: 4", log);

@@ -152,11 +152,14 @@ public class CMStreetGraffitiManager : CMBaseBehaviour
         if (_DebugLog)
             K.Log.Msg("Spawning random graffiti from " + possibleEntries.Count + " possible...");
         
+        // Only one optional entry is drawn from each group.
+        HashSet<string> drawnGroups = new HashSet<string>();
         while ((_MaxGraffitis <= 0 || spawnsCounter > 0) && possibleEntries.Count > 0)
         {
             var kvp = possibleEntries[0];
-            SpawnGraffiti(kvp.Key, kvp.Value);
             possibleEntries.Remove(kvp);
+            if (!drawnGroups.Add(kvp.Key._Group)) continue;
+            SpawnGraffiti(kvp.Key, kvp.Value);
             --spawnsCounter;
         }
     }
