@@ -45,6 +45,16 @@ namespace Game.Tests
 			return ui;
 		}
 
+		/// <summary>The host's street on the first day, with its music controller.</summary>
+		static CMSceneMusicController Street()
+		{
+			World.Vars._CurrentDay = 0;
+			Engine.SceneBuilder = Host.Scenes.Build;
+			SceneManager.LoadScene("Street");
+			Frames(10);
+			return CMSceneMusicController.Get();
+		}
+
 		static string Label(CSettingsUIMisterManagerMan inUI, string inRow) { return inUI.transform.Find(inRow + "/txtValue").GetComponent<Text>().text; }
 
 		[Fact]
@@ -115,17 +125,22 @@ namespace Game.Tests
 			ui = Graphics();
 			Assert.Equal("Very High", Label(ui, "QualityPreset"));
 			Assert.Equal("Full", Label(ui, "TextureQuality"));
+			Assert.Equal("High", Label(ui, "ShadowsQuality"));
 			Assert.Equal(4, QualitySettings.GetQualityLevel());
+		}
+
+		[Fact]
+		public void AFirstRunInAWindowOfNoListedSizeShowsTheLastResolution()
+		{
+			Screen.SetResolution(1024, 600, false);
+			try { Assert.Equal("1920x1080", Label(Graphics(), "Resolution")); }
+			finally { Screen.SetResolution(1920, 1080, true); }
 		}
 
 		[Fact]
 		public void ThePlaylistWaitsItsDelayAdvancesWhenATrackEndsAndStaysStoppedUntilToldToPlayOn()
 		{
-			World.Vars._CurrentDay = 0;
-			Engine.SceneBuilder = Host.Scenes.Build;
-			SceneManager.LoadScene("Street");
-			Frames(10);
-			CMSceneMusicController music = CMSceneMusicController.Get();
+			CMSceneMusicController music = Street();
 			music._MusicShuffle = false;
 			Assert.Null(music._MusicAudio);
 			Frames(75);
@@ -146,6 +161,19 @@ namespace Game.Tests
 			Assert.False(stopped.playing);
 			CMSceneMusicController.PlayNextMusic();
 			Assert.True(music._MusicAudio.playing);
+		}
+
+		[Fact]
+		public void AMusicVolumeSetNotToChangeTheMusicLeavesTheTrackPlaying()
+		{
+			CMSceneMusicController music = Street();
+			Frames(80);
+			EazyTools.SoundManager.Audio playing = music._MusicAudio;
+			GameObject.Find("mvBar").GetComponent<CMStreetMusicatorVolume>()._ChangeMusic = false;
+			CMStreetLogic.Get().TeleportPlayerTo(new Vector3(24f, 0f, 0f));
+			Frames(2);
+			Assert.Same(playing, music._MusicAudio);
+			Assert.True(playing.playing);
 		}
 	}
 }

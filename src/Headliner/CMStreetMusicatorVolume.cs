@@ -31,11 +31,11 @@ namespace Headliner
             {
                 _HasActivated = true;
 
-                if (_Music)
+                if (_ChangeMusic && _Music)
                 {
                     CMSceneMusicController.ChangeMusic(_Music);
                 }
-                else
+                else if (_ChangeMusic)
                 {
                     // A volume with no clip silences the music instead of leaving the current
                     // track playing.
@@ -61,8 +61,7 @@ namespace Headliner
                 {
                     if (_ChangeMusic)
                     {
-                        // Runs only when _ChangeMusic is set. Entry changes the music whatever
-                        // that flag says.
+                        // Runs only when _ChangeMusic is set, as entry changes the music only then.
                         CMSceneMusicController.PlayNextMusic();
                     }
                     if (_SilenceAmbiance)

@@ -108,6 +108,7 @@ namespace Headliner.UI
 				if( _QualityPreset != -1 )
 				{
 					QualitySettings.SetQualityLevel( _QualityPreset, true );
+					_ShadowQuality = Mathf.Min( _QualityPreset, 2 );
 				}
 			}
 			else
@@ -158,9 +159,9 @@ namespace Headliner.UI
 			else
 			{
 				// If this is the first run, find the closest matching screen resolution
-				_ResolutionIndex = 7;
-				// Falls back to index 7 when no entry matches the current screen size, which
-				// assumes the list has more than seven entries.
+				// Falls back to index 7, or the last entry of a shorter list, when no entry matches
+				// the current screen size.
+				_ResolutionIndex = Mathf.Min( 7, Screen.resolutions.Length - 1 );
 				for( int i = 0; i < Screen.resolutions.Length; ++i )
 				{
 					if (Screen.width == Screen.resolutions[i].width && Screen.height == Screen.resolutions[i].height)
