@@ -51,11 +51,11 @@ namespace Headliner
 				{
 					if (comp.text.StartsWith("##"))
 					{
-						comp.text = CTextTable.Get("UI_" + comp.text.Substring(2));
+						comp.text = CTextTable.Get("UI_" + comp.text.Substring(2).Replace("\r", String.Empty));
 					}
 					else
 					{
-						comp.text = CTextTable.GetNoError(comp.text);
+						comp.text = CTextTable.GetNoError(comp.text.Replace("\r", String.Empty));
 					}
 					comp.text = CTextPreparer.Get().Prepare(comp.text, objName);
 				}

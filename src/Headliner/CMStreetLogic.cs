@@ -476,9 +476,7 @@ namespace Headliner
             // Chatter about going in
             if (inTellPlayerOff)
             {
-                // Reads the dialogue key written in directly here, not
-                // _PoliceInvestigateDialogueTTID.
-                string[] lInvestigateLines = CTextTable.GetBrokenByLine("D_PoliceInvestigates");
+                string[] lInvestigateLines = CTextTable.GetBrokenByLine(_PoliceInvestigateDialogueTTID);
                 if ((lInvestigateLines != null) && (lInvestigateLines.Length > 0) && lClosestOfficer)
                 {
                     string lLine = lInvestigateLines[UnityEngine.Random.Range(0, lInvestigateLines.Length)];

@@ -225,7 +225,7 @@ namespace Headliner
 				// velocity.
 				_myRigidBody.isKinematic = false;
 				_myRigidBody.velocity = inVelocity;
-				_myRigidBody.angularVelocity = _AngularVelocity;
+				_myRigidBody.angularVelocity = _AngularVelocity * Mathf.Deg2Rad;
 			}
 		}
 
@@ -242,7 +242,7 @@ namespace Headliner
 			{
 				// Kinematic so physics does not fight the scripted arc set in OnGameUpdate.
 				_myRigidBody.isKinematic = true;
-				_myRigidBody.angularVelocity = _AngularVelocity;
+				_myRigidBody.angularVelocity = _AngularVelocity * Mathf.Deg2Rad;
 			}
 		}
 	}

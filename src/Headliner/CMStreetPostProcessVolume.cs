@@ -88,7 +88,7 @@ namespace Headliner
                 else
                 {
                     // If we do not need to update, just return
-                    if (_ChangeTime <= 0.0f)
+                    if (_ChangeTime < 0.0f)
                         return;
 
                     // Calculate the weight

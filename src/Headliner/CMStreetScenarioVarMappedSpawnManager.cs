@@ -119,7 +119,7 @@ public class CMStreetScenarioVarMappedSpawnManager : CMBaseBehaviour {
 			// count.
 			if (scenarioVarValue < gr._MinValue) {
 				count = gr._MinMappedCount;
-			} else if (scenarioVarValue > gr._MaxValue) {
+			} else if (scenarioVarValue >= gr._MaxValue) {
 				count = gr._MaxMappedCount;
 			} else {
 				// Example: range -4..6 and value 1 gives perc 0.5; with counts 0..10 that yields

@@ -400,12 +400,13 @@ public class CSaveGameMan : MonoBehaviour {
 				string tSectionName = tScenarioState.GetSerializedSectionName();
 
 				// available in the serialized data?
-				int tSectionStart = tSPSerializedData.IndexOf(tScenarioState.GetSerializedSectionName_Start()) + tScenarioState.GetSerializedSectionName_Start().Length;
+				int tSectionStart = tSPSerializedData.IndexOf(tScenarioState.GetSerializedSectionName_Start());
 				int tSectionEnd = tSPSerializedData.IndexOf(tScenarioState.GetSerializedSectionName_End());
 				if (tSectionStart == -1 || tSectionEnd == -1) {
 					LogError("> Save Section for " + tSectionName + " not found! Skipping...");
 					continue;
 				}
+				tSectionStart += tScenarioState.GetSerializedSectionName_Start().Length;
 				// The first occurrence of each marker is used. Section data must not contain its
 				// own end marker.
 				string tSectionSerData = tSPSerializedData.Substring(tSectionStart, tSectionEnd - tSectionStart);
