@@ -167,6 +167,22 @@ namespace Game.Tests
 			Assert.False(dog.GetComponent<CMStreetCompAIBrain>().IsState<CMHeadlinerEp2StreetAI_Dog_Conversation>());
 		}
 
+		[Fact]
+		public void TheDogLeavesItsTalkStateAsTheTalkEnds()
+		{
+			AdoptedDog(0, 0);
+			Play("Home", "hold LeftArrow 1.3\nseconds 0.5\npress Submit\nseconds 1.5\npress Submit\nseconds 0.5");
+			CMHeadlinerEp2CompDoggo dog = One<CMHeadlinerEp2CompDoggo>();
+			Assert.True(dog.IsInConvo());
+			Input.Press("Submit");
+			Host.Script.Frames(1);
+			Input.Release("Submit");
+			for (int i = 0; i < 30 && dog.IsInConvo(); ++i) Host.Script.Frames(1);
+			// The talk's end hands the dog back to its brain, which takes its moods on its next update.
+			Host.Script.Frames(1);
+			Assert.False(dog.GetComponent<CMStreetCompAIBrain>().IsState<CMHeadlinerEp2StreetAI_Dog_Conversation>());
+		}
+
 		[Theory]
 		[InlineData(1, 0, "The bowl is still full. Rex isn't hungry.", 1, 0, "sfxBowlFull")]
 		[InlineData(0, 2, "There you go, Rex. Fresh food.", 3, 1, "sfxBowlRefilled")]

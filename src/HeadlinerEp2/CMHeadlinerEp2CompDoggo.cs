@@ -149,9 +149,8 @@ namespace HeadlinerEp2 {
 		}
 
 		public bool IsMoving() {
-			// Checks the configured speed, not velocity, so a stopped agent still counts as
-			// moving.
-			return (_myNavMeshAgent.speed > 0.1f);
+			// Checks the agent's velocity, so a stopped agent does not count as moving.
+			return (GetCurrentSpeed () > 0.1f);
 		}
 
 		public bool HasReachedDestination() {
@@ -226,7 +225,7 @@ namespace HeadlinerEp2 {
 				SetAnimDefault (true);
 
 				// Reset to default AI logic
-				if (_ConvoAiState == null) {
+				if (_ConvoAiState != null) {
 					_myBrain.ChangeState (null);
 				}
 			}
