@@ -130,5 +130,19 @@ namespace Game.Tests
 			Assert.False(CMFungusEnvironmentController.Exists());
 			EndScene(flowchart);
 		}
+
+		[Fact]
+		public void WithMoneyEffectsOffTheStageStillShowsTheNewMoney()
+		{
+			World.NewGame(World.TempDir());
+			World.Vars._Money = 40;
+			Flowchart flowchart = Convo(false);
+			CMHeadlinerEp2FungusEnvironmentController stage = (CMHeadlinerEp2FungusEnvironmentController)CMFungusEnvironmentController.Get();
+			stage._PlayMoneyChangeEffects = false;
+			World.Vars._Money = 55;
+			Frames(2);
+			Assert.Equal("55" + CMHeadlinerEp2ScenarioInfo.Get().CurrencySymbol, stage._txtMoney.text);
+			EndScene(flowchart);
+		}
 	}
 }

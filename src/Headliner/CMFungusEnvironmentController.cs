@@ -58,9 +58,9 @@ namespace Headliner
 			_BlackBarBottomPos0 = _BlackBarBottom.GetComponent<RectTransform>().anchoredPosition;
 			_BlackBarBottomPos1 = new Vector2(0, -barOffset * 0.3f);
 
-			// Bars start at their hidden positions only when some fade is used; with both times
-			// zero they stay where the layout put them.
-			if (_FadeInTime > 0 || _FadeOutTime > 0)
+			// Bars start at their hidden positions only when they fade in; with no fade-in they
+			// stay where the layout put them.
+			if (_FadeInTime > 0)
 			{
 				_BlackBarTop.GetComponent<RectTransform>().anchoredPosition = _BlackBarTopPos1;
 				_BlackBarBottom.GetComponent<RectTransform>().anchoredPosition = _BlackBarBottomPos1;

@@ -107,11 +107,10 @@ public class CMHeadlinerEp2FungusEnvironmentController : CMFungusEnvironmentCont
 				_txtMoneyRemoved.text	= "-" + ( _MoneyPrevious - sv._Money ) + sCurrency;
 				_myAnimator.CrossFade( "MoneyRemoved", 0.1f );
 			}
-
-			// Only advanced while effects are enabled, so with effects off the shown amount stays
-			// frozen at its last value.
-			_MoneyPrevious			= sv._Money;
 		}
+
+		// Advanced whether or not effects play, so the shown amount catches up on the next update.
+		_MoneyPrevious			= sv._Money;
 	}
 }
 }
