@@ -1,6 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Threading.Tasks;
 using Headliner;
 using Headliner.Newspapers;
 using HeadlinerEp2;
@@ -325,6 +328,50 @@ namespace Game.Tests
 			Assert.True(state.IsApproved("d0_nightpatrols"));
 			Assert.True(state.HasBeenShown("d0_NIGHTPATROLS"));
 			Assert.Equal(2, state._NewspaperStates.Count);
+		}
+
+		/// <summary>Day 1's paper choice by an office logic of type T on its own object, after a new game with
+		/// the given papers shown; singles then linked, or null when it does not end within 10 s.</summary>
+		static List<CNewspaper>[] Choice<T>(string inShown, Action inSetup = null) where T : CMOfficeLogic
+		{
+			World.NewGame(World.TempDir());
+			World.Vars._CurrentDay = 1;
+			foreach (string id in inShown.Split(' ')) CMNewspaperDataState.Get().MarkPaperAsShown(CMNewspaperDataBase.Get().GetPaper(id));
+			inSetup?.Invoke();
+			T logic = new GameObject("ChoiceLogic").AddComponent<T>();
+			object[] args = new object[2];
+			bool done = Task.Run(() => typeof(T).GetMethod("GetNewspapersForToday", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(logic, args)).Wait(10000);
+			UnityEngine.Object.DestroyImmediate(logic.gameObject);
+			return done ? new[] { (List<CNewspaper>)args[0], (List<CNewspaper>)args[1] } : null;
+		}
+
+		[Fact]
+		public void ALinkablePaperWhosePartnerIsMissingIsLeftOutOfThePairs()
+		{
+			List<CNewspaper>[] papers = null;
+			string log = Printed(() => papers = Choice<CMHeadlinerEp2OfficeLogic>("d0_NightPatrols d1_bridge:1 d1_health_cuts d1_bar_hours d1_cop_budget", () =>
+			{
+				CNewspaper bridge = CMNewspaperDataBase.Get().GetPaper("d1_bridge:0");
+				bridge._MustShow = false;
+				bridge._MustLinkToID = "d1_bridge:9";
+			}));
+			Assert.NotNull(papers);
+			Assert.Equal(new[] { "d1_bridge:0", "d1_reader_letter" }, papers[0].Select(p => p._ID));
+			Assert.Empty(papers[1]);
+			Assert.DoesNotContain("threw an exception", log);
+		}
+
+		[Fact]
+		public void TheFirstPaperChoiceMakesOnlyWholePairsAndCopesWithNoTopicsLeft()
+		{
+			// Only must-shows left: no topic to pair.
+			List<CNewspaper>[] papers = Choice<CMHeadlinerEp2OfficeLogic_v1_pre_newspaper_revamp>("d0_NightPatrols d1_bridge:1 d1_health_cuts d1_bar_hours d1_cop_budget");
+			Assert.Equal(new[] { "d1_bridge:0", "d1_reader_letter" }, papers[0].Select(p => p._ID).OrderBy(id => id));
+			Assert.Empty(papers[1]);
+			// One paper in the one topic left: both picks take that topic, which can't make a pair.
+			papers = Choice<CMHeadlinerEp2OfficeLogic_v1_pre_newspaper_revamp>("d0_NightPatrols d1_bridge:1 d1_health_cuts d1_cop_budget");
+			Assert.Empty(papers[1]);
+			Assert.Contains("d1_bar_hours", papers[0].Select(p => p._ID));
 		}
 	}
 }

@@ -384,8 +384,10 @@ namespace HeadlinerEp2
 				while( ioLinkedPapers.Count < toAddLinkedPairs )
 				{
 					var paper1 = GetRandomWeightedNewspaper( linkablePapers, null, null, "Random Linkable Paper A" );
-					// A paper that is already linked is rolled again. The loop has no other exit
-					// until the quota is met, paper2 comes back null, or an exception is thrown.
+					// An empty pool ends the loop below the quota, as a missing paper2 does.
+					if( paper1 == null )
+						break;
+					// A paper that is already linked is rolled again.
 					if( ioLinkedPapers.Contains( paper1 ) )
 						continue;
 					
@@ -396,6 +398,7 @@ namespace HeadlinerEp2
 						if( foundPartner == null )
 						{
 							Log.Error( "Office Day " + day + ": Linkable paper [" + paper1._ID + "] could not find the linked to paper of ID [" + paper1._MustLinkToID + "]" );
+							linkablePapers.Remove( paper1 );
 							continue;
 						}
 						paper2 = foundPartner;

@@ -145,15 +145,16 @@ namespace HeadlinerEp2
 				int maxTries = 100;
 				for (int i = 0; i < linkCount; i++)
 				{
-					if((--maxTries) < 0)
+					// With no topics left there is nothing to pair.
+					if((--maxTries) < 0 || allTopics.Count == 0)
 					{
 						break;
 					}
 					// Both picks can land on the same topic, in which case two papers come from
-					// one bucket.
+					// one bucket, so that bucket needs two.
 					string randA = allTopics[UnityEngine.Random.Range(0, allTopics.Count)];
 					string randB = allTopics[UnityEngine.Random.Range(0, allTopics.Count)];
-					if(allPapersByTopic[randA].Count > 0 && allPapersByTopic[randB].Count > 0
+					if(allPapersByTopic[randA].Count > 0 && allPapersByTopic[randB].Count > (randA == randB ? 1 : 0)
 						&& _NewspaperData.CanTopicBeLinked(randA) && _NewspaperData.CanTopicBeLinked(randB))
 					{
 						// Each successful attempt adds two papers, so linkCount counts pairs, not
