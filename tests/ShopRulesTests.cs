@@ -105,6 +105,10 @@ namespace Game.Tests
 			EventSystem.current.SetSelectedGameObject(BuyButton("Dog Food"));
 			Frames(30);
 			Assert.Equal(1f, scroll.verticalNormalizedPosition, 3);
+			// An item itself selected, right under the list's content, is scrolled to as its button is.
+			EventSystem.current.SetSelectedGameObject(Item("Bunch of Flowers"));
+			Frames(30);
+			Assert.Equal(0.25f, scroll.verticalNormalizedPosition, 3);
 		}
 
 		[Fact]

@@ -49,11 +49,11 @@ namespace HeadlinerEp2
 
         RectTransform rectOrig = rect;
         // Walks up from the selected rect to the content panel and sums the offsets and heights of
-        // every ancestor, but not the selected item itself. It bails out if the chain ends before
-        // reaching the panel.
+        // every ancestor, and of the selected item itself only when it sits directly under the
+        // panel. It bails out if the chain ends before reaching the panel.
         while (rect != _ContentPanel)
         {
-          if (rect != rectOrig)
+          if (rect != rectOrig || rect.parent == _ContentPanel.transform)
           {
             vDelta += Mathf.Abs(rect.anchoredPosition.y);
             height += Mathf.Abs(rect.rect.height);
