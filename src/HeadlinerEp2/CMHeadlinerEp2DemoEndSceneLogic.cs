@@ -53,8 +53,10 @@ namespace HeadlinerEp2 {
 		}
 
 		public void OnTextFinished() {
-			// This assumes _ButtonsContainer is assigned, unlike the check in Start.
-			_ButtonsContainer.gameObject.SetActive (true);
+			// Buttons left unassigned are tolerated, as in Start.
+			if (_ButtonsContainer) {
+				_ButtonsContainer.gameObject.SetActive (true);
+			}
 		}
 	}
 }

@@ -87,7 +87,7 @@ public class CMHeadlinerEp2MainMenuNewsBox : MonoBehaviour
 
 		K.Log.Msg( "NewsBox failed to fetch, error: " + inError );
 
-		if( _ShowOfflineMessage && !string.IsNullOrEmpty( _OfflineMessageTextID ) ) {
+		if( _ShowOfflineMessage && _uiTextToSet != null && !string.IsNullOrEmpty( _OfflineMessageTextID ) ) {
 			// The offline message is localised using the canvas name as context.
 			var sMsg					= CTextPreparer.Get().Prepare( CTextTable.Get( _OfflineMessageTextID ), _uiTextToSet.canvas.gameObject.name );
 

@@ -67,11 +67,16 @@ namespace HeadlinerEp2
         }
 
         /// <summary>
-        /// Starting a mouse drag drops controller selection and any stamp in progress so both do
-        /// not move papers.
+        /// Starting a mouse drag drops controller selection and sends any stamp in progress back to
+        /// where it started, so neither moves papers.
         /// </summary>
         public void MsgOfficeOnDragBegin(Headliner.CMOfficeDragable inDragable)
         {
+            if (_CurrentStamp != null)
+            {
+                CancelInvoke("OnStampFinishedStamping");
+                _CurrentStamp.transform.position = new Vector3(_StampStartPos.x, _StampStartPos.y, _CurrentStamp.transform.position.z);
+            }
             _CurrentPaperIndex = -1;
             _CurrentStamp = null;
             _StampMotion = EStampMotion.None;
