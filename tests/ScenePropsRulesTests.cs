@@ -68,6 +68,42 @@ namespace Game.Tests
 			finally { Time.timeScale = 1f; }
 		}
 
+		[Theory]
+		[InlineData(false, null)]
+		[InlineData(true, null)]
+		[InlineData(true, "SceneB")]
+		public void ASceneLogicSwitchesToTheSceneAskedForWithOrWithoutAPreload(bool inPreloadEnabled, string inSwitchTo)
+		{
+			System.Action<string> builder = Engine.SceneBuilder;
+			Engine.SceneBuilder = null;
+			UnityEngine.SceneManagement.SceneManager.LoadScene("Empty");
+			Frames(1);
+			if (inPreloadEnabled) Headliner.Globals.sCfg.SetBool("ENGINE.ScenePreloadEnable", true);
+			try
+			{
+				Headliner.CMSceneLogic logic = new GameObject("SceneLogic").AddComponent<Headliner.CMSceneLogic>();
+				logic._RequireScenarioInfo = false;
+				logic._SetAsReady = true;
+				logic._PreloadNextScene = true;
+				logic._NextScene = "SceneA";
+				// Without the config's preload, the switch comes before the first ready frame; with it, after the preload began.
+				if (!inPreloadEnabled) logic.TransitionToNextImmediately();
+				Frames(4);
+				if (inPreloadEnabled)
+				{
+					Assert.Equal("Empty", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+					logic.TransitionToNextImmediately(inSwitchTo);
+					Frames(2);
+				}
+				Assert.Equal(inSwitchTo ?? "SceneA", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+			}
+			finally
+			{
+				Headliner.Globals.sCfg.Remove("ENGINE.ScenePreloadEnable");
+				Engine.SceneBuilder = builder;
+			}
+		}
+
 		[Fact]
 		public void TheVRCursorFollowsTheMouseAndClicksTheButtonItTouches()
 		{

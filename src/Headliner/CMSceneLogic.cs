@@ -167,11 +167,12 @@ public class CMSceneLogic : MonoBehaviour {
 		if (this._WantsToSwitchScene) {
 			// Killed by flowchart? or wants to switch scene?
 
-			if (this._PreloadNextScene) {
-				// With preloading, the scene becomes active only once the async load is done.
-				// Until then this branch runs every frame and blocks all game updates.
+			if (this._PreloadNextScene && this._ScenePreloaded == this._NextScene) {
+				// With preloading, the scene becomes active only once the async load has loaded
+				// (held back, it stops at 0.9). Until then this branch runs every frame and blocks
+				// all game updates. A scene not preloaded (or another one) takes the regular path.
 				if (this._SceneAsyncLoad != null) {
-					if (this._SceneAsyncLoad.isDone) {
+					if (this._SceneAsyncLoad.progress >= 0.9f) {
 						this._SceneAsyncLoad.allowSceneActivation = true;
 					} else {
 						if (!this._LoggedPreloadWaitingMessage) {
@@ -345,7 +346,7 @@ public class CMSceneLogic : MonoBehaviour {
     }
 
     /// <summary>
-    /// The load starts with activation held back. Update releases it once isDone is true and a
+    /// The load starts with activation held back. Update releases it once progress reaches 0.9 and a
     /// switch has been requested.
     /// </summary>
     private System.Collections.IEnumerator PreloadScene() {
