@@ -52,6 +52,23 @@ namespace Game.Tests
 		void Buy(string inID) { _Shop.OnBtnBuy(CMScenarioInfo.Get().GetComponent<CMShopData>().GetEntryByID(inID)); }
 
 		[Fact]
+		public void APlainPersistentDataLoadsAndBecomesTheInstance()
+		{
+			CPersistentData boot = CPersistentData.sInstance;
+			CPersistentData.sInstance = null;
+			GameObject go = new GameObject("PersistentData");
+			try
+			{
+				Assert.Same(go.AddComponent<CPersistentData>(), CPersistentData.sInstance);
+			}
+			finally
+			{
+				UnityEngine.Object.DestroyImmediate(go);
+				CPersistentData.sInstance = boot;
+			}
+		}
+
+		[Fact]
 		public void TheListHoldsTheItemsWhoseDayAndRequirementPassUnderTheirCap()
 		{
 			World.Vars._CurrentDay = 9;

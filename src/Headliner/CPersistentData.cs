@@ -53,7 +53,7 @@ namespace Headliner {
 
             // GetFields returns public fields only, including those of subclasses, so a subclass's
             // public fields are persisted too; the static sInstance is excluded.
-            FieldInfo[] fields = type.GetFields();
+            FieldInfo[] fields = type.GetFields(BindingFlags.Public | BindingFlags.Instance);
             foreach (FieldInfo fieldInfo in fields) {
                 // Skipped because these settings control loading itself and must keep their
                 // inspector or config values.
@@ -112,7 +112,7 @@ namespace Headliner {
             K.Log.Msg("Headliner: Saving Persisitent Data [" + _Mode + "]");
             var type = GetType();
 
-            FieldInfo[] fields = type.GetFields();
+            FieldInfo[] fields = type.GetFields(BindingFlags.Public | BindingFlags.Instance);
             foreach (FieldInfo fieldInfo in fields) {
                 if (fieldInfo.Name == "_LoadOnStart")    // Skip self
                     continue;
@@ -300,7 +300,7 @@ namespace Headliner {
 
             string buffer = string.Empty;
 
-            FieldInfo[] fields = type.GetFields();
+            FieldInfo[] fields = type.GetFields(BindingFlags.Public | BindingFlags.Instance);
             foreach (FieldInfo fieldInfo in fields) {
                 if (!string.IsNullOrEmpty(buffer))
                     buffer += "\n";
