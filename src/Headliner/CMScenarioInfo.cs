@@ -142,7 +142,7 @@ namespace Headliner
 								// Enums
 								else if (field.FieldType.IsEnum)
 								{
-									string eVal = Globals.sCfg.GetStr(configKey, (string)field.GetValue(this));
+									string eVal = Globals.sCfg.GetStr(configKey, field.GetValue(this).ToString());
 									K.Utils.SetEnumFromString<CMScenarioInfo>(this, field, eVal, true);
 									logstr += "\n> " + configKey + " = " + eVal; 
 								}
@@ -172,7 +172,7 @@ namespace Headliner
 
 				// Load AFTER IsReady so that the scripts
 				//   that are executed will have a safe state
-				if (_LoadScriptEnabled == true && _LoadScripts != null && _LoadScriptEditorOnly == false)
+				if (_LoadScriptEnabled == true && _LoadScripts != null && (_LoadScriptEditorOnly == false || Application.isEditor))
 					_LoadScripts.ExecuteScripts();
 			}
 		}
