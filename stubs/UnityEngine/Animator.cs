@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.Animator: keeps its parameters and each layer's current state; nothing is
-// animated. Play and CrossFade enter a state at once (the fade is not kept); the state's
-// normalizedTime then grows by speed * scaled time / stateLength (there are no clips: every state
-// lasts stateLength seconds, 1 unless the host sets it).
+// animated. Play and CrossFade enter a state at once (the fade is not kept, unless the host sets
+// keepsFades); the state's normalizedTime then grows by speed * scaled time / stateLength (there are
+// no clips: every state lasts stateLength seconds, 1 unless the host sets it).
 using System;
 using System.Collections.Generic;
 
@@ -9,7 +9,7 @@ namespace UnityEngine
 {
 	public class Animator : Behaviour
 	{
-		class Layer { internal string _State; internal float _Enter; internal float _Offset; }
+		class Layer { internal string _State; internal float _Enter; internal float _Offset; internal Layer _From; internal float _FadeEnd; }
 
 		[NonSerialized] Dictionary<string, float> _Floats = new Dictionary<string, float>();
 		[NonSerialized] Dictionary<string, int> _Ints = new Dictionary<string, int>();
@@ -20,6 +20,9 @@ namespace UnityEngine
 		public float speed { get; set; } = 1f;
 		/// <summary>Host: seconds for one pass of any state.</summary>
 		public float stateLength { get; set; } = 1f;
+		/// <summary>Host: CrossFade keeps the state it leaves current through the fade (its duration ×
+		/// stateLength seconds), as the engine's transitions do.</summary>
+		public bool keepsFades { get; set; }
 
 		/// <summary>A stable id for a name (FNV-1a of its UTF-16 units).</summary>
 		public static int StringToHash(string name)
@@ -55,14 +58,23 @@ namespace UnityEngine
 			l._State = stateName;
 			l._Enter = Time.time;
 			l._Offset = float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime;
+			l._From = null;
 		}
-		public void CrossFade(string stateName, float normalizedTransitionDuration) { Play(stateName, -1, float.NegativeInfinity); }
-		public void CrossFade(string stateName, float normalizedTransitionDuration, int layer) { Play(stateName, layer, float.NegativeInfinity); }
-		public void CrossFade(string stateName, float normalizedTransitionDuration, int layer, float normalizedTimeOffset) { Play(stateName, layer, normalizedTimeOffset); }
+		public void CrossFade(string stateName, float normalizedTransitionDuration) { CrossFade(stateName, normalizedTransitionDuration, -1, float.NegativeInfinity); }
+		public void CrossFade(string stateName, float normalizedTransitionDuration, int layer) { CrossFade(stateName, normalizedTransitionDuration, layer, float.NegativeInfinity); }
+		public void CrossFade(string stateName, float normalizedTransitionDuration, int layer, float normalizedTimeOffset)
+		{
+			Layer l = LayerOf(layer);
+			Layer from = keepsFades && l._State != null ? new Layer { _State = l._State, _Enter = l._Enter, _Offset = l._Offset } : null;
+			Play(stateName, layer, normalizedTimeOffset);
+			l._From = from;
+			l._FadeEnd = Time.time + normalizedTransitionDuration * stateLength;
+		}
 
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
 		{
 			Layer l = LayerOf(layerIndex);
+			if (l._From != null && Time.time < l._FadeEnd) l = l._From;
 			float len = stateLength > 0f ? stateLength : 1f;
 			return new AnimatorStateInfo
 			{

@@ -2,23 +2,27 @@
 // straight toward its destination at speed * deltaTime and stops within stoppingDistance of it, facing
 // where it goes when updateRotation. A destination outside the scene's walkable area (NavMesh) is its
 // nearest point in it. It is on the mesh whenever it is enabled on an active object.
-// Disabling it, Warp and ResetPath drop the path.
+// Disabling it, Warp and ResetPath drop the path. A path is computed at once, or pathTime seconds after
+// SetDestination when the host sets that: pending till then, and the agent waits.
 namespace UnityEngine.AI
 {
 	public class NavMeshAgent : Behaviour
 	{
 		[System.NonSerialized] bool _HasPath;
 		[System.NonSerialized] Vector3 _Destination;
+		[System.NonSerialized] float _PathReady;
 
 		public float speed { get; set; } = 3.5f;
 		public float angularSpeed { get; set; } = 120f;
 		public float acceleration { get; set; } = 8f;
 		public float stoppingDistance { get; set; }
 		public bool updateRotation { get; set; } = true;
+		/// <summary>Host: seconds a path takes to compute (0: at once).</summary>
+		public float pathTime { get; set; }
 		public bool isStopped { get; set; }
 		public Vector3 velocity { get; set; }
 		public bool hasPath { get { return _HasPath; } }
-		public bool pathPending { get { return false; } }
+		public bool pathPending { get { return _HasPath && Time.time < _PathReady; } }
 		public bool isOnNavMesh { get { return isActiveAndEnabled; } }
 		/// <summary>Straight-line distance left to the destination; 0 without a path.</summary>
 		public float remainingDistance { get { return _HasPath ? Vector3.Distance(transform.position, _Destination) : 0f; } }
@@ -29,6 +33,7 @@ namespace UnityEngine.AI
 			if (!isOnNavMesh) { Debug.LogError("\"SetDestination\" can only be called on an active agent that has been placed on a NavMesh."); return false; }
 			_Destination = NavMesh.ClosestWalkable(target);
 			_HasPath = true;
+			_PathReady = Time.time + pathTime;
 			return true;
 		}
 		public void ResetPath() { _HasPath = false; velocity = Vector3.zero; }
@@ -36,7 +41,7 @@ namespace UnityEngine.AI
 
 		void Update()
 		{
-			if (!_HasPath || isStopped) { velocity = Vector3.zero; return; }
+			if (!_HasPath || isStopped || pathPending) { velocity = Vector3.zero; return; }
 			Vector3 pos = transform.position;
 			Vector3 to = _Destination - pos;
 			float left = to.magnitude - stoppingDistance;
