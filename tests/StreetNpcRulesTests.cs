@@ -5,6 +5,7 @@ using Headliner;
 using Headliner.AI;
 using Host;
 using UnityEngine;
+using UnityEngine.AI;
 using UnityEngine.SceneManagement;
 using Xunit;
 
@@ -138,6 +139,75 @@ namespace Game.Tests
 			Frames(40);
 			Assert.True(near.transform.position.x > -190f);
 			Assert.True(BrainOf(near).IsState<CMStreetAI_Idle>());
+		}
+
+		[Fact]
+		public void AWalkerWalksAgainEachTimeItsWalkIsEnteredAndAWandererWalksThoughItsPathsTakeTimeToCompute()
+		{
+			GameObject walker = Scenes.Npc(_Group, "Walker", -200f);
+			CMStreetAI_WalkInDirection walk = walker.AddComponent<CMStreetAI_WalkInDirection>();
+			walk._WaitForPlayer = false;
+			Scenes.Brain(walker, walk, null, false);
+			GameObject wanderer = Scenes.Npc(_Group, "Wanderer", -200f, 5f);
+			wanderer.GetComponent<NavMeshAgent>().pathTime = 0.1f;
+			Scenes.Brain(wanderer, wanderer.AddComponent<CMStreetAI_Wander>(), null, false);
+			Start();
+			BrainOf(walker).ChangeState<CMStreetAI_Idle>();
+			Frames(2);
+			float x = walker.transform.position.x;
+			BrainOf(walker).ChangeState(walk);
+			Frames(30);
+			Assert.True(walker.transform.position.x > x + 1f);
+			Assert.True(wanderer.transform.position.x > -199f);
+		}
+
+		[Fact]
+		public void AFlinchFadingInFromALoopPlayedThroughLastsItsOwnAnimation()
+		{
+			GameObject npc = Person("Flincher", -200f);
+			npc.GetComponent<Animator>().keepsFades = true;
+			Start();
+			Frames(40);
+			BrainOf(npc).ChangeState<CMStreetAI_AttackedFlinch>();
+			Frames(10);
+			Assert.True(BrainOf(npc).IsState<CMStreetAI_AttackedFlinch>());
+			Frames(30);
+			Assert.True(BrainOf(npc).IsState<CMStreetAI_Idle>());
+		}
+
+		[Fact]
+		public void ADroneWithoutAVoiceShootsAThrowableWithoutABodyIsHeldAndThrownAndOneWithoutAnAgentIsAnimated()
+		{
+			GameObject drone = Scenes.Npc(_Group, "Drone", -199f);
+			Scenes.Brain(drone, drone.AddComponent<CMStreetAI_Idle>(), null, false);
+			CMStreetCompAttacker shooter = Scenes.Fighter(drone, "Police", true, true);
+			shooter._IsMelee = false;
+			shooter._ScanForTargets = false;
+			shooter._AttackCausesPanic = false;
+			drone.AddComponent<CMStreetAI_AttackRanged_Drone>()._AttackCooldown = 0.1f;
+			CMStreetCompAttacker target = Scenes.Fighter(Person("Target", -200f), "Gang", false, true, 5f);
+			GameObject thrower = Person("Thrower", -190f);
+			GameObject bottle = Engine.NewPrefab("Bottle");
+			CMStreetMolotov molotov = bottle.AddComponent<CMStreetMolotov>();
+			molotov._IsHeld = true;
+			molotov._SpawnFire = false;
+			CMStreetAI_Throw toss = thrower.AddComponent<CMStreetAI_Throw>();
+			toss._PrefabToThrow = bottle;
+			GameObject still = Scenes.Npc(_Group, "Still", -180f);
+			toss.SetThrowTarget(still);
+			UnityEngine.Object.DestroyImmediate(still.GetComponent<NavMeshAgent>());
+			Start();
+
+			shooter._AttackTarget = target;
+			BrainOf(drone).ChangeState<CMStreetAI_AttackRanged_Drone>();
+			BrainOf(thrower).ChangeState(toss);
+			Frames(3);
+			Assert.Equal(thrower.transform.Find("Hand_R").position, UnityEngine.Object.FindObjectOfType<CMStreetMolotov>().transform.position);
+			Assert.True(still.GetComponent<Animator>().GetBool("OnGround"));
+			Frames(30);
+			Assert.True(target._HP < 5f);
+			Frames(60);
+			Assert.Null(UnityEngine.Object.FindObjectOfType<CMStreetMolotov>());
 		}
 	}
 }

@@ -241,8 +241,8 @@ namespace Headliner
 			if( _myAnimator && _myAnimator != null )
 			{
 				// Forward is actual speed over target speed, e.g. 2 m/s while running at 4 gives
-				// 0.5; the agent must exist here.
-				_myAnimator.SetFloat( "Forward", _myNavMeshAgent.velocity.magnitude / _myNavMeshAgent.speed, 0.1f, Time.deltaTime );
+				// 0.5; without an agent the NPC does not move.
+				_myAnimator.SetFloat( "Forward", _myNavMeshAgent ? _myNavMeshAgent.velocity.magnitude / _myNavMeshAgent.speed : 0f, 0.1f, Time.deltaTime );
 				_myAnimator.SetFloat( "Turn", 0f, 0.1f, Time.deltaTime );
 				_myAnimator.SetBool( "IsRunning", _IsRunning );
 				_myAnimator.SetBool( "Crouch", false );

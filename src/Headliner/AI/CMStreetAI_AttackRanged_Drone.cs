@@ -105,7 +105,9 @@ public class CMStreetAI_AttackRanged_Drone: CMStreetAI_Base {
 					GameObject vfx = GameObject.Instantiate(_ShootVFX, showVfxPos, transform.rotation);
 				}
 
-				_mySpeaker.PlayBark("shoot");
+				if (_mySpeaker) {
+					_mySpeaker.PlayBark("shoot");
+				}
 
 				// Damage is deferred by Invoke; the target is checked again when it lands, as it
 				// may have gone by then.

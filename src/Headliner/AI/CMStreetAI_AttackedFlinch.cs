@@ -41,8 +41,9 @@ public class CMStreetAI_AttackedFlinch: CMStreetAI_Base {
 		base.OnUpdate();
 		
 		AnimatorStateInfo curAnimInfo = _myAnimator.GetCurrentAnimatorStateInfo(0);
-		// Layer 0 normalizedTime reaching 1 means the clip has played through once.
-		if (curAnimInfo.normalizedTime >= 1f) {
+		// Layer 0 normalizedTime reaching 1 in the flinch state means the clip has played through
+		// once; during the fade in, the state before it is still the current one.
+		if (curAnimInfo.IsName(_AnimName) && curAnimInfo.normalizedTime >= 1f) {
 		
 			CMStreetCompAttacker attacker = GetComponent<CMStreetCompAttacker>();
 		

@@ -115,10 +115,6 @@ namespace Headliner.AI
                     }
                 }
             }
-            else
-            {
-                SetNewRandomDestination();
-            }
 
             if (_myAnimator)
             {

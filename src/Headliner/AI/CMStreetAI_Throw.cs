@@ -66,7 +66,10 @@ namespace Headliner.AI
                 _ThrowableGO = Object.Instantiate(_PrefabToThrow);
                 _ThrowableGO.SetActive(true);
                 _ThrowableRB = _ThrowableGO.GetComponent<Rigidbody>();
-                _ThrowableRB.isKinematic = true;
+                if (_ThrowableRB)
+                {
+                    _ThrowableRB.isKinematic = true;
+                }
 
                 _ThrowableInterface = _ThrowableGO.GetComponent<IStreetThrowable>();
 

@@ -38,6 +38,8 @@ namespace Headliner.AI
         {
             base.OnEnter();
 
+            _HasStartedWalking = false;
+
             _myNavMeshAgent.ResetPath();
             _myNavMeshAgent.isStopped = true;
 

@@ -75,10 +75,6 @@ namespace Headliner.AI
                     }
                 }
             }
-            else
-            {
-                SetNewRandomDestination();
-            }
         }
 
         public override void OnExit()
