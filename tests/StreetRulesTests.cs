@@ -133,5 +133,23 @@ namespace Game.Tests
 			Assert.Equal(3f, convo.x, 1);
 			Assert.Equal(10f, convo.z, 1);
 		}
+
+		[Fact]
+		public void WithoutANavMeshAgentAPlayerWalksAlongXAndItsAnimatorShowsIt()
+		{
+			GameObject controlled = new GameObject("ControlledPlayer");
+			Animator controlledAnimator = controlled.AddComponent<Animator>();
+			controlled.AddComponent<CMStreetPlayerController>();
+			GameObject walker = new GameObject("WalkingPlayer");
+			Animator walkerAnimator = walker.AddComponent<Animator>();
+			walker.AddComponent<CMStreetNPC>();
+			walker.AddComponent<CMStreetCompAIBrain>()._DefaultState = walker.AddComponent<CMStreetAI_Player>();
+			Frames(2);
+			Hold("D", 15);
+			Assert.True(controlled.transform.position.x > 1f);
+			Assert.True(controlledAnimator.GetFloat("Forward") > 0f);
+			Assert.True(walker.transform.position.x > 1f);
+			Assert.True(walkerAnimator.GetFloat("Forward") > 0f);
+		}
 	}
 }

@@ -74,9 +74,9 @@ namespace Headliner
             // Animate
             if (_myAnimator)
             {
-                // Forward is velocity as a fraction of agent speed, 0..1. This line reads the
-                // agent without a null check, unlike the movement code.
-                _myAnimator.SetFloat("Forward", _myNavMeshAgent.velocity.magnitude / _myNavMeshAgent.speed, 0.1f, Time.deltaTime);
+                // Forward is velocity as a fraction of agent speed, 0..1; without an agent, the
+                // axis that moves the player along X.
+                _myAnimator.SetFloat("Forward", _myNavMeshAgent ? _myNavMeshAgent.velocity.magnitude / _myNavMeshAgent.speed : Mathf.Abs(lAxisX), 0.1f, Time.deltaTime);
                 _myAnimator.SetFloat("Turn", 0.0f, 0.1f, Time.deltaTime);
                 _myAnimator.SetBool("Crouch", false);
                 _myAnimator.SetBool("OnGround", true);

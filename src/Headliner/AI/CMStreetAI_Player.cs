@@ -109,7 +109,8 @@ namespace Headliner.AI
 
             bool isRunning = _CanRun && _MovingDuration > _WalkTimeToRun && Mathf.Abs(direction) > _RunMinXAxis;
 
-            _myNavMeshAgent.speed = !isRunning ? _WalkSpeed : _RunSpeed;
+            if (_myNavMeshAgent)
+                _myNavMeshAgent.speed = !isRunning ? _WalkSpeed : _RunSpeed;
 
             if (direction != 0f)
             {
@@ -143,7 +144,7 @@ namespace Headliner.AI
 
             if (_myAnimator)
             {
-                _myAnimator.SetFloat("Forward", _myNavMeshAgent.velocity.magnitude / _myNavMeshAgent.speed, 0.1f, Time.deltaTime);
+                _myAnimator.SetFloat("Forward", _myNavMeshAgent ? _myNavMeshAgent.velocity.magnitude / _myNavMeshAgent.speed : Mathf.Abs(direction), 0.1f, Time.deltaTime);
                 _myAnimator.SetFloat("Turn", 0f, 0.1f, Time.deltaTime);
                 _myAnimator.SetBool("Crouch", false);
                 _myAnimator.SetBool("OnGround", true);
