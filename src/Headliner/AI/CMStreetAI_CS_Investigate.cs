@@ -168,7 +168,8 @@ namespace Headliner.AI
             dest.z = transform.position.z;
             _Destination = dest;
             _myNavMeshAgent.SetDestination(dest);
-            _myAnimator.CrossFade("Walk", 0.1f);
+            if (_myAnimator)
+                _myAnimator.CrossFade("Walk", 0.1f);
         }
     }
 }

@@ -59,8 +59,6 @@ namespace Headliner.AI
                 return;
             }
 
-            _PlayerOffsetX = Random.Range(-_MaxPlayerOffsetX, _MaxPlayerOffsetX);
-
             _UpdateDestinationTimer -= CMSceneLogic.Get().SceneTimeDelta;
             if(_UpdateDestinationTimer <= 0)
             {

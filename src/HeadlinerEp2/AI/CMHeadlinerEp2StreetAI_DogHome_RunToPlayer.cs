@@ -11,6 +11,7 @@ namespace HeadlinerEp2.AI {
 			// Randomizes the duration to 75%–125% of _MaxDuration. A _MaxDuration of zero or less
 			// never ends the behavior by time.
 			_DurationCounter = Random.Range(_MaxDuration * 0.75f, _MaxDuration * 1.25f);
+			_IdleTime = 0;
 			_myDoggo.SetAnimDefault(false);
 		}
 		public override void OnUpdate() {
