@@ -131,7 +131,7 @@ namespace Headliner.AI
                     else if (_ThrowableRB)
                     {
                         _ThrowableRB.isKinematic = false;
-                        _ThrowableRB.angularVelocity = _ThrowAngularVelocity;
+                        _ThrowableRB.angularVelocity = _ThrowAngularVelocity * Mathf.Deg2Rad;
                         _ThrowableRB.velocity = velocity;
                     }
 
