@@ -91,7 +91,7 @@ namespace Headliner
 
 		public override void Update()
 		{
-			base.Start();
+			base.Update();
 
 			float deltaTime = CMSceneLogic.Get().SceneTimeDelta;
 
