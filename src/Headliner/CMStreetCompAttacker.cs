@@ -103,10 +103,7 @@ namespace Headliner
 		{
 			base.OnGameDestroy();
 
-			if(_CacheAsPossibleAttacker)
-			{
-				sPossibleAttackers.Remove(this);
-			}
+			sPossibleAttackers.Remove(this);
 		}
 
 		public override void
