@@ -58,6 +58,15 @@ namespace Game.Tests
 		static CMStreetCompAIBrain BrainOf(GameObject inNpc) { return inNpc.GetComponent<CMStreetCompAIBrain>(); }
 
 		[Fact]
+		public void NoDialogueIsSpawnedOrStartedForSomeoneWithoutADialoguer()
+		{
+			GameObject mute = Scenes.Npc(_Group, "Mute", -200f);
+			Start();
+			Assert.Null(CMStreetChatterDialogue.SpawnAndStartDialogue("Hello.", mute));
+			Assert.Null(CMStreetChatterDialogue.SpawnAndStartDialogue(new[] { "Hello." }, mute));
+		}
+
+		[Fact]
 		public void MeleeFightersPairOnlyWithMeleeAndAttackableTargetsOfATableFactionHitsTakeHPAndTheLastKills()
 		{
 			CMStreetCompAttacker thug = Scenes.Fighter(Person("Thug", -200f), "Gang", true, true, 1f);

@@ -324,7 +324,8 @@ namespace Headliner
     		GameObject inSpeechBubblePrefab = null)
     	{
     		CMStreetChatterDialogue dd = SpawnDialogue(new string[] { inDialogue}, new GameObject[] { inSpeaker }, inSpeechBubblePrefab);
-            dd.StartDialogue();
+            if(dd != null)
+                dd.StartDialogue();
     		return dd;
     	}
     	public static CMStreetChatterDialogue SpawnAndStartDialogue(
@@ -333,7 +334,8 @@ namespace Headliner
     		GameObject inSpeechBubblePrefab = null)
     	{
     		CMStreetChatterDialogue dd = SpawnDialogue(inDialogue, new GameObject[] { inSpeaker }, inSpeechBubblePrefab);
-            dd.StartDialogue();
+            if(dd != null)
+                dd.StartDialogue();
     		return dd;
     	}
     	
