@@ -17,12 +17,11 @@ namespace Headliner
 			// move and animate
 			if (CMStreetLogic.PlayerGO)
 			{
-				float maxDelta = _AngularSpeed * CMSceneLogic.Get().SceneTimeDelta;
+				float maxDelta = _AngularSpeed * Mathf.Deg2Rad * CMSceneLogic.Get().SceneTimeDelta;
 				Vector3 desiredDir = CMStreetLogic.Get().VecToPlayer(gameObject, true);
 				if (_LockToLeftRight)
 					desiredDir.y = transform.forward.y;
-				// RotateTowards takes radians, so _AngularSpeed 360 gives 360 radians per second
-				// rather than degrees, which is nearly instant.
+				// RotateTowards takes radians, so the speed in degrees is converted first.
 				Vector3 newForward = Vector3.RotateTowards(transform.forward, desiredDir, maxDelta, 0.0f);
 				transform.rotation = Quaternion.LookRotation(newForward);
 			}
