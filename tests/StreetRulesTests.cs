@@ -133,5 +133,37 @@ namespace Game.Tests
 			Assert.Equal(3f, convo.x, 1);
 			Assert.Equal(10f, convo.z, 1);
 		}
+
+		[Fact]
+		public void TheDogTurnsToThePlayerAtItsAngularSpeed()
+		{
+			Transform dog = GameObject.Find("Dog").transform;
+			dog.rotation = Quaternion.LookRotation(Vector3.forward);
+			Frames(1);
+			Assert.Equal(12f, Vector3.Angle(Vector3.forward, dog.forward), 0);
+		}
+
+		[Fact]
+		public void AZoneThatAutoActivatesAndStaysFiresOnceWhileThePlayerStaysInsideOuterIconOrNot()
+		{
+			int fired = 0, oldFired = 0;
+			GameObject go = new GameObject("izAuto");
+			go.transform.position = _Player.transform.position;
+			go.AddComponent<BoxCollider>().isTrigger = true;
+			CMStreetInteractZone zone = go.AddComponent<CMStreetInteractZone>();
+			zone._AutoActivate = true;
+			zone._DestroyOnActivate = false;
+			zone._InnerIcon = new GameObject("InnerIcon").AddComponent<SpriteRenderer>();
+			zone._ActivatedCallback = new UnityEngine.Events.UnityEvent();
+			zone._ActivatedCallback.AddListener(() => ++fired);
+			CMStreetInteractZone_old_v1_popup_icon old = go.AddComponent<CMStreetInteractZone_old_v1_popup_icon>();
+			old._AutoActivate = true;
+			old._DestroyOnActivate = false;
+			old._ActivatedCallback = new UnityEngine.Events.UnityEvent();
+			old._ActivatedCallback.AddListener(() => ++oldFired);
+			Frames(5);
+			Assert.Equal(1, fired);
+			Assert.Equal(1, oldFired);
+		}
 	}
 }

@@ -37,6 +37,7 @@ namespace Headliner
         /// </summary>
         public bool _PretendPlayerIsInside = false;
         protected bool _IsPlayerInside = false;
+        protected bool _HasAutoActivated = false;
         public UnityEvent _ActivatedCallback = null;
 
 		//--------------------------------------------------------------------------------------//
@@ -118,9 +119,8 @@ namespace Headliner
                     _OuterIcon.gameObject.SetActive(false);
                 }
                 _IconBaseScale = _OuterIcon.transform.localScale.x;
-                // Set on a copy of localScale, so this line leaves the transform unchanged and the
-                // icon keeps its full scale until the update clamp shrinks it.
-                _OuterIcon.transform.localScale.Set( _IconBaseScale * _IconIdleScaleMul, _IconBaseScale * _IconIdleScaleMul, _IconBaseScale * _IconIdleScaleMul);
+                // The icon starts at its idle scale and grows while the player is inside.
+                _OuterIcon.transform.localScale = new Vector3( _IconBaseScale * _IconIdleScaleMul, _IconBaseScale * _IconIdleScaleMul, _IconBaseScale * _IconIdleScaleMul);
             }
             if(_FocusedHilightGO)
             {
@@ -182,8 +182,8 @@ namespace Headliner
                     _InnerIcon.transform.LookAt(_InnerIcon.transform.position + Camera.main.transform.rotation * Vector3.forward,
                                               Camera.main.transform.rotation * Vector3.up);
                     // The outer icon is used for the hover test, so an inner icon without an outer
-                    // one fails here.
-                    _InnerIcon.sprite = K.Unity.IsMouseOverGameObject(_OuterIcon.gameObject) ? _InnerIconHilightSprite : _InnerIconRegularSprite;
+                    // one is never hovered.
+                    _InnerIcon.sprite = K.Unity.IsMouseOverGameObject(GetInterIconOuterGO()) ? _InnerIconHilightSprite : _InnerIconRegularSprite;
 
                     float alpha = _InnerIcon.color.a;
 
@@ -201,7 +201,7 @@ namespace Headliner
             						;
                 // Activation is by clicking the outer icon, or by submit when this is the player's
                 // current zone.
-                bool c1 = Inputter.GetMouseButtonDown(0) && K.Unity.IsMouseOverGameObject(_OuterIcon.gameObject);
+                bool c1 = Inputter.GetMouseButtonDown(0) && K.Unity.IsMouseOverGameObject(GetInterIconOuterGO());
 
                 if(!c1 && Inputter.GetButtonUp_Submit())
                 {
@@ -210,9 +210,10 @@ namespace Headliner
                 }
 
                 // Auto-activation ignores both the input checks and whether the player can control
-                // the avatar.
-                if(_AutoActivate || ( p1CanProcess && c1))
+                // the avatar, and fires once until the player leaves.
+                if((_AutoActivate && !_HasAutoActivated) || ( p1CanProcess && c1))
                 {
+                    _HasAutoActivated = true;
                     if(_StopPlayerMovement)
                     {
                         CMStreetNPC npc = CMStreetLogic.PlayerGO.GetComponent<CMStreetNPC>();
@@ -365,6 +366,7 @@ namespace Headliner
             if(inCol.gameObject.tag == "Player")
             {
                 _IsPlayerInside = false;
+                _HasAutoActivated = false;
                 // Exit always sets Default, not the zone's original layer.
                 this.gameObject.layer = LayerMask.NameToLayer("Default");
             }

@@ -24,6 +24,7 @@ namespace Headliner
 		public GameObject InteractIcon { get {return _InteractIcon;} }
 
 		protected bool			_IsPlayerInside;
+		protected bool			_HasAutoActivated;
 
 		[Header("On Player Inside")]
 		public GameObject	  _FocusedHilightGO;
@@ -138,10 +139,12 @@ namespace Headliner
 
 			if (_IsPlayerInside)
 			{
-				// Auto-activation fires on the first update with the player inside and skips the
-				// input checks, including avatar control and the click on the icon.
-				if (_AutoActivate || (CMStreetLogic.Get().CanPlayerControlAvatar() && Inputter.GetMouseButtonDown(0) && K.Unity.IsMouseOverGameObject(_InteractIcon)))
+				// Auto-activation fires on the first update with the player inside, once until the
+				// player leaves, and skips the input checks, including avatar control and the click
+				// on the icon.
+				if ((_AutoActivate && !_HasAutoActivated) || (CMStreetLogic.Get().CanPlayerControlAvatar() && Inputter.GetMouseButtonDown(0) && K.Unity.IsMouseOverGameObject(_InteractIcon)))
 				{
+					_HasAutoActivated = true;
 					if (_StopPlayerMovement)
 					{
 						var npcComp = CMStreetLogic.PlayerGO.GetComponent<CMStreetNPC>();
@@ -280,6 +283,7 @@ namespace Headliner
 			if (inCol.gameObject.tag == "Player")
 			{
 				_IsPlayerInside = false;
+				_HasAutoActivated = false;
 
 				//	Hide interact icon:
 				if (_InteractIcon)
