@@ -25,6 +25,12 @@ namespace Game.Tests
 			}
 		}
 
+		/// <summary>The chatter manager, with its spot draw reachable.</summary>
+		class Chatters : HeadlinerEp2.CMHeadlinerEp2StreetChatterManager
+		{
+			public GameObject Pop() { return PopChatterLocation(null); }
+		}
+
 		readonly Manager _Manager;
 
 		public StreetEncounterRulesTests()
@@ -78,13 +84,19 @@ namespace Game.Tests
 			Assert.Equal(new[] { "must" }, required);
 		}
 
-		[Fact]
-		public void RandomSpotsFallOutsideEveryBlockerAndNoneIsFoundWhenAllIsBlocked()
+		/// <summary>An encounter blocker over x 0 to 10.</summary>
+		static void Blocker()
 		{
 			GameObject blocker = new GameObject("Blocker");
 			blocker.transform.position = new Vector3(5f, 0f, 0f);
 			blocker.AddComponent<BoxCollider>().size = new Vector3(10f, 4f, 10f);
 			blocker.AddComponent<CMStreetEncounterSpawnBlocker>();
+		}
+
+		[Fact]
+		public void RandomSpotsFallOutsideEveryBlockerAndNoneIsFoundWhenAllIsBlocked()
+		{
+			Blocker();
 			for (int i = 0; i < 50; ++i)
 			{
 				Assert.True(CMStreetEncounterManager.GetRandomPosNotInBlocker(new Vector3(0f, 0f, 2f), new Vector3(20f, 0f, 2f), out Vector3 pos));
@@ -95,6 +107,23 @@ namespace Game.Tests
 			Assert.False(CMStreetEncounterManager.IsInsideEncounterBlocker(new Vector3(10.01f, 0f, 0f)));
 			Assert.False(CMStreetEncounterManager.GetRandomPosNotInBlocker(new Vector3(1f, 0f, 0f), new Vector3(9f, 0f, 0f), out Vector3 none));
 			Assert.Equal(Vector3.zero, none);
+		}
+
+		[Fact]
+		public void NoChatterSpotIsDrawnWhenEveryOneLiesInABlocker()
+		{
+			Blocker();
+			Chatters chatters = new GameObject("Chatters").AddComponent<Chatters>();
+			foreach (float x in new[] { 2f, 8f })
+			{
+				GameObject spot = new GameObject("chatter_spot");
+				spot.transform.position = new Vector3(x, 0f, 0f);
+				spot.transform.parent = chatters.transform;
+				chatters._ChatterLocations.Add(spot);
+			}
+			Assert.Null(chatters.Pop());
+			Assert.Empty(chatters._ChatterLocations);
+			UnityEngine.Object.DestroyImmediate(chatters.gameObject);
 		}
 	}
 }

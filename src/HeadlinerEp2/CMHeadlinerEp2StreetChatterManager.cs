@@ -230,7 +230,7 @@ namespace HeadlinerEp2
 		/// <summary>
 		/// A named special location is tried first; otherwise random generic locations are drawn
 		/// and removed until one lies outside every encounter blocker. Rejected locations are
-		/// dropped for good, and the attempts stop after 100 tries.
+		/// dropped for good, and the attempts stop after 100 tries or when none are left.
 		/// </summary>
 		protected GameObject PopChatterLocation(string inID)
 		{
@@ -241,7 +241,7 @@ namespace HeadlinerEp2
 			}
 
 			if(_ChatterLocations.Count == 0) return null;
-			for(int safe = 100; safe > 0; safe--)
+			for(int safe = 100; safe > 0 && _ChatterLocations.Count > 0; safe--)
 			{
 				GameObject loc = _ChatterLocations.ArrayRandomElement();
 				//Pop the location so no one else can use it
