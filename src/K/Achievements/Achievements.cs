@@ -60,34 +60,34 @@ namespace K.Achievements
 		{
 			// A _ProgressMax of 0 gives infinity or NaN before clamping. For example, 3 of 4 gives
 			// 0.75.
-			return ( State != null ) ? Mathf.Clamp01( (float)( State._Progress ) / (float)( _ProgressMax ) ) : 0.0f;
+			return ( State != null ) ? Mathf.Clamp01( (float)( State._Progress ) / _ProgressMax ) : 0.0f;
 		}
 
-		public bool AddProgress( int inV )
+		public bool AddProgress( int inAmount )
 		{
 			if( _State != null )
 			{
-				_State._Progress += inV;
+				_State._Progress += inAmount;
 			}
 			// Returns true only on the call that first crosses the threshold, so the caller can
 			// fire the unlock once.
 			return CheckUnlocked();
 		}
 
-		public bool SetProgress( int inV )
+		public bool SetProgress( int inProgress )
 		{
 			if( _State != null )
 			{
-				_State._Progress = inV;
+				_State._Progress = inProgress;
 			}
 			return CheckUnlocked();
 		}
 
-		public bool SetProgressIfBigger( int inV )
+		public bool SetProgressIfBigger( int inProgress )
 		{
-			if( _State != null && _State._Progress < inV )
+			if( _State != null && _State._Progress < inProgress )
 			{
-				_State._Progress = inV;
+				_State._Progress = inProgress;
 			}
 			return CheckUnlocked();
 		}
@@ -96,11 +96,11 @@ namespace K.Achievements
 		/// Sets progress without latching, although Unlocked can still report true through the
 		/// progress comparison.
 		/// </summary>
-		public void SetProgressNoUnlock( int inV )
+		public void SetProgressNoUnlock( int inProgress )
 		{
 			if( _State != null )
 			{
-				_State._Progress = inV;
+				_State._Progress = inProgress;
 			}
 		}
 
