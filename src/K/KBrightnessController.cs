@@ -46,8 +46,7 @@ namespace K
 			{
 				// Polled every frame. SetBrightness ignores unchanged values, so the lights are
 				// touched only on change.
-				float v = Headliner.Globals.sCfg.GetFloat( _ConfigVar, _Brightness );
-				SetBrightness( v );
+				SetBrightness( Headliner.Globals.sCfg.GetFloat( _ConfigVar, _Brightness ) );
 			}
 		}
 

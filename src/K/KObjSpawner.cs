@@ -57,7 +57,7 @@ namespace K
 		{
 			// Spawns at this object's position and rotation with no parent. "Crate" is named
 			// "Crate_instance".
-			GameObject _Instance = GameObject.Instantiate(inObj, this.transform.position, this.transform.rotation) as GameObject;
+			GameObject _Instance = GameObject.Instantiate(inObj, this.transform.position, this.transform.rotation);
 			if (_Instance)
 			{
 				_Instance.name = inObj.name + "_instance";

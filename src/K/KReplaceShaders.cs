@@ -25,7 +25,7 @@ namespace K
 		{
 			string _Debug = string.Empty;
 			// Covers every active renderer in the scene, not only this object's.
-			Renderer[] _Renderers = FindObjectsOfType<Renderer>() as Renderer[];
+			Renderer[] _Renderers = FindObjectsOfType<Renderer>();
 			
 			foreach(Renderer _R in _Renderers)
 			{

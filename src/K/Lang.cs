@@ -83,8 +83,7 @@ namespace K
 
 				try
 				{
-					string baseDir = GetLocalizationBaseDir();
-					_AvailableLanguages = IO.GetFoldersInDir (baseDir);
+					_AvailableLanguages = IO.GetFoldersInDir (GetLocalizationBaseDir());
 				}
 				catch (Exception ex)
 				{
