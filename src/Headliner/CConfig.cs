@@ -28,7 +28,7 @@ namespace Headliner
 
         public override void LogAll()
         {
-            string str = string.Concat(new object[] { "Logging CFG file ", this._FileName, " with ", this._Values.Count, " entries...\n" });
+            string str = "Logging CFG file " + this._FileName + " with " + this._Values.Count + " entries...\n";
             str += this.GetVarListStr();
             K.Log.Msg(str);
         }

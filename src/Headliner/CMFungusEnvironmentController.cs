@@ -106,7 +106,7 @@ namespace Headliner
 				iTween.ValueTo(_BlackBarTop.gameObject, iTween.Hash("from", _BlackBarBottomPos1, "to", _BlackBarBottomPos0,
 					"time", _FadeInTime, "onupdatetarget", gameObject, "onupdate", "TweenBlackBarBottom"));
 				// Alpha goes from 0 to 1, so the whole stage fades in together with the bars.
-				iTween.ValueTo(gameObject, iTween.Hash("from", (int) 0, "to", (int) 1,
+				iTween.ValueTo(gameObject, iTween.Hash("from", 0, "to", 1,
 					"time", _FadeInTime, "onupdatetarget", gameObject, "onupdate", "TweenCanvasAlpha"));
 			}
 
@@ -131,7 +131,7 @@ namespace Headliner
 						"time", _FadeOutTime, "onupdatetarget", gameObject, "onupdate", "TweenBlackBarTop"));
 					iTween.ValueTo(_BlackBarTop.gameObject, iTween.Hash("from", _BlackBarBottomPos0, "to", _BlackBarBottomPos1,
 						"time", _FadeOutTime, "onupdatetarget", gameObject, "onupdate", "TweenBlackBarBottom"));
-					iTween.ValueTo(gameObject, iTween.Hash("from", (int) 1, "to", (int) 0,
+					iTween.ValueTo(gameObject, iTween.Hash("from", 1, "to", 0,
 						"time", _FadeOutTime, "onupdatetarget", gameObject, "onupdate", "TweenCanvasAlpha"));
 				}
 				// The stage is destroyed after the fade time even when that time is zero, so it
