@@ -57,9 +57,9 @@ namespace Headliner {
                 string theSteamName = Steamworks.SteamFriends.GetPersonaName();
                 // The bool only says whether the request was sent. The stats themselves arrive
                 // later in Steam_OnUserStatsReceived.
-                bool statsReceived = Steamworks.SteamUserStats.RequestCurrentStats();
+                bool statsRequested = Steamworks.SteamUserStats.RequestCurrentStats();
                
-                K.Log.Msg("STEAM ACHIEVEMENTS: Ready with Steam UserName: " + theSteamName + " and Stat Request: " + statsReceived);
+                K.Log.Msg("STEAM ACHIEVEMENTS: Ready with Steam UserName: " + theSteamName + " and Stat Request: " + statsRequested);
             }
             else
             {

@@ -23,13 +23,13 @@ namespace Headliner
 
         void Update()
         {
-            bool inInputMode = Inputter.IsPointerMode();
+            bool isPointerMode = Inputter.IsPointerMode();
             foreach(InputField field in _Fields)
             {
                 // A focused field is left alone so typing is not cut off mid-edit.
                 if(field.isFocused == false)
                 {
-                    field.interactable = inInputMode;
+                    field.interactable = isPointerMode;
                 }
             }
         }

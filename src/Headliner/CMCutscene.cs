@@ -13,11 +13,11 @@ namespace Headliner
 		protected Camera _Camera = null;
 		protected CMStreetCameraFollow _CameraController = null;
 	
-		public static CMCutscene CurrentConvo { get {return sCurrentCutscene;} }
+		public static CMCutscene CurrentCutscene { get {return sCurrentCutscene;} }
 	
 		public static bool IsCutscenePlaying()
 		{
-			return CurrentConvo != null;
+			return CurrentCutscene != null;
 		}
 	
 		public override void OnGameStart ()

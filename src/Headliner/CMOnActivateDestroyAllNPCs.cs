@@ -33,10 +33,10 @@ namespace Headliner
 			// Holds half the collider's x size and is squared below for the distance test; e.g. a
 			// width of 10 gives a range of 5. Without a collider, every NPC in the scene counts as
 			// in range.
-			float aRadiusSquared = -1;
+			float aRadius = -1;
 			if (_myCollider)
 			{
-				aRadiusSquared = Mathf.Abs(_myCollider.bounds.size.x / 2);
+				aRadius = Mathf.Abs(_myCollider.bounds.size.x / 2);
 			}
 
 			CMStreetNPC[] aNPCs = FindObjectsOfType<CMStreetNPC>();
@@ -46,9 +46,9 @@ namespace Headliner
 				if (_ExcludeList.Contains(aStreetNPC.gameObject))
 					continue;
 
-				if (aRadiusSquared > 0)
+				if (aRadius > 0)
 				{
-					if ((aStreetNPC.transform.position - transform.position).sqrMagnitude > aRadiusSquared * aRadiusSquared)
+					if ((aStreetNPC.transform.position - transform.position).sqrMagnitude > aRadius * aRadius)
 						continue;
 				}
 

@@ -34,10 +34,10 @@ namespace Headliner
 
 			// Same range rule: half the collider's x size, and no collider means all NPCs. NPCs
 			// exactly at the range are skipped.
-			float aRadiusSquared = -1;
+			float aRadius = -1;
 			if (_myCollider)
 			{
-				aRadiusSquared = Mathf.Abs(_myCollider.bounds.size.x / 2);
+				aRadius = Mathf.Abs(_myCollider.bounds.size.x / 2);
 			}
 
 			CMStreetNPC[] aNPCs = FindObjectsOfType<CMStreetNPC>();
@@ -46,9 +46,9 @@ namespace Headliner
 				if (_ExcludeList.Contains(aStreetNPC.gameObject))
 					continue;
 
-				if (aRadiusSquared > 0)
+				if (aRadius > 0)
 				{
-					if (!((aStreetNPC.transform.position - transform.position).sqrMagnitude < aRadiusSquared * aRadiusSquared))
+					if (!((aStreetNPC.transform.position - transform.position).sqrMagnitude < aRadius * aRadius))
 						continue;
 				}
 
