@@ -47,9 +47,9 @@ namespace Headliner
                 // therefore end up empty and be skipped.
                 if (CScriptEvaluator.Get().Check(entry._ReqScript) == false || entry._Variants == null || entry._Variants.Count == 0) continue;
                 
-                string gid = entry._Group.ToLower().Trim();
-                if (possibles.ContainsKey(gid) == false) possibles.Add(gid, new List<CEndTextEntry>());
-                possibles[gid.ToLower()].Add(entry);
+                string groupID = entry._Group.ToLower().Trim();
+                if (possibles.ContainsKey(groupID) == false) possibles.Add(groupID, new List<CEndTextEntry>());
+                possibles[groupID.ToLower()].Add(entry);
             }
 
             if(_DebugLog)
@@ -71,10 +71,10 @@ namespace Headliner
                     var chosen = GetRandomEntry(possibles[group]);
                     if (chosen != null)
                     {
-                        string ets = K.Utils.ArrayRandomElement(chosen._Variants);
-                        ets = CTextPreparer.Get().Prepare(ets, "EndText");
-                        _EndTexts.Add(group, ets);
-                        _EndFullText += ets + "\n";
+                        string endText = K.Utils.ArrayRandomElement(chosen._Variants);
+                        endText = CTextPreparer.Get().Prepare(endText, "EndText");
+                        _EndTexts.Add(group, endText);
+                        _EndFullText += endText + "\n";
                     }
                 }
             }

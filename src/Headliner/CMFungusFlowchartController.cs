@@ -86,15 +86,15 @@ namespace Headliner
             // Verify std output
             if (_Verify)
             {
-                Command[] arr = _myFlowchart.GetComponents<Command>();
-                foreach (Command c in arr)
+                Command[] commands = _myFlowchart.GetComponents<Command>();
+                foreach (Command c in commands)
                 {
-					string s = null;
-					if (c is Headliner.FungusOp.FungusScenarioVarCondition) s = (c as Headliner.FungusOp.FungusScenarioVarCondition).ConditionText;
-					else if (c is Headliner.FungusOp.FungusScenarioVarScript) s = (c as Headliner.FungusOp.FungusScenarioVarScript).ScriptText;
+					string scriptText = null;
+					if (c is Headliner.FungusOp.FungusScenarioVarCondition) scriptText = (c as Headliner.FungusOp.FungusScenarioVarCondition).ConditionText;
+					else if (c is Headliner.FungusOp.FungusScenarioVarScript) scriptText = (c as Headliner.FungusOp.FungusScenarioVarScript).ScriptText;
 
-					if (!string.IsNullOrEmpty(s))
-					{	CScriptEvaluator.Get().VerifyScript(s, "Fungus Flowchart [" + ((gameObject == null) ? "NULL GameObject" : gameObject.name) + "] Block [" + ((c.ParentBlock == null) ? "NULL BLOCK" : c.ParentBlock.BlockName) + "] Script [" + s + "]");
+					if (!string.IsNullOrEmpty(scriptText))
+					{	CScriptEvaluator.Get().VerifyScript(scriptText, "Fungus Flowchart [" + ((gameObject == null) ? "NULL GameObject" : gameObject.name) + "] Block [" + ((c.ParentBlock == null) ? "NULL BLOCK" : c.ParentBlock.BlockName) + "] Script [" + scriptText + "]");
 					}
                 }
             }
@@ -263,7 +263,7 @@ namespace Headliner
 		{
 			public CMFungusFlowchartController _Controller;
 			public GameObject _SpeakerGO;
-			public CConvoMessageParams(CMFungusFlowchartController inC, GameObject inS)					{   _Controller = inC; _SpeakerGO = inS; }
+			public CConvoMessageParams(CMFungusFlowchartController inController, GameObject inSpeakerGO)					{   _Controller = inController; _SpeakerGO = inSpeakerGO; }
 		}
 	}
 }

@@ -80,10 +80,10 @@ namespace Headliner
 
 			foreach (CNewspaper paper in singles)
 			{
-				CMOfficeNewspaper go = SpawnAndRegister(paper, parent);
-				if (go != null)
+				CMOfficeNewspaper spawned = SpawnAndRegister(paper, parent);
+				if (spawned != null)
 				{
-					go.transform.position = GetSpawnPosition(parent);
+					spawned.transform.position = GetSpawnPosition(parent);
 				}
 			}
 
@@ -126,20 +126,20 @@ namespace Headliner
 
 		protected CMOfficeNewspaper SpawnAndRegister(CNewspaper inPaper, GameObject inParent)
 		{
-			CMOfficeNewspaper go = SpawnNewspaper(inPaper, inParent);
-			if (go == null)
+			CMOfficeNewspaper paper = SpawnNewspaper(inPaper, inParent);
+			if (paper == null)
 			{
 				K.Log.Error("Office: failed to spawn paper [" + inPaper._ID + "]");
 				return null;
 			}
 
-			_NewspaperGOs.Add(go);
-			_Stack.Add(go.gameObject);
+			_NewspaperGOs.Add(paper);
+			_Stack.Add(paper.gameObject);
 			if (CMNewspaperDataState.Get() != null)
 			{
 				CMNewspaperDataState.Get().MarkPaperAsShown(inPaper);
 			}
-			return go;
+			return paper;
 		}
 
 		protected Vector3 GetSpawnPosition(GameObject inParent)

@@ -106,8 +106,8 @@ namespace Headliner
                         t = (t) / (0.5f);
                     }
 
-                    Vector3 ol = _myTopGO.transform.localPosition;
-                    _myTopGO.transform.localPosition = new Vector3(ol.x, -t * 0.4f, ol.z);
+                    Vector3 topLocalPos = _myTopGO.transform.localPosition;
+                    _myTopGO.transform.localPosition = new Vector3(topLocalPos.x, -t * 0.4f, topLocalPos.z);
                 }
             }
 

@@ -97,10 +97,10 @@ namespace Headliner
                 }
             }
 
-            var obj = Unity.GetGameObjectChildRecursive(gameObject, "btnOpenDebugScreen");
-            if (obj)
+            var debugScreenButton = Unity.GetGameObjectChildRecursive(gameObject, "btnOpenDebugScreen");
+            if (debugScreenButton)
             {
-                obj.SetActive(Globals.sCfg.GetBool("DEBUG.EnableDebugScreen", false));
+                debugScreenButton.SetActive(Globals.sCfg.GetBool("DEBUG.EnableDebugScreen", false));
             }
 
             _HasStarted = true;

@@ -31,17 +31,17 @@ namespace Headliner
 		{
 			// Iterate rows of CSV
 			int row = 0;
-			foreach (Dictionary<string, string> dict in inData)
+			foreach (Dictionary<string, string> rowValues in inData)
 			{
 				T entry = new T();
 				ioEntries.Add(entry);
 
-				foreach (string key in dict.Keys)
+				foreach (string key in rowValues.Keys)
 				{
 					FieldInfo field = entry.GetType().GetField(key);
 					if (field == null)
 					{
-						if (inCustomSetter == null || !inCustomSetter(entry, key, dict[key]))
+						if (inCustomSetter == null || !inCustomSetter(entry, key, rowValues[key]))
 							K.Log.ErrorOnce("" + entry.GetType().Name + " does not have a field defined in CSV: " + key);
 						continue;
 					}
@@ -50,7 +50,7 @@ namespace Headliner
 					{
 						int ival = 0;
 						// A value that fails to parse leaves the field at its default.
-						if ( int.TryParse(dict[key], out ival))
+						if ( int.TryParse(rowValues[key], out ival))
 						{
 							field.SetValue(entry, ival);
 						}
@@ -60,7 +60,7 @@ namespace Headliner
 					else if (field.FieldType == typeof(float))
 					{
 						float fval = 0;
-						if (float.TryParse(dict[key], NumberStyles.Float, CultureInfo.InvariantCulture, out fval))
+						if (float.TryParse(rowValues[key], NumberStyles.Float, CultureInfo.InvariantCulture, out fval))
 						{
 							field.SetValue(entry, fval);
 						}
@@ -70,17 +70,17 @@ namespace Headliner
 					else if (field.FieldType == typeof(bool))
 					{
 						// Error if empty
-						if (string.IsNullOrEmpty(dict[key]) || string.IsNullOrEmpty(dict[key].Trim()))
+						if (string.IsNullOrEmpty(rowValues[key]) || string.IsNullOrEmpty(rowValues[key].Trim()))
 						{
 							// Row label for the error: the _ID column, then ID, else NO_ID.
-							string entry_id = (dict.ContainsKey("_ID")? dict["_ID"] : (dict.ContainsKey("ID")? dict["ID"] : "NO_ID"));
+							string entry_id = (rowValues.ContainsKey("_ID")? rowValues["_ID"] : (rowValues.ContainsKey("ID")? rowValues["ID"] : "NO_ID"));
 							K.Log.Error("CMScenarioData: " + typeof(T).ToString() + " Entry [" + entry_id + "] at row [" + row + "] has empty BOOL field " + key);
 							continue;
 						}
 						else
 						{
 							bool bval = false;
-							string valCheck = dict[key].Trim().ToLower();
+							string valCheck = rowValues[key].Trim().ToLower();
 							// Only 0 and false, in any case and with spaces trimmed, read as
 							// false. Any other text, e.g. "yes" or "2", is true.
 							if (string.IsNullOrEmpty(valCheck) || valCheck == "0" || valCheck == "false")
@@ -95,14 +95,14 @@ namespace Headliner
 					// String
 					else if (field.FieldType == typeof(string))
 					{
-						field.SetValue(entry, dict[key]);
+						field.SetValue(entry, rowValues[key]);
 					}
 
 					else if (inCustomSetter != null)
 					{
 						// Other field types are left to the custom setter. Without one they keep
 						// their defaults.
-						inCustomSetter(entry, key, dict[key]);
+						inCustomSetter(entry, key, rowValues[key]);
 					}
 				}
 
