@@ -41,7 +41,7 @@ public class CMStreetAI_AttackMelee: CMStreetAI_Base {
 		
 		if (_myAttacker == null) {
 			K.Log.ErrorOnce(K.Unity.GetHierarchicalName(gameObject) + " entered to attack state, but it does not have CMStreetCompAttacker!");			
-			_myBrain.ChangeState((CMStreetAI_Base)null);
+			_myBrain.ChangeState(null);
 			return;
 		}
 		
@@ -60,7 +60,7 @@ public class CMStreetAI_AttackMelee: CMStreetAI_Base {
 		base.OnUpdate();
 		
 		if (_myAttacker == null) {		
-			_myBrain.ChangeState((CMStreetAI_Base)null);			
+			_myBrain.ChangeState(null);			
 			return;
 		}
 

@@ -48,13 +48,13 @@ public class CMStreetAI_AttackRanged_Drone: CMStreetAI_Base {
 				
 		if (_myAttacker == null) {
 			K.Log.ErrorOnce(K.Unity.GetHierarchicalName(gameObject) + " entered attack state, but it does not have CMStreetCompAttacker!");			
-			_myBrain.ChangeState((CMStreetAI_Base)null);
+			_myBrain.ChangeState(null);
 			return;
 		}
 
 		if (_myAttacker._AttackTarget == null) {
 			K.Log.ErrorOnce(K.Unity.GetHierarchicalName(gameObject) + " entered attack state without a target!");
-			_myBrain.ChangeState((CMStreetAI_Base)null);
+			_myBrain.ChangeState(null);
 			return;
 		}
 		
@@ -72,7 +72,7 @@ public class CMStreetAI_AttackRanged_Drone: CMStreetAI_Base {
 		base.OnUpdate();
 		
 		if (_myAttacker == null) {		
-			_myBrain.ChangeState((CMStreetAI_Base)null);			
+			_myBrain.ChangeState(null);			
 			return;
 		}
 
@@ -102,7 +102,7 @@ public class CMStreetAI_AttackRanged_Drone: CMStreetAI_Base {
 
 				if (_ShootVFX) {
 					Vector3 showVfxPos = transform.TransformPoint(_ShootVFXOffset);
-					GameObject vfx = GameObject.Instantiate(_ShootVFX, showVfxPos, transform.rotation);
+					GameObject.Instantiate(_ShootVFX, showVfxPos, transform.rotation);
 				}
 
 				if (_mySpeaker) {

@@ -50,7 +50,7 @@ public class CMStreetAI_AttackedFlinch: CMStreetAI_Base {
 			if (attacker && attacker._CanAttack) {
 				_myBrain.ChangeState<CMStreetAI_AttackMelee>();
 			} else {
-				_myBrain.ChangeState((CMStreetAI_Base)null);
+				_myBrain.ChangeState(null);
 			}
 			
 		}

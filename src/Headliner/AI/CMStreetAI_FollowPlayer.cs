@@ -55,8 +55,8 @@ public class CMStreetAI_FollowPlayer: CMStreetAI_Base {
 	
 		base.OnUpdate();
 	
-		float vec = CMStreetLogic.Get().VecXToPlayer(this.gameObject);
-		float absX = Mathf.Abs(vec);
+		float xToPlayer = CMStreetLogic.Get().VecXToPlayer(this.gameObject);
+		float absX = Mathf.Abs(xToPlayer);
 		
 		if (!_StopFollowing && absX > _StoppingDistance && absX < _DistanceTresholdToFollow) {
 			
@@ -76,13 +76,13 @@ public class CMStreetAI_FollowPlayer: CMStreetAI_Base {
 			
 			// Aims 1 m short of the player on the NPC's own side, so it stops beside rather than
 			// on top.
-			float offsetX = CMStreetLogic.PlayerGO.transform.position.x  - Mathf.Sign(vec);
+			float targetX = CMStreetLogic.PlayerGO.transform.position.x  - Mathf.Sign(xToPlayer);
 			
-			Vector3 playerPos = new Vector3(offsetX, transform.position.y, _FreezeZ ? transform.position.z : CMStreetLogic.PlayerGO.transform.position.z);
+			Vector3 targetPos = new Vector3(targetX, transform.position.y, _FreezeZ ? transform.position.z : CMStreetLogic.PlayerGO.transform.position.z);
 			
 			// Runs only when allowed and farther than half the follow threshold, e.g. beyond 5 m
 			// of a 10 m threshold.
-			_myNPC.WalkTo(playerPos, _CanRun && absX > (_DistanceTresholdToFollow / 2f));
+			_myNPC.WalkTo(targetPos, _CanRun && absX > (_DistanceTresholdToFollow / 2f));
 			
 		} else {
 			

@@ -77,11 +77,11 @@ public class CMStreetAI_Idle: CMStreetAI_Base {
 			// an agent, 1.
 			float turnSpeed = _myNavMeshAgent ? (_myNavMeshAgent.angularSpeed / 360f) : 1f;
 			
-			float turnK = turnSpeed * 2f * CMSceneLogic.Get().SceneTimeDelta;
+			float maxAngleForFrame = turnSpeed * 2f * CMSceneLogic.Get().SceneTimeDelta;
 			
-			Vector3 hitUp = CMStreetLogic.Get().VecToPlayer(this.gameObject, true);
+			Vector3 directionToPlayer = CMStreetLogic.Get().VecToPlayer(this.gameObject, true);
 			
-			Vector3 newDir = Vector3.RotateTowards(this.gameObject.transform.forward, hitUp, turnK, 0f);
+			Vector3 newDir = Vector3.RotateTowards(this.gameObject.transform.forward, directionToPlayer, maxAngleForFrame, 0f);
         
 			this.gameObject.transform.rotation = Quaternion.LookRotation(newDir);
 		
@@ -100,11 +100,11 @@ public class CMStreetAI_Idle: CMStreetAI_Base {
 			
 			float turnSpeed = _myNavMeshAgent ? (_myNavMeshAgent.angularSpeed / 360f) : 1f;
 			
-			float turnK = turnSpeed * 2f * CMSceneLogic.Get().SceneTimeDelta;
+			float maxAngleForFrame = turnSpeed * 2f * CMSceneLogic.Get().SceneTimeDelta;
 			
-			Vector3 hitUp = (_ObjectToFace.transform.position - transform.position).normalized;                        
+			Vector3 directionToObject = (_ObjectToFace.transform.position - transform.position).normalized;                        
 			
-			Vector3 newDir = Vector3.RotateTowards(this.gameObject.transform.forward, hitUp, turnK, 0f);
+			Vector3 newDir = Vector3.RotateTowards(this.gameObject.transform.forward, directionToObject, maxAngleForFrame, 0f);
         
 			this.gameObject.transform.rotation = Quaternion.LookRotation(newDir);
 			

@@ -78,11 +78,9 @@ namespace Headliner.AI
         {
             _PanicTimer = inDuration;
 
-            float runDistance = _RunawayDistance;
-
             float sign = Mathf.Sign(gameObject.transform.position.x - inPos.x);
 
-            _RallyPoint = transform.position + Vector3.right * sign * runDistance;
+            _RallyPoint = transform.position + Vector3.right * sign * _RunawayDistance;
         }
 
         public override void OnUpdate()

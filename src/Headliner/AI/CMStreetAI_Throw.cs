@@ -112,8 +112,8 @@ namespace Headliner.AI
 
                     Vector3 velocity;
 
-                    Vector3 vec = new Vector3(Mathf.Sign(gameObject.transform.forward.x) * _ThrowVector.x, _ThrowVector.y, _ThrowVector.z);
-                    velocity = vec.normalized * _ThrowForce;
+                    Vector3 direction = new Vector3(Mathf.Sign(gameObject.transform.forward.x) * _ThrowVector.x, _ThrowVector.y, _ThrowVector.z);
+                    velocity = direction.normalized * _ThrowForce;
 
                     if (_ThrowableInterface != null)
                     {
