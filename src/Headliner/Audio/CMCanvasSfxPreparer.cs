@@ -34,38 +34,38 @@ namespace  Headliner.Audio
         {
             // Every call appends new entries, so running it twice on the same controls plays each
             // sound twice.
-            List<MyType> buttons = K.Unity.GetChildComponentRecursiveAll<MyType>(gameObject);
-            foreach (MyType button in buttons)
+            List<MyType> controls = K.Unity.GetChildComponentRecursiveAll<MyType>(gameObject);
+            foreach (MyType control in controls)
             {
-                EventTrigger ev = button.GetComponent<EventTrigger>();
+                EventTrigger ev = control.GetComponent<EventTrigger>();
                 if (ev == null)
                 {
                     // An existing EventTrigger is kept and extended, so triggers set up in the
                     // editor still fire.
-                    ev = button.gameObject.AddComponent<EventTrigger>();
+                    ev = control.gameObject.AddComponent<EventTrigger>();
                 }
 
 				// Select and PointerEnter both count as entering, so keyboard or gamepad focus
 				// sounds like mouse hover.
-				EventTrigger.Entry eventPointerH = new EventTrigger.Entry ();
-				eventPointerH.eventID = EventTriggerType.Select;
-				eventPointerH.callback.AddListener((data) => { OnButtonEnter<MyType> (data); });
-				ev.triggers.Add(eventPointerH);
+				EventTrigger.Entry entry = new EventTrigger.Entry ();
+				entry.eventID = EventTriggerType.Select;
+				entry.callback.AddListener((data) => { OnButtonEnter<MyType> (data); });
+				ev.triggers.Add(entry);
 
-				eventPointerH = new EventTrigger.Entry ();
-				eventPointerH.eventID = EventTriggerType.PointerEnter;
-				eventPointerH.callback.AddListener((data) => { OnButtonEnter<MyType> (data); });
-				ev.triggers.Add(eventPointerH);
+				entry = new EventTrigger.Entry ();
+				entry.eventID = EventTriggerType.PointerEnter;
+				entry.callback.AddListener((data) => { OnButtonEnter<MyType> (data); });
+				ev.triggers.Add(entry);
 
-				eventPointerH = new EventTrigger.Entry ();
-				eventPointerH.eventID = EventTriggerType.Submit;
-				eventPointerH.callback.AddListener((data) => { OnButtonPressed <MyType>(data); });
-				ev.triggers.Add(eventPointerH);
+				entry = new EventTrigger.Entry ();
+				entry.eventID = EventTriggerType.Submit;
+				entry.callback.AddListener((data) => { OnButtonPressed <MyType>(data); });
+				ev.triggers.Add(entry);
 
-				eventPointerH = new EventTrigger.Entry ();
-				eventPointerH.eventID = EventTriggerType.PointerClick;
-				eventPointerH.callback.AddListener((data) => { OnButtonPressed<MyType> (data); });
-				ev.triggers.Add(eventPointerH);
+				entry = new EventTrigger.Entry ();
+				entry.eventID = EventTriggerType.PointerClick;
+				entry.callback.AddListener((data) => { OnButtonPressed<MyType> (data); });
+				ev.triggers.Add(entry);
             }
         }
 

@@ -233,10 +233,10 @@ namespace Headliner.Audio
             // Keeps the caller's list itself, so later changes to it change the playlist too.
             _MusicClips = inClips;
         }
-        public void PlayListChange(AudioClip inClips)
+        public void PlayListChange(AudioClip inClip)
         {
             _MusicClips = new List<AudioClip>();
-            _MusicClips.Add(inClips);
+            _MusicClips.Add(inClip);
         }
 
         protected void PlayMusicClip (AudioClip inClip)
@@ -400,7 +400,7 @@ namespace Headliner.Audio
             return theAud;
         }
 		
-        public static EazyTools.SoundManager.Audio SpawnSFX (AudioClip inClip, Vector3 inTransform, bool inLoop = false)
+        public static EazyTools.SoundManager.Audio SpawnSFX (AudioClip inClip, Vector3 inPosition, bool inLoop = false)
 		{
             if(inClip == null)
             {
@@ -411,7 +411,7 @@ namespace Headliner.Audio
 			// when the source ends, while looping ones stay until destroyed elsewhere.
 			GameObject theAudioGO = new GameObject();
 			theAudioGO.name = "SFX_"+ inClip.name;
-			theAudioGO.transform.position = inTransform;
+			theAudioGO.transform.position = inPosition;
 			if (!inLoop) 
 			{
 				theAudioGO.AddComponent<K.KDestroySelfOnAudioSourceEnd>();
