@@ -139,10 +139,10 @@ namespace Headliner.Debug
 				}
 				else if(field.FieldType.IsEnum)
 				{
-					Dropdown d = (Dropdown)ui;
+					Dropdown dropdown = (Dropdown)ui;
 					// Enum values round-trip by name: options are filled from ToString of each
 					// value, and the selected text is parsed back.
-					field.SetValue(_ScenarioVars, Enum.Parse(field.FieldType, d.options[d.value].text));
+					field.SetValue(_ScenarioVars, Enum.Parse(field.FieldType, dropdown.options[dropdown.value].text));
 				}
 			}
 		}
@@ -172,13 +172,13 @@ namespace Headliner.Debug
 			frameGO.transform.SetParent(_ContentContainer.transform);
 			
 			Text label = K.Unity.GetChildComponentRecursive<Text>(frameGO, "Label");
-			InputField field = K.Unity.GetChildComponentRecursive<InputField>(frameGO, "Value");
+			InputField input = K.Unity.GetChildComponentRecursive<InputField>(frameGO, "Value");
 			
 			label.text = inField.Name;
 			// ToString throws if the field currently holds null.
-			field.text = inField.GetValue(_ScenarioVars).ToString();
+			input.text = inField.GetValue(_ScenarioVars).ToString();
 			
-			_ScenarioVarUIFields.Add( new CScenarioVarField(inField, field) );
+			_ScenarioVarUIFields.Add( new CScenarioVarField(inField, input) );
 		}
 		
 		
@@ -190,12 +190,12 @@ namespace Headliner.Debug
 			frameGO.transform.SetParent(_ContentContainer.transform);
 			
 			Text label = K.Unity.GetChildComponentRecursive<Text>(frameGO, "Label");
-			Toggle field = K.Unity.GetChildComponentRecursive<Toggle>(frameGO, "Value");
+			Toggle toggle = K.Unity.GetChildComponentRecursive<Toggle>(frameGO, "Value");
 			
 			label.text = inField.Name;
-			field.isOn = (bool)inField.GetValue(_ScenarioVars);
+			toggle.isOn = (bool)inField.GetValue(_ScenarioVars);
 			
-			_ScenarioVarUIFields.Add( new CScenarioVarField(inField, field) );
+			_ScenarioVarUIFields.Add( new CScenarioVarField(inField, toggle) );
 		}
 		
 		
@@ -207,10 +207,10 @@ namespace Headliner.Debug
 			frameGO.transform.SetParent(_ContentContainer.transform);
 			
 			Text label = K.Unity.GetChildComponentRecursive<Text>(frameGO, "Label");
-			Dropdown field = K.Unity.GetChildComponentRecursive<Dropdown>(frameGO, "Value");
+			Dropdown dropdown = K.Unity.GetChildComponentRecursive<Dropdown>(frameGO, "Value");
 			
 			label.text = inField.Name;
-			field.ClearOptions();
+			dropdown.ClearOptions();
 			
 			string currentOption = inField.GetValue(_ScenarioVars).ToString();
 			// Falls back to the first option when the current value matches no name.
@@ -231,11 +231,11 @@ namespace Headliner.Debug
 				}
 			}
 			
-			field.AddOptions(options);
+			dropdown.AddOptions(options);
 			
-			field.value = currentOptionIndex;
+			dropdown.value = currentOptionIndex;
 			
-			_ScenarioVarUIFields.Add( new CScenarioVarField(inField, field) );
+			_ScenarioVarUIFields.Add( new CScenarioVarField(inField, dropdown) );
 		}
 	}
 }

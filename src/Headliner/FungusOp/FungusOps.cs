@@ -21,8 +21,8 @@ namespace Headliner.FungusOp
 		{
 			// The stage is reached through the flowchart's controller, which only holds it between
 			// enable and disable.
-			var envController = GetFlowchart().GetComponent<CMFungusFlowchartController>()._FungusStage.gameObject;
-			var go = K.Unity.GetGameObjectChildRecursive(envController, _StageObjectName);
+			var stageGO = GetFlowchart().GetComponent<CMFungusFlowchartController>()._FungusStage.gameObject;
+			var go = K.Unity.GetGameObjectChildRecursive(stageGO, _StageObjectName);
 			if (go == null) 
 			{	K.Log.Error ("Fungus Stage doesn't have a UI Object \"" + _StageObjectName + "\"");
 				// A missing stage object is logged and skipped, so the flowchart goes on rather

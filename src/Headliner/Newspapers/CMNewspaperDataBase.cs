@@ -46,8 +46,8 @@ namespace Headliner.Newspapers
         }
         public bool CanTopicBeLinked(string inID)
         {
-            var t = GetTopic(inID);
-            return t != null && t._CanBeLinked;
+            var topic = GetTopic(inID);
+            return topic != null && topic._CanBeLinked;
         }
 
         /// <summary>
