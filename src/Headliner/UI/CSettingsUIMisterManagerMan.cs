@@ -319,7 +319,7 @@ namespace Headliner.UI
 			}
 			_CameraPostProcessingEnableText.text = PrepLabel( _CameraPostProcessingEnableNames[( !Globals.sCfg.GetBool( cCameraPostProcessingEnableConfigKey, cCameraPostProcessingEnableConfigDefault ) ) ? 0 : 1] );
 			int postProcAA = Mathf.Clamp( Globals.sCfg.GetInt( cPostProcAAConfigKey, cPostProcAAConfigDefault ), 0, 3 );
-			_PostProcessingText.text = PrepLabel( _PostProcessingTextNames[(int)( postProcAA )] );
+			_PostProcessingText.text = PrepLabel( _PostProcessingTextNames[postProcAA] );
 		}
 
 		protected string PrepLabel( string inStr )
@@ -381,114 +381,114 @@ namespace Headliner.UI
 
 		public void ChangeTextureQuality( bool b )
 		{
-			int t = QualitySettings.masterTextureLimit;
+			int textureLimit = QualitySettings.masterTextureLimit;
 			if( !b )
 			{
 				// Here false steps forward, the reverse of the other selectors. The cycle is
 				// 0→1→2→3→0, with 0 being full resolution.
-				t = (t + 1) % 4;
+				textureLimit = (textureLimit + 1) % 4;
 			}
-			else if( t != 0 )
+			else if( textureLimit != 0 )
 			{
-				t = (t - 1) % 4;
+				textureLimit = (textureLimit - 1) % 4;
 			}
 			else
 			{
-				t = 3;
+				textureLimit = 3;
 			}
-			QualitySettings.masterTextureLimit = t;
+			QualitySettings.masterTextureLimit = textureLimit;
 
 			OnSettingChanged( true );
 		}
 
-		public void ChangeAntiAliasing( bool b )
+		public void ChangeAntiAliasing( bool inForward )
 		{
-			int t = QualitySettings.antiAliasing;
-			if( t == 0 )
+			int samples = QualitySettings.antiAliasing;
+			if( samples == 0 )
 			{
 				// Only the MSAA sample counts 0, 2, 4 and 8 are cycled. Any other value is written
 				// back unchanged.
-				t = b ? 2 : 8;
+				samples = inForward ? 2 : 8;
 			}
-			else if( t == 2 )
+			else if( samples == 2 )
 			{
-				t = b ? 4 : 0;
+				samples = inForward ? 4 : 0;
 			}
-			else if( t == 4 )
+			else if( samples == 4 )
 			{
-				t = b ? 8 : 2;
+				samples = inForward ? 8 : 2;
 			}
-			else if( t == 8 )
+			else if( samples == 8 )
 			{
-				t = b ? 0 : 4;
+				samples = inForward ? 0 : 4;
 			}
-			QualitySettings.antiAliasing = t;
+			QualitySettings.antiAliasing = samples;
 
 			OnSettingChanged( true );
 		}
 
-		public void ChangeAnisotropicFiltering( bool b )
+		public void ChangeAnisotropicFiltering( bool inForward )
 		{
 			QualitySettings.anisotropicFiltering = ( QualitySettings.anisotropicFiltering == AnisotropicFiltering.ForceEnable ) ? AnisotropicFiltering.Disable : AnisotropicFiltering.ForceEnable;
 
 			OnSettingChanged( true );
 		}
 
-		public void ChangeVSync( bool b )
+		public void ChangeVSync( bool inForward )
 		{
-			int t = QualitySettings.vSyncCount;
-			if( b )
+			int vSyncCount = QualitySettings.vSyncCount;
+			if( inForward )
 			{
 				// Cycles 0→1→2→0 forward and 0→2→1→0 backward, matching the three _VSyncNames.
-				t = (t + 1) % 3;
+				vSyncCount = (vSyncCount + 1) % 3;
 			}
-			else if( t != 0 )
+			else if( vSyncCount != 0 )
 			{
-				t = (t - 1) % 3;
+				vSyncCount = (vSyncCount - 1) % 3;
 			}
 			else
 			{
-				t = 2;
+				vSyncCount = 2;
 			}
-			QualitySettings.vSyncCount = t;
+			QualitySettings.vSyncCount = vSyncCount;
 
 			OnSettingChanged( true );
 		}
 
-		public void ChangeRealtimeReflectionProbes( bool b )
+		public void ChangeRealtimeReflectionProbes( bool inForward )
 		{
 			QualitySettings.realtimeReflectionProbes = !QualitySettings.realtimeReflectionProbes;
 
 			OnSettingChanged( true );
 		}
 
-		public void ChangeSoftParticles( bool b )
+		public void ChangeSoftParticles( bool inForward )
 		{
 			QualitySettings.softParticles = !QualitySettings.softParticles;
 
 			OnSettingChanged( true );
 		}
 
-		public void ChangeShadowQuality( bool b )
+		public void ChangeShadowQuality( bool inForward )
 		{
 			// The nested assignment in the false branch wraps 0 to 2. For example, backward from 0
 			// gives 2, and forward from 2 gives 0.
-			_ShadowQuality = b ? ( _ShadowQuality + 1 ) % 3 : ( ( _ShadowQuality != 0 )? (_ShadowQuality - 1 ) % 3 : _ShadowQuality = 2 );
+			_ShadowQuality = inForward ? ( _ShadowQuality + 1 ) % 3 : ( ( _ShadowQuality != 0 )? (_ShadowQuality - 1 ) % 3 : _ShadowQuality = 2 );
 
 			OnSettingChanged( true );
 		}
 
-		public void ChangeResolution( bool b )
+		public void ChangeResolution( bool inForward )
 		{
 			// Same wrap as shadows, over the resolution list length. The resolution is not applied
 			// until ApplyResolution.
-			_ResolutionIndex = b ? ( _ResolutionIndex + 1 ) % Screen.resolutions.Length : ( ( _ResolutionIndex != 0 ) ? ( _ResolutionIndex - 1 ) % Screen.resolutions.Length : _ResolutionIndex = Screen.resolutions.Length - 1 );
+			_ResolutionIndex = inForward ? ( _ResolutionIndex + 1 ) % Screen.resolutions.Length : ( ( _ResolutionIndex != 0 ) ? ( _ResolutionIndex - 1 ) % Screen.resolutions.Length : _ResolutionIndex = Screen.resolutions.Length - 1 );
 
 			// Resolution and fullscreen do not switch the preset to Custom.
 			OnSettingChanged();
 		}
 
-		public void ChangeFullscreen( bool b )
+		public void ChangeFullscreen( bool inForward )
 		{
 			_Fullscreen = !_Fullscreen;
 			OnSettingChanged();
@@ -498,36 +498,36 @@ namespace Headliner.UI
 
 
 
-		public void ChangeCameraPostProcessingEnable( bool b )
+		public void ChangeCameraPostProcessingEnable( bool inForward )
 		{
 			Globals.sCfg.ToggleBool( cCameraPostProcessingEnableConfigKey, cCameraPostProcessingEnableConfigDefault );
 			OnSettingChanged();
 		}
 
-		public void ChangeStreetEnableVFX( bool b )
+		public void ChangeStreetEnableVFX( bool inForward )
 		{
 			Globals.sCfg.ToggleBool( cStreetEnableVFXConfigKey, cStreetEnableVFXConfigDefault );
 			OnSettingChanged();
 		}
 
-		public void ChangeConversationBeepsEnable( bool b )
+		public void ChangeConversationBeepsEnable( bool inForward )
 		{
 			Globals.sCfg.ToggleBool( cConversationBeepsEnableConfigKey, cConversationBeepsEnableDefault );
 			OnSettingChanged();
 		}
 
-		public void ChangeOfficeUpperStickyMode( bool b )
+		public void ChangeOfficeUpperStickyMode( bool inForward )
 		{
 			Globals.sCfg.ToggleBool( cOfficeUpeerStickyConfigKey, cOfficeUpeerStickyDefault );
 			OnSettingChanged();
 		}
 
-		public void ChangePostProcAntiAliasing( bool b )
+		public void ChangePostProcAntiAliasing( bool inForward )
 		{
 			// The stored value is not clamped here. A value above 3 still wraps through % 4 going
 			// forward.
 			int aa = Globals.sCfg.GetInt( cPostProcAAConfigKey, cPostProcAAConfigDefault );
-			if( b )
+			if( inForward )
 			{
 				aa = (aa + 1) % 4;
 			}
