@@ -72,10 +72,9 @@ namespace Headliner
             if(_PlayOnStart)
             {
                 if(_Speakers != null) {
-	                foreach(CMStreetCompDialoguer dd in _Speakers)
+	                foreach(CMStreetCompDialoguer speaker in _Speakers)
 	                {
-	                    bool ddcanchat = dd.CanChatter();
-	                    if(!ddcanchat)
+	                    if(!speaker.CanChatter())
 	                    {
 	                        return;
 	                    }
@@ -100,8 +99,8 @@ namespace Headliner
 	                    StopDialogue();
 	                    return;
 	                }
-	                CMStreetCompAttacker cc = _Speakers[ii].GetComponent<CMStreetCompAttacker>();
-	                if(!!cc && cc.IsDyingOrDead())
+	                CMStreetCompAttacker attacker = _Speakers[ii].GetComponent<CMStreetCompAttacker>();
+	                if(!!attacker && attacker.IsDyingOrDead())
 	                {
 	                    StopDialogue();
 	                    return;
@@ -131,8 +130,8 @@ namespace Headliner
                         {
                             dur = dur * (1.0f / speed);
                         }
-                        // Line length in characters drives the multiplier, not time in seconds.
-                        float secs = (float)(_Dialogue[_CurrentLine].Length);
+                        // Line length in characters drives the multiplier.
+                        float lineLength = _Dialogue[_CurrentLine].Length;
                         float mulmin     = Globals.sCfg.GetFloat("GAME.SpeechBubbleLengthMultiplierMin", 0.75f);
                         float mulmax     = Globals.sCfg.GetFloat("GAME.SpeechBubbleLengthMultiplierMax", 1.5f);
                         float srcmin     = Globals.sCfg.GetFloat("GAME.SpeechBubbleLengthMultiplierMappedValueMin", 20.0f);
@@ -142,7 +141,7 @@ namespace Headliner
                         // range and clamped: with defaults, 20 characters or fewer gives 0.75, 50
                         // gives 1.125, 80 or more gives 1.5. Equal source bounds would divide by
                         // zero.
-                        float mul = Mathf.Clamp(Mathf.Lerp(mulmin, mulmax, ((secs-srcmin) / (srcmax - srcmin))), mulmin, mulmax);
+                        float mul = Mathf.Clamp(Mathf.Lerp(mulmin, mulmax, ((lineLength-srcmin) / (srcmax - srcmin))), mulmin, mulmax);
 
                         dur = dur * mul;
 
@@ -176,10 +175,9 @@ namespace Headliner
             if (inCol.gameObject.tag == "Player") {
                 
                 if(_Speakers != null) {
-	                foreach(CMStreetCompDialoguer dd in _Speakers)
+	                foreach(CMStreetCompDialoguer speaker in _Speakers)
 	                {
-	                    bool ddcanchat = dd.CanChatter();
-	                    if(!ddcanchat)
+	                    if(!speaker.CanChatter())
 	                    {
 	                        return;
 	                    }
@@ -323,20 +321,20 @@ namespace Headliner
     		GameObject inSpeaker,
     		GameObject inSpeechBubblePrefab = null)
     	{
-    		CMStreetChatterDialogue dd = SpawnDialogue(new string[] { inDialogue}, new GameObject[] { inSpeaker }, inSpeechBubblePrefab);
-            if(dd != null)
-                dd.StartDialogue();
-    		return dd;
+    		CMStreetChatterDialogue dialogue = SpawnDialogue(new string[] { inDialogue}, new GameObject[] { inSpeaker }, inSpeechBubblePrefab);
+            if(dialogue != null)
+                dialogue.StartDialogue();
+    		return dialogue;
     	}
     	public static CMStreetChatterDialogue SpawnAndStartDialogue(
     		string[] inDialogue, 
     		GameObject inSpeaker,
     		GameObject inSpeechBubblePrefab = null)
     	{
-    		CMStreetChatterDialogue dd = SpawnDialogue(inDialogue, new GameObject[] { inSpeaker }, inSpeechBubblePrefab);
-            if(dd != null)
-                dd.StartDialogue();
-    		return dd;
+    		CMStreetChatterDialogue dialogue = SpawnDialogue(inDialogue, new GameObject[] { inSpeaker }, inSpeechBubblePrefab);
+            if(dialogue != null)
+                dialogue.StartDialogue();
+    		return dialogue;
     	}
     	
     	public static CMStreetChatterDialogue SpawnDialogue(
@@ -362,10 +360,10 @@ namespace Headliner
 				
 				for(int ii = 0;ii < inSpeakers.Length;ii++)
 				{
-					CMStreetCompDialoguer cc = inSpeakers[ii].GetComponent<CMStreetCompDialoguer>();
-					if(!!cc)
+					CMStreetCompDialoguer dialoguer = inSpeakers[ii].GetComponent<CMStreetCompDialoguer>();
+					if(!!dialoguer)
 					{
-						dialoguers.Add(cc);
+						dialoguers.Add(dialoguer);
 					}
 				}
 				
@@ -378,23 +376,23 @@ namespace Headliner
 				}
 			}
 			
-            GameObject gg = new GameObject();
-            gg.name = "Dialogue";
-            gg.transform.position = inSpeakers != null && inSpeakers.Length > 0 ? inSpeakers[0].transform.position : Vector3.zero;
+            GameObject dialogueGO = new GameObject();
+            dialogueGO.name = "Dialogue";
+            dialogueGO.transform.position = inSpeakers != null && inSpeakers.Length > 0 ? inSpeakers[0].transform.position : Vector3.zero;
             
-            CMStreetChatterDialogue cs = gg.AddComponent<CMStreetChatterDialogue>();
-            cs._Dialogue = inDialogue;
+            CMStreetChatterDialogue dialogue = dialogueGO.AddComponent<CMStreetChatterDialogue>();
+            dialogue._Dialogue = inDialogue;
             // No speakers yields null, which makes the dialogue speak from its own object.
-            cs._Speakers = dialoguers == null ? null : dialoguers.ToArray();
-            cs._SpeechBubblePrefab = inSpeechBubblePrefab == null ? CMScenarioInfo.Get()._SpeechBubblePrefab : inSpeechBubblePrefab;
+            dialogue._Speakers = dialoguers == null ? null : dialoguers.ToArray();
+            dialogue._SpeechBubblePrefab = inSpeechBubblePrefab == null ? CMScenarioInfo.Get()._SpeechBubblePrefab : inSpeechBubblePrefab;
 
             // The trigger volume lets the player walking near start the dialogue.
-            BoxCollider bb = gg.AddComponent<BoxCollider>();
-            bb.size = new Vector3(5,5,5);
-            bb.isTrigger = true;
+            BoxCollider trigger = dialogueGO.AddComponent<BoxCollider>();
+            trigger.size = new Vector3(5,5,5);
+            trigger.isTrigger = true;
             
             K.Log.Msg("dialogue spawned!");
-            return cs;
+            return dialogue;
         }
     }
 }
