@@ -365,7 +365,7 @@ public class CMStreetEncounterManager : CMBaseBehaviour
         if (_DebugLog)
             K.Log.Msg("############################\nGetting Street Encounters for group [" + inGroup + "] from total of " + inAllEntries.Count);
 
-        List<CStreetEncounterEntry> tempRequired = new List<CStreetEncounterEntry>();
+        List<CStreetEncounterEntry> unsortedPossible = new List<CStreetEncounterEntry>();
         int totalWeight = 0;
         
         foreach (CStreetEncounterEntry item in inAllEntries)
@@ -389,12 +389,12 @@ public class CMStreetEncounterManager : CMBaseBehaviour
             else
             {
                 totalWeight += item._Weight;
-                tempRequired.Add(item);
+                unsortedPossible.Add(item);
             }
         }
 
         // Sort by weight, unfortunately this has to be done on a separate list first
-        while (tempRequired.Count > 0)
+        while (unsortedPossible.Count > 0)
         {
             // Picks a point in 0..totalWeight-1 and walks the cumulative weights. With weights
             // 5,3,2 and a pull of 6, 6-5=1 then 1-3=-2, so the second item is chosen. A pull of 0
@@ -402,17 +402,17 @@ public class CMStreetEncounterManager : CMBaseBehaviour
             // last item.
             int weightPull = Random.Range(0, totalWeight);
             // based on the weight pulled, select an item that would take us closest to it
-            for (int i = 0; i < tempRequired.Count; i++)
+            for (int i = 0; i < unsortedPossible.Count; i++)
             {
-                weightPull -= tempRequired[i]._Weight;
+                weightPull -= unsortedPossible[i]._Weight;
                 // moving 1 over after subtracing it from random weight, if weight pull is above 0, 
                 // that item does not meet the required weight, so we should take that one
                 // OR this is the last item in which case, we just use it, cause we need to remove all eleements
-                if (weightPull < 0 || i == tempRequired.Count - 1)
+                if (weightPull < 0 || i == unsortedPossible.Count - 1)
                 {
-                    ioPossibleEntries.Add(tempRequired[i]);
-                    totalWeight -= tempRequired[i]._Weight;
-                    tempRequired.RemoveAt(i);
+                    ioPossibleEntries.Add(unsortedPossible[i]);
+                    totalWeight -= unsortedPossible[i]._Weight;
+                    unsortedPossible.RemoveAt(i);
                     break;
                 }
             }
@@ -456,10 +456,10 @@ public class CMStreetEncounterManager : CMBaseBehaviour
         bool hasLocation = false;
         if (!string.IsNullOrEmpty(inEntry._Location))
         {
-            GameObject go = PopSpecialLocation(inEntry._Location);
-            if (go)
+            GameObject location = PopSpecialLocation(inEntry._Location);
+            if (location)
             {
-                spawnPos = go.gameObject.transform.position;
+                spawnPos = location.gameObject.transform.position;
                 hasLocation = true;
             }
         }
