@@ -108,7 +108,7 @@ namespace Headliner
 		{
 			GameObject prefab = _CarPrefabs[UnityEngine.Random.Range( 0, _CarPrefabs.Count )];
 
-			GameObject carGO = GameObject.Instantiate( prefab, _CarContainerGO.transform ) as GameObject;
+			GameObject carGO = GameObject.Instantiate( prefab, _CarContainerGO.transform );
 			carGO.transform.position = inPos;
 
 			CCarInfo carInfo = new CCarInfo();

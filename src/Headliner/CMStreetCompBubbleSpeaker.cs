@@ -80,7 +80,7 @@ namespace Headliner
 			}
 
 			inID = inID.ToLower();
-			string	key = null;
+			string	barkLine = null;
 
 			for (int i = 0; i < _Barks.Length; i++)
 			{
@@ -89,19 +89,19 @@ namespace Headliner
 				if (bark._ID.ToLower() == inID)
 				{
 					string[] lines = CTextTable.GetBrokenByLine(bark._TextTableID);
-					key = K.Utils.ArrayRandomElement(lines);
+					barkLine = K.Utils.ArrayRandomElement(lines);
 				}
 			}
 
 			// Also reached when the matched group's table gives no line, if the random pick
 			// returns null.
-			if (key == null)
+			if (barkLine == null)
 			{
 				K.Log.Error("Invalid BubbleBark ID [" + inID + "], called by" + K.Unity.GetHierarchicalName(gameObject));
 				return;
 			}
 
-			CMStreetChatterDialogue.SpawnAndStartDialogue(key, gameObject, _myDialoguer._SpeechBubblePrefab);
+			CMStreetChatterDialogue.SpawnAndStartDialogue(barkLine, gameObject, _myDialoguer._SpeechBubblePrefab);
 			_LastPlayTime = CMSceneLogic.Get().SceneTime;
 		}
 	}
