@@ -313,23 +313,23 @@ namespace Headliner
             {
                 // && is split before ||, so "a || b && c" reads as "(a || b) && c"; there are no
                 // parentheses.
-                string[] vas = K.Strings.Split(inString, "&&");
+                string[] clauses = K.Strings.Split(inString, "&&");
 
-                for (int i = 0; i < vas.Length; i++)
+                for (int i = 0; i < clauses.Length; i++)
                 {
-                    if (!CheckScript(vas[i]))
+                    if (!CheckScript(clauses[i]))
                         return false;
                 }
                 return true;
             }
             else if (inString.Contains("||"))
             {
-                string[] vas = K.Strings.Split(inString, "||");
+                string[] clauses = K.Strings.Split(inString, "||");
                 bool orRes = false;
 
-                for (int i = 0; i < vas.Length; i++)
+                for (int i = 0; i < clauses.Length; i++)
                 {
-                    if (CheckScript(vas[i]))
+                    if (CheckScript(clauses[i]))
                     {
                         orRes = true;
                         break;
@@ -603,16 +603,16 @@ namespace Headliner
             {
                 // Plain Split is used here, unlike CheckScript, so a ";" inside a quoted string
                 // value still splits the statement.
-                string[] ss = inString.Split(';');
-                bool r = false;
+                string[] statements = inString.Split(';');
+                bool anySucceeded = false;
 
-                for (int i = 0; i < ss.Length; i++)
+                for (int i = 0; i < statements.Length; i++)
                 {
                     // Every statement runs even if an earlier one fails; the result is true if any
                     // statement succeeded.
-                    r |= EffectScript(ss[i]);
+                    anySucceeded |= EffectScript(statements[i]);
                 }
-                return r;
+                return anySucceeded;
             }
 
 
@@ -802,33 +802,33 @@ namespace Headliner
             // Iterate recursive || or &&
             if (inString.Contains("&&"))
             {
-                string[] vas = K.Strings.Split(inString, "&&");
+                string[] clauses = K.Strings.Split(inString, "&&");
 
-                for (int i = 0; i < vas.Length; i++)
+                for (int i = 0; i < clauses.Length; i++)
                 {
-                    VerifyScript(vas[i], inErrorPrefix);
+                    VerifyScript(clauses[i], inErrorPrefix);
                 }
                 return; 
             }
 
             if (inString.Contains("||"))
             {
-                string[] vas = K.Strings.Split(inString, "||");
+                string[] clauses = K.Strings.Split(inString, "||");
 
-                for (int i = 0; i < vas.Length; i++)
+                for (int i = 0; i < clauses.Length; i++)
                 {
-                    VerifyScript(vas[i], inErrorPrefix);
+                    VerifyScript(clauses[i], inErrorPrefix);
                 }
                 return;
             }
 
             if (inString.Contains(";"))
             {
-                string[] vas = K.Strings.Split(inString, ";");
+                string[] statements = K.Strings.Split(inString, ";");
 
-                for (int i = 0; i < vas.Length; i++)
+                for (int i = 0; i < statements.Length; i++)
                 {
-                    VerifyScript(vas[i], inErrorPrefix);
+                    VerifyScript(statements[i], inErrorPrefix);
                 }
                 return;
             }
