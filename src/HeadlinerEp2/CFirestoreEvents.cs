@@ -13,9 +13,9 @@ namespace HeadlinerEp2
 		{
 			if (CMScenarioProgress.sInstance != null && CMScenarioProgress.sInstance.Vars != null)
 			{
-				CMScenarioVars v = CMScenarioProgress.sInstance.Vars;
+				CMScenarioVars vars = CMScenarioProgress.sInstance.Vars;
 				// Does nothing when no progress exists yet.
-				ioParams.Add(CPingster.Get()._ExtraParamPrefix + "scenario_day", v._CurrentDay.ToString());
+				ioParams.Add(CPingster.Get()._ExtraParamPrefix + "scenario_day", vars._CurrentDay.ToString());
 			}
 		}
 	}
@@ -25,10 +25,10 @@ namespace HeadlinerEp2
 	{
 		protected override void PrepareParams(ref Dictionary<string, string> ioParams)
 		{
-			Headliner.CMEndTextDataState v = CMScenarioProgress.Get().GetComponent<CMEndTextDataState>();
+			Headliner.CMEndTextDataState endTextData = CMScenarioProgress.Get().GetComponent<CMEndTextDataState>();
 			// Newlines become ";" so the ending text fits in a single parameter value.
-			if (v.HasBeenBuilt)
-				ioParams.Add(CPingster.Get()._ExtraParamPrefix + "endgame_text", v._EndFullText.Replace("\n", ";"));
+			if (endTextData.HasBeenBuilt)
+				ioParams.Add(CPingster.Get()._ExtraParamPrefix + "endgame_text", endTextData._EndFullText.Replace("\n", ";"));
 
 		}
 	}

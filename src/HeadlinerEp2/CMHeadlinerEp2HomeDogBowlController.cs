@@ -34,9 +34,9 @@ namespace HeadlinerEp2
 			base.OnGameStart();
 
 			if (_FoodGO) {
-				CMHeadlinerEp2ScenarioVars v = CMHeadlinerEp2ScenarioProgress.Get().Vars;
+				CMHeadlinerEp2ScenarioVars vars = CMHeadlinerEp2ScenarioProgress.Get().Vars;
 				// The food model shows only while the feed count is above zero.
-				_FoodGO.SetActive(v._DogFeed > 0);
+				_FoodGO.SetActive(vars._DogFeed > 0);
 			}
 		}
 
@@ -57,10 +57,10 @@ namespace HeadlinerEp2
 			_HasBeenUsed = true;
 
 			CMShopDataState shopData = CMHeadlinerEp2ScenarioProgress.Get().GetComponent<CMShopDataState>();
-			CMHeadlinerEp2ScenarioVars v = CMHeadlinerEp2ScenarioProgress.Get().Vars;
-			if (v._DogFeed > 0)
+			CMHeadlinerEp2ScenarioVars vars = CMHeadlinerEp2ScenarioProgress.Get().Vars;
+			if (vars._DogFeed > 0)
 			{
-				K.Log.Msg("Dog Bowl doesn't need refilling, feed at: " + v._DogFeed);
+				K.Log.Msg("Dog Bowl doesn't need refilling, feed at: " + vars._DogFeed);
 				PlayerSay(GetTextIDAndPrepare(_strBowlFullTextID)); // D_HOME_DOGBOWL_FULL
 
 				if (_sfxBowlFull)
@@ -70,9 +70,9 @@ namespace HeadlinerEp2
 			{
 				shopData.RemovePurchased(_FoodItemID, 1);
 				// One purchased food item refills the bowl to 3.
-				v._DogFeed = 3;
+				vars._DogFeed = 3;
 				PlayerSay(GetTextIDAndPrepare(_strBowlRefilledTextID)); // D_HOME_DOGBOWL_REFILLED
-				K.Log.Msg("Dog Bowl refilled to: " + v._DogFeed);
+				K.Log.Msg("Dog Bowl refilled to: " + vars._DogFeed);
 
 				if (_sfxBowlRefilled)
 					CMSceneMusicController.PlaySFX(_sfxBowlRefilled);
@@ -83,7 +83,7 @@ namespace HeadlinerEp2
 			else
 			{
 				PlayerSay(GetTextIDAndPrepare(_strBowlEmptyNoFoodTextID)); // D_HOME_DOGBOWL_EMPTY
-				K.Log.Msg("Dog Bowl not refilled (no food), feed at: " + v._DogFeed);
+				K.Log.Msg("Dog Bowl not refilled (no food), feed at: " + vars._DogFeed);
 
 				if (_sfxBowlEmptyNoFood)
 					CMSceneMusicController.PlaySFX(_sfxBowlEmptyNoFood);
