@@ -89,7 +89,7 @@ namespace HeadlinerEp2 {
 		public void ChangeBehaviorAI() {
 			if (_myBrain) {
 				// A null state hands control back to the brain's default behaviour.
-				_myBrain.ChangeState ((Headliner.AI.CMStreetAI_Base)null);
+				_myBrain.ChangeState (null);
 			}
 		}
 
@@ -188,7 +188,7 @@ namespace HeadlinerEp2 {
 				
 				// With age 5 between 0 and 10 progress is 0.5 and pitch 0.875; ages outside the
 				// range are clamped by Lerp.
-				float ageProg = (float)(GetAge () - _PitchAgeMin) / (float)(_PitchAgeMax - _PitchAgeMin);
+				float ageProg = (float)(GetAge () - _PitchAgeMin) / (_PitchAgeMax - _PitchAgeMin);
 				float pitch = Mathf.Lerp (_PitchValMin, _PitchValMax, ageProg);
 				sfx.SetPitch (pitch);
 				// Doubles the hearing range for each bark, starting from the value PlaySfx

@@ -308,7 +308,7 @@ namespace HeadlinerEp2
 			Image img_EffectPro = K.Unity.GetChildComponentRecursive<Image>(go.gameObject, "TopicInfluencePro");
 			Image img_EffectNeg = K.Unity.GetChildComponentRecursive<Image>(go.gameObject, "TopicInfluenceNeg");
 
-			int effect = (int)inPaper._TopicEffect;
+			int effect = inPaper._TopicEffect;
 			if(Globals.sCfg.GetBool("GAME.FlipPaperEffectNationalism", true))
 			{
 				if(inPaper._Topic.ToLower() == "_nationalism")

@@ -38,7 +38,7 @@ namespace HeadlinerEp2
 				// paper suppresses the hint even if the selected paper is unstampable.
 				if(CMOfficeDragable.DraggedInstance != null)
 				{
-					CMOfficeNewspaper draggedNewspaper = (CMOfficeNewspaper)CMOfficeDragable.DraggedInstance.GetComponent<CMOfficeNewspaper>();
+					CMOfficeNewspaper draggedNewspaper = CMOfficeDragable.DraggedInstance.GetComponent<CMOfficeNewspaper>();
 					isPaperUnstampable = draggedNewspaper 
 					&& !draggedNewspaper._Data.IsStampable();
 				}

@@ -77,7 +77,7 @@ namespace HeadlinerEp2
 			{			
 				if(CMOfficeDragable.DraggedInstance != null)
 				{
-					CMOfficeNewspaper dragPaper = (CMOfficeNewspaper)CMOfficeDragable.DraggedInstance.GetComponent<CMOfficeNewspaper>();
+					CMOfficeNewspaper dragPaper = CMOfficeDragable.DraggedInstance.GetComponent<CMOfficeNewspaper>();
 					// A zoom level above 0.3 counts as dragged up far enough to zoom.
 					if(dragPaper != null && dragPaper.CurrentZoomLevel > 0.3f)
 					{
