@@ -125,7 +125,7 @@ namespace HeadlinerEp2
 
                     // Degrees to radians spread over the sit duration, e.g. 90° over 1 s gives
                     // about 1.571 rad/s, so the turn finishes as the sit animation ends.
-                    _AngularSpeed = 0.017453292f * angle / _SitDownDuration;
+                    _AngularSpeed = Mathf.Deg2Rad * angle / _SitDownDuration;
 
                     _PlayerAnimator.CrossFade(Utils.ArrayRandomElement(_SitDownAnims), 0.01f);
                     _PlayerAnimator.SetBool("IsSitting", true);
@@ -258,7 +258,7 @@ namespace HeadlinerEp2
 
             // Clearing the brain state ends the cutscene-controlled AI before input is handed
             // back.
-            _PlayerBrain.ChangeState((Headliner.AI.CMStreetAI_Base)null);
+            _PlayerBrain.ChangeState(null);
             Headliner.CMStreetLogic.Get().ToggleBlockPlayerInputCutscene(false);
         }
 
