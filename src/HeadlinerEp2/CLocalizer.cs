@@ -174,18 +174,18 @@ namespace HeadlinerEp2
 			}
 			
 			string key = inKey.ToLower().Trim().Replace("\r", string.Empty);
-			Dictionary<string, CObjectEntry> obj = sInstance._LanguageData[inObjectName];
-			if (!obj.ContainsKey(key))
+			Dictionary<string, CObjectEntry> objectEntries = sInstance._LanguageData[inObjectName];
+			if (!objectEntries.ContainsKey(key))
 			{
 				Debug.LogError("CLoalizer::GetLine, Key doesn't exist: " + inObjectName + " : " + inKey);
 				return inKey;
 			}
 
-			CObjectEntry entries = obj[key];
+			CObjectEntry entry = objectEntries[key];
 			// An empty second value marks a line with no pronoun forms, so the first value serves
 			// everyone.
-			if (string.IsNullOrEmpty(entries._Value1))
-				return entries._Value0;
+			if (string.IsNullOrEmpty(entry._Value1))
+				return entry._Value0;
 
 			CMHeadlinerEp2ScenarioVars vars = null;
 			if (CMScenarioProgress.sInstance)
@@ -194,7 +194,7 @@ namespace HeadlinerEp2
 			if (vars == null)
 			{
 				Debug.LogError("CLoalizer::GetLine, Trying to get gender-dependent translation but ScenaroVars aren't initted: " + inObjectName + " : " + inKey);
-				return entries._Value0;
+				return entry._Value0;
 			}
 
 			// Value0 holds the He form, Value1 the She form, and Value2 the They form. Any other
@@ -204,13 +204,13 @@ namespace HeadlinerEp2
 			switch (pronoun)
 			{
 				case EPronoun.He:
-					return entries._Value0;
+					return entry._Value0;
 				case EPronoun.She:
-					return entries._Value1;
+					return entry._Value1;
 				case EPronoun.They:
-					return entries._Value2;
+					return entry._Value2;
 			}
-			return entries._Value0;
+			return entry._Value0;
 		}
 		
 		//========================================================
@@ -261,33 +261,33 @@ namespace HeadlinerEp2
 				// The column header really is spelled "ObjecName"; it must match the CSV exactly.
 				string objName = row["ObjecName"].ToLower().Trim();
 				string key = row["Key"].ToLower().Trim().Replace("\r", string.Empty);
-				string str0 = row["Value0"];
-				string str1 = row["Value1"];
-				string str2 = row["Value2"];
+				string value0 = row["Value0"];
+				string value1 = row["Value1"];
+				string value2 = row["Value2"];
 
 				// Was null?
 				if (string.IsNullOrEmpty(objName))
 					objName = string.Empty;
 
-				Dictionary<string, CObjectEntry> obj;
+				Dictionary<string, CObjectEntry> objectEntries;
 				if (_LanguageData.ContainsKey(objName))
 				{
-					obj = _LanguageData[objName];
+					objectEntries = _LanguageData[objName];
 				}
 				else
 				{
-					obj = new Dictionary<string, CObjectEntry>();
-					_LanguageData.Add(objName, obj);
+					objectEntries = new Dictionary<string, CObjectEntry>();
+					_LanguageData.Add(objName, objectEntries);
 				}
 
-				if (obj.ContainsKey(key))
+				if (objectEntries.ContainsKey(key))
 				{
 					// The first row for a key wins; later duplicates are dropped.
 					Debug.LogError("CLocalizer: Duplicate key for object [" + objName + "], key [" + key + "], skipping...");
 					continue;
 				}
 
-				obj.Add(key, new CObjectEntry(str0, str1, str2));
+				objectEntries.Add(key, new CObjectEntry(value0, value1, value2));
 				valid_entry_count++;
 			}
 
@@ -309,11 +309,11 @@ namespace HeadlinerEp2
 		[System.Serializable]
 		public class CObjectEntry
 		{
-			public CObjectEntry(string inA, string inB, string inC)
+			public CObjectEntry(string inValue0, string inValue1, string inValue2)
 			{
-				_Value0 = inA;
-				_Value1 = inB;
-				_Value2 = inC;
+				_Value0 = inValue0;
+				_Value1 = inValue1;
+				_Value2 = inValue2;
 			}
 
 			public string _Value0;
