@@ -36,10 +36,10 @@ namespace HeadlinerEp2.UI
 
 			_Languages = loc.GetLanguageList();
 			//Find current language index
-			for(int a = 0; a < _Languages.Count; a++)
-				if(loc.CurrentLanguage.ToLower() == _Languages[a].ToLower()) {
-					_CurrentLanguageIndex = a;
-					_StartingLanguageIndex = a;
+			for(int i = 0; i < _Languages.Count; i++)
+				if(loc.CurrentLanguage.ToLower() == _Languages[i].ToLower()) {
+					_CurrentLanguageIndex = i;
+					_StartingLanguageIndex = i;
 					break;
 				}
 
@@ -70,11 +70,11 @@ namespace HeadlinerEp2.UI
 		/// true steps forward and false steps back, wrapping at both ends. The change is only
 		/// applied when the settings close.
 		/// </summary>
-		public void ChangeLanguage(bool b)
+		public void ChangeLanguage(bool inForward)
 		{
 			if(_IsEnabled == false) return;
 
-			if (b == true)
+			if (inForward == true)
 			{
 				_CurrentLanguageIndex++;
 				if (_CurrentLanguageIndex >= _Languages.Count)
