@@ -66,10 +66,10 @@ namespace HeadlinerEp2
                 {
                     string trimmed = convoIndex.Trim().ToLower();
 
-                    int intResult = -1;
-                    bool success = int.TryParse(trimmed, out intResult);
+                    int parsedIndex = -1;
+                    bool success = int.TryParse(trimmed, out parsedIndex);
 
-                    if (success && _ScenarioVars._DronnoConvoIndex == intResult)
+                    if (success && _ScenarioVars._DronnoConvoIndex == parsedIndex)
                     {
                         if (_DebugLog)
                             K.Log.Msg("Dronno changing to Idle state");
