@@ -152,15 +152,15 @@ namespace HeadlinerEp2
 					}
 					// Both picks can land on the same topic, in which case two papers come from
 					// one bucket, so that bucket needs two.
-					string randA = allTopics[UnityEngine.Random.Range(0, allTopics.Count)];
-					string randB = allTopics[UnityEngine.Random.Range(0, allTopics.Count)];
-					if(allPapersByTopic[randA].Count > 0 && allPapersByTopic[randB].Count > (randA == randB ? 1 : 0)
-						&& _NewspaperData.CanTopicBeLinked(randA) && _NewspaperData.CanTopicBeLinked(randB))
+					string topicA = allTopics[UnityEngine.Random.Range(0, allTopics.Count)];
+					string topicB = allTopics[UnityEngine.Random.Range(0, allTopics.Count)];
+					if(allPapersByTopic[topicA].Count > 0 && allPapersByTopic[topicB].Count > (topicA == topicB ? 1 : 0)
+						&& _NewspaperData.CanTopicBeLinked(topicA) && _NewspaperData.CanTopicBeLinked(topicB))
 					{
 						// Each successful attempt adds two papers, so linkCount counts pairs, not
 						// papers.
-						PopWeightedNewspaperFromList(ioLinkedPapers, allPapersByTopic[randA], 1, randA, true);
-						PopWeightedNewspaperFromList(ioLinkedPapers, allPapersByTopic[randB], 1, randB, true);
+						PopWeightedNewspaperFromList(ioLinkedPapers, allPapersByTopic[topicA], 1, topicA, true);
+						PopWeightedNewspaperFromList(ioLinkedPapers, allPapersByTopic[topicB], 1, topicB, true);
 					}
 					else
 					{
@@ -242,13 +242,13 @@ namespace HeadlinerEp2
 					rand -= possiblePapers[i]._Weight;
 					if(rand <= 0.0f)
 					{
-						CNewspaper add = possiblePapers[i];
-						ioSelectedPapers.Add(add);
+						CNewspaper chosen = possiblePapers[i];
+						ioSelectedPapers.Add(chosen);
 						// Keeps the total in step with the remaining candidates for further draws
 						// within this call.
-						maxWeight -= add._Weight;
-						possiblePapers.Remove(add);
-						inPapers.Remove(add);
+						maxWeight -= chosen._Weight;
+						possiblePapers.Remove(chosen);
+						inPapers.Remove(chosen);
 						found = true;
 						break;
 					}
@@ -272,7 +272,7 @@ namespace HeadlinerEp2
 
 		protected override CMOfficeNewspaper SpawnNewspaper(CNewspaper inPaper, GameObject inParent)
 		{
-			CMOfficeNewspaper go = base.SpawnNewspaper(inPaper, inParent);	
+			CMOfficeNewspaper spawned = base.SpawnNewspaper(inPaper, inParent);	
 
 			// Only the displayed name, tagline and portrait are swapped; inPaper._Author itself is
 			// left as "evie".
@@ -287,8 +287,8 @@ namespace HeadlinerEp2
 					}
 					else
 					{
-						Text txt_Name = K.Unity.GetChildComponentRecursive<Text>(go.gameObject, "Author");
-						Image img_Portrait = K.Unity.GetChildComponentRecursive<Image>(go.gameObject, "AuthorImage");
+						Text txt_Name = K.Unity.GetChildComponentRecursive<Text>(spawned.gameObject, "Author");
+						Image img_Portrait = K.Unity.GetChildComponentRecursive<Image>(spawned.gameObject, "AuthorImage");
 
 						if(txt_Name)
 							txt_Name.text = "<b>" + CTextPreparer.Get().Prepare(eviesub._Name) + "</b>\n<i>" + CTextPreparer.Get().Prepare(eviesub._Tagline) + "</i>";
@@ -305,8 +305,8 @@ namespace HeadlinerEp2
 			if(!Globals.sCfg.GetBool("OFFICE.ShowTopicEffects", true) || CMHeadlinerEp2ScenarioInfo.Get()._OfficeTopicInfluencesEnable == false)
 				showInfluence = false;
 
-			Image img_EffectPro = K.Unity.GetChildComponentRecursive<Image>(go.gameObject, "TopicInfluencePro");
-			Image img_EffectNeg = K.Unity.GetChildComponentRecursive<Image>(go.gameObject, "TopicInfluenceNeg");
+			Image img_EffectPro = K.Unity.GetChildComponentRecursive<Image>(spawned.gameObject, "TopicInfluencePro");
+			Image img_EffectNeg = K.Unity.GetChildComponentRecursive<Image>(spawned.gameObject, "TopicInfluenceNeg");
 
 			int effect = inPaper._TopicEffect;
 			if(Globals.sCfg.GetBool("GAME.FlipPaperEffectNationalism", true))
@@ -332,7 +332,7 @@ namespace HeadlinerEp2
 				if(img_EffectNeg) img_EffectNeg.gameObject.SetActive(false);
 			}
 
-			return go;
+			return spawned;
 
 		}
 
