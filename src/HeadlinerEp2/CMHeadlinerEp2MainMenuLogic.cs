@@ -196,8 +196,8 @@ public class CMHeadlinerEp2MainMenuLogic : CMSceneLogic
 
 
 		// Generate actual save game slots.
-		foreach( var kvp in _SaveGameMan.GetSlotsSortedByDate() ) {
-			var slotID				= kvp._SlotID;
+		foreach( var slotInfo in _SaveGameMan.GetSlotsSortedByDate() ) {
+			var slotID				= slotInfo._SlotID;
 			var clone				= Instantiate( _tplSaveGameSlot );
 
 			clone.transform.SetParent( _tplSaveGameSlot.transform.parent );
@@ -208,18 +208,18 @@ public class CMHeadlinerEp2MainMenuLogic : CMSceneLogic
 			var btnDelSlot		= clone.gameObject.GetChildComponentRecursive<Button>( "btnDelete" );
 
 			var sOtherText			= string.Empty;
-			if( kvp._IsPlaythruCompleted ) {
+			if( slotInfo._IsPlaythruCompleted ) {
 				sOtherText				= CTextPreparer.Get().Prepare( "Completed :D", "uiMainMenu" );
 			}
 			else {
 				sOtherText				= CTextPreparer.Get().Prepare( "Day {1}", "uiMainMenu" );
 				// Stored days are zero-based, so day 0 is shown as "Day 1".
-				sOtherText				= sOtherText.Replace( "{1}", string.Empty + (kvp._InGameDay+1) );
+				sOtherText				= sOtherText.Replace( "{1}", string.Empty + (slotInfo._InGameDay+1) );
 			}
 
-			txtSlotInfo.text	= "<b>" + kvp._PlayerFirstName + " " + kvp._PlayerLastName + "</b>\n" +
+			txtSlotInfo.text	= "<b>" + slotInfo._PlayerFirstName + " " + slotInfo._PlayerLastName + "</b>\n" +
 									sOtherText + "\n" +
-									"<i>" + kvp._Timestamp + "</i>";
+									"<i>" + slotInfo._Timestamp + "</i>";
 			// slotID is copied per iteration so each button's lambda keeps its own slot.
 			btnLoadSlot.onClick.AddListener( ()=>{ OnSlotLoadClick( slotID ); } );
 			btnDelSlot.onClick.AddListener( ()=>{ OnSlotDeleteClick( slotID ); } );
