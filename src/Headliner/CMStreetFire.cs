@@ -38,18 +38,18 @@ namespace Headliner
 		/////
 		public override void OnGameUpdate()
 		{
-			float dt = CMSceneLogic.Get().SceneTime - _SpawnTime;
+			float elapsed = CMSceneLogic.Get().SceneTime - _SpawnTime;
 			if( _SpreadDuration > 0f )
 			{
 				// Growth is clamped, e.g. width 1 and spread 2 s gives scale 0.5 at 1 s and stays
 				// 1 from 2 s on.
-				float t = Mathf.Clamp01( dt / _SpreadDuration );
+				float t = Mathf.Clamp01( elapsed / _SpreadDuration );
 				float scale = t * _SpreadWidth;
 				transform.localScale = new Vector3( scale, scale, scale );
 			}
 
 			// Remove the PostProcess and PS
-			if( _HasExtinguished == false && dt >= _BurnDuration )
+			if( _HasExtinguished == false && elapsed >= _BurnDuration )
 			{
 				// Set first so the shutdown below runs only once even though the update keeps
 				// running.
@@ -65,9 +65,9 @@ namespace Headliner
 
 				// Fade out post processes
 				List<CMStreetPostProcessVolume> ppvList = K.Unity.GetChildComponentRecursiveAll<CMStreetPostProcessVolume>( gameObject );
-				foreach( CMStreetPostProcessVolume src in ppvList )
+				foreach( CMStreetPostProcessVolume ppv in ppvList )
 				{
-					src.FadeOutAndDestroy();
+					ppv.FadeOutAndDestroy();
 				}
 
 				// Fade out all fire sound effect emmiters

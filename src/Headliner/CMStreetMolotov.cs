@@ -87,8 +87,8 @@ namespace Headliner
 			{
 				// Normalised flight time: 0 at the throw, 1 at arrival, e.g. 1 s into a 2 s flight
 				// gives 0.5.
-				float dt = ( CMSceneLogic.Get().SceneTime - _ThrowStartTime ) / _TargettedFlyDuration;
-				if( dt >= 1.0f )
+				float progress = ( CMSceneLogic.Get().SceneTime - _ThrowStartTime ) / _TargettedFlyDuration;
+				if( progress >= 1.0f )
 				{
 					Explode();
 					return;
@@ -102,7 +102,7 @@ namespace Headliner
 				float travelZ = _ThrowTarget.transform.position.z - _ThrowStartPosition.z;
 				// Straight-line path plus a sine bump peaking at _TargettedFlyArc at half the
 				// flight and zero at both ends.
-				transform.position = _ThrowStartPosition + new Vector3( travelX, travelY, travelZ ) * dt + Vector3.up * Mathf.Sin( dt * Mathf.PI ) * _TargettedFlyArc;
+				transform.position = _ThrowStartPosition + new Vector3( travelX, travelY, travelZ ) * progress + Vector3.up * Mathf.Sin( progress * Mathf.PI ) * _TargettedFlyArc;
 				gameObject.transform.Rotate( _AngularVelocity * CMSceneLogic.Get().SceneTimeDelta );
 			}
 		}
