@@ -162,8 +162,8 @@ namespace Headliner
                                               Camera.main.transform.rotation * Vector3.up);
                     // Rotation is set after facing the camera each frame, so the angle comes from
                     // total scene time rather than accumulating.
-                    float rotspeed = _IconRotSpeed * CMSceneLogic.Get().SceneTime;
-                    _OuterIcon.transform.Rotate(Vector3.back, rotspeed);
+                    float angle = _IconRotSpeed * CMSceneLogic.Get().SceneTime;
+                    _OuterIcon.transform.Rotate(Vector3.back, angle);
 
                     float scale = _OuterIcon.transform.localScale.x;
                     // Grows toward full scale while the player is inside and shrinks toward the
@@ -201,17 +201,17 @@ namespace Headliner
             						;
                 // Activation is by clicking the outer icon, or by submit when this is the player's
                 // current zone.
-                bool c1 = Inputter.GetMouseButtonDown(0) && K.Unity.IsMouseOverGameObject(GetInterIconOuterGO());
+                bool activatedByInput = Inputter.GetMouseButtonDown(0) && K.Unity.IsMouseOverGameObject(GetInterIconOuterGO());
 
-                if(!c1 && Inputter.GetButtonUp_Submit())
+                if(!activatedByInput && Inputter.GetButtonUp_Submit())
                 {
                     Headliner.AI.CMStreetAI_Player aip = CMStreetLogic.PlayerGO.GetComponent<Headliner.AI.CMStreetAI_Player>();
-                    c1 = aip && (aip.GetCurrentInteractZone() == this);
+                    activatedByInput = aip && (aip.GetCurrentInteractZone() == this);
                 }
 
                 // Auto-activation ignores both the input checks and whether the player can control
                 // the avatar, and fires once until the player leaves.
-                if((_AutoActivate && !_HasAutoActivated) || ( p1CanProcess && c1))
+                if((_AutoActivate && !_HasAutoActivated) || ( p1CanProcess && activatedByInput))
                 {
                     _HasAutoActivated = true;
                     if(_StopPlayerMovement)

@@ -93,7 +93,7 @@ namespace Headliner
 			{
 				// Remembered so the highlight layer can be undone on exit and before
 				// self-destruction.
-				_FocusedHilightGO_OriginalLayer = (LayerMask) _FocusedHilightGO.layer;
+				_FocusedHilightGO_OriginalLayer = _FocusedHilightGO.layer;
 			}
 		}
 
@@ -109,7 +109,7 @@ namespace Headliner
 				}
 				else
 				{
-					_FocusedHilightGO.layer = (int) _FocusedHilightGO_OriginalLayer;
+					_FocusedHilightGO.layer = _FocusedHilightGO_OriginalLayer;
 				}
 			}
 
@@ -121,8 +121,8 @@ namespace Headliner
 					// view axis by speed times scene time, so the angle is absolute rather than
 					// cumulative.
 					_IndicatorIcon.transform.LookAt(_IndicatorIcon.transform.position + Camera.main.transform.rotation * Vector3.forward, Camera.main.transform.rotation * Vector3.up);
-					float sec = _IndicatorIconRotSpeed * CMSceneLogic.Get().SceneTime;
-					_IndicatorIcon.transform.Rotate(Vector3.back, sec);
+					float angle = _IndicatorIconRotSpeed * CMSceneLogic.Get().SceneTime;
+					_IndicatorIcon.transform.Rotate(Vector3.back, angle);
 				}
 
 				if (_IndicatorIconSprite)
@@ -220,7 +220,7 @@ namespace Headliner
 				// Restores the highlight object's layer, since it may outlive this zone.
 				if (_FocusedHilightGO)
 				{
-					_FocusedHilightGO.layer = (int) _FocusedHilightGO_OriginalLayer;
+					_FocusedHilightGO.layer = _FocusedHilightGO_OriginalLayer;
 				}
 
 				// Destroy is deferred to the end of the frame, so the icon and sound steps below
