@@ -122,8 +122,8 @@ namespace Headliner
 		{
 			float rotAmount = inAngularSpeed * CMSceneLogic.Get().SceneTimeDelta;
 
-			Vector3 v = ( inPos - gameObject.transform.position ).normalized;
-			Vector3 rotV = Vector3.RotateTowards( transform.forward, v, rotAmount, 0f );
+			Vector3 dirToTarget = ( inPos - gameObject.transform.position ).normalized;
+			Vector3 rotV = Vector3.RotateTowards( transform.forward, dirToTarget, rotAmount, 0f );
 			UnityEngine.Debug.DrawRay( transform.position, rotV, Color.red );
 			transform.rotation = Quaternion.LookRotation( rotV );
 		}

@@ -64,13 +64,13 @@ namespace Headliner
             {
                 // This maps the sine into 0..1. At _GlowSpeed 1 a full bright-dim-bright cycle
                 // takes 2 seconds of scene time.
-                float lST = (1.0f + Mathf.Sin(CMSceneLogic.Get().SceneTime * Mathf.PI * _GlowSpeed)) / 2.0f;
+                float lGlow = (1.0f + Mathf.Sin(CMSceneLogic.Get().SceneTime * Mathf.PI * _GlowSpeed)) / 2.0f;
                 // The lerp runs from max to min, so brightness starts at the midpoint of the range
                 // and dims first.
-                lST = Mathf.Lerp(_MaxGlow, _MinGlow, lST);
+                lGlow = Mathf.Lerp(_MaxGlow, _MinGlow, lGlow);
                 
                 // Only the RGB channels are tinted, so the alpha set on the sprite is kept.
-                _mySpriteRenderer.color = new Color(lST, lST, lST, _mySpriteRenderer.color.a);
+                _mySpriteRenderer.color = new Color(lGlow, lGlow, lGlow, _mySpriteRenderer.color.a);
             }
         }
 

@@ -124,7 +124,7 @@ public class CMStreetScenarioVarMappedSpawnManager : CMBaseBehaviour {
 			} else {
 				// Example: range -4..6 and value 1 gives perc 0.5; with counts 0..10 that yields
 				// 5. The cast truncates, so 4.9 becomes 4.
-				float perc = (float) (Mathf.Abs(scenarioVarValue - gr._MinValue)) / Mathf.Abs(gr._MaxValue - gr._MinValue);
+				float perc = Mathf.Abs(scenarioVarValue - gr._MinValue) / Mathf.Abs(gr._MaxValue - gr._MinValue);
 				count = (int) Mathf.Lerp(gr._MinMappedCount, gr._MaxMappedCount, perc);
 			}
 

@@ -159,10 +159,10 @@ namespace Headliner
 			// The flag records that a parameter has already been written, so the first one gets
 			// "?" and later ones "&", e.g. base?event_id=ping&cid=... Keys and values are
 			// URL-escaped.
-			bool aFirst = false;
+			bool aHasParam = false;
 			foreach (KeyValuePair<string, string> aParam in aParams)
 			{
-				if (aFirst)
+				if (aHasParam)
 				{
 					inUrl += "&";
 				}
@@ -171,7 +171,7 @@ namespace Headliner
 					inUrl += "?";
 				}
 				inUrl += WWW.EscapeURL(aParam.Key) + "=" + WWW.EscapeURL(aParam.Value);
-				aFirst = true;
+				aHasParam = true;
 			}
 			return inUrl;
 		}
