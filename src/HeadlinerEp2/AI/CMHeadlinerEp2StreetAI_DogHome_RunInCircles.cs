@@ -38,13 +38,13 @@ namespace HeadlinerEp2.AI {
 				// diamond with radii _RadiusX and _RadiusZ.
 				_Corner++;
 				if (_Corner >= 4) { _Corner = 0; }
-				Vector3 r = _RallyPoint;
-				r.x += _RadiusX * (_Corner == 0 ? 1 : (_Corner == 2 ? -1 : 0));
-				r.z += _RadiusZ * (_Corner == 1 ? 1 : (_Corner == 3 ? -1 : 0));
+				Vector3 corner = _RallyPoint;
+				corner.x += _RadiusX * (_Corner == 0 ? 1 : (_Corner == 2 ? -1 : 0));
+				corner.z += _RadiusZ * (_Corner == 1 ? 1 : (_Corner == 3 ? -1 : 0));
 				// Keeps the dog's current height so the target stays level with it rather than at
 				// the rally point's height.
-				r.y = transform.position.y;
-				_myDoggo.MoveTo(r);
+				corner.y = transform.position.y;
+				_myDoggo.MoveTo(corner);
 			}
 		}
 		protected void GoToCorner() {

@@ -35,8 +35,8 @@ namespace HeadlinerEp2.Cutscene
         //  Go Boom!
         if (_OnDisappearSpawnExplosion && _ExplosionPrefab)
         {
-          var prefab = GameObject.Instantiate<GameObject>(_ExplosionPrefab);
-          prefab.transform.position = pos;
+          var explosion = GameObject.Instantiate<GameObject>(_ExplosionPrefab);
+          explosion.transform.position = pos;
         }
 
         //  Destroy self
