@@ -341,7 +341,6 @@ namespace HeadlinerEp2
         /// </summary>
         public override void StartNewDay()
         {
-            var d = true;
             var scenarioInfo = CMHeadlinerEp2ScenarioInfo.Get();
 
             // The increment must come first: every day check below compares against the new day,
@@ -456,7 +455,7 @@ namespace HeadlinerEp2
                    _BroShowJoke1 == EBroJokeType.AntiNationalism ||
                    _BroShowJoke2 == EBroJokeType.AntiNationalism)
                 {
-                    _BroArrestedForShow = _Police >= 1 || _BroShow_BigTurnout == d;
+                    _BroArrestedForShow = _Police >= 1 || _BroShow_BigTurnout == true;
                 }
 
                 _BroArrestedForShow = Globals.sCfg.GetBool("SCENARIOVARS.ForceBroArrestedForShow", _BroArrestedForShow);
@@ -645,7 +644,7 @@ namespace HeadlinerEp2
             {
                 // The day 5 result is forced from the blame flag, overwriting any earlier value.
                 // From day 8 the flag only ever goes from false to true.
-                _NewsLostBetterBuzzFunding = _Incident0_BlamedAlcohol == d;
+                _NewsLostBetterBuzzFunding = _Incident0_BlamedAlcohol == true;
             }
 
             if (_CurrentDay == 8 && !_NewsLostBetterBuzzFunding)

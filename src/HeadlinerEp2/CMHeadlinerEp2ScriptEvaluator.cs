@@ -27,13 +27,13 @@ namespace HeadlinerEp2
 				// APPLY_MONEY_BONUS:
 				if (CMScenarioProgress.sInstance != null)
 				{
-					CMHeadlinerEp2ScenarioVars v = CMHeadlinerEp2ScenarioProgress.Get().Vars;
-					if (v)
+					CMHeadlinerEp2ScenarioVars vars = CMHeadlinerEp2ScenarioProgress.Get().Vars;
+					if (vars)
 					{
 						// The bonus is added to both current and lifetime money; nothing resets
 						// the bonus here, so running this twice pays twice.
-						v._Money += v._MoneyBonusToday;
-						v._MoneyTotal += v._MoneyBonusToday;
+						vars._Money += vars._MoneyBonusToday;
+						vars._MoneyTotal += vars._MoneyBonusToday;
 						return true;
 					}
 					else
@@ -57,9 +57,9 @@ namespace HeadlinerEp2
 			inCommand = inCommand.ToUpper();
 			oReturn = false;
 
-			CMHeadlinerEp2ScenarioVars v = null;
+			CMHeadlinerEp2ScenarioVars vars = null;
 			if (CMScenarioProgress.sInstance)
-				v = CMHeadlinerEp2ScenarioProgress.Get().Vars;
+				vars = CMHeadlinerEp2ScenarioProgress.Get().Vars;
 
 			CHeadlinerEp2PersistentData persistentData = (CHeadlinerEp2PersistentData)CPersistentData.Get();
 
@@ -93,11 +93,11 @@ namespace HeadlinerEp2
 
 			if (inCommand == "H2_IS_FIRST_COP_PLAYTHRU")
 			{
-				if (persistentData && v)
+				if (persistentData && vars)
 				{
 					// True only when the cop character is unlocked and no game has yet been
 					// completed with it.
-					oReturn = v._UnlockedCopChar && persistentData._GamesCompletedWithCopChar == 0;
+					oReturn = vars._UnlockedCopChar && persistentData._GamesCompletedWithCopChar == 0;
 				}
 				else
 				{

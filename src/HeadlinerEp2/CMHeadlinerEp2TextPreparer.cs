@@ -43,26 +43,26 @@ namespace HeadlinerEp2
 			{
 				return;
 			}
-			CMHeadlinerEp2ScenarioVars v = CMHeadlinerEp2ScenarioProgress.Get().Vars;
+			CMHeadlinerEp2ScenarioVars vars = CMHeadlinerEp2ScenarioProgress.Get().Vars;
 
 			Headliner.CMNewspaperQuotasData quotaData = CMHeadlinerEp2ScenarioInfo.Get().GetComponent<Headliner.CMNewspaperQuotasData>();
 
 			// Supported Pronouns:
-			string heShe = (v._PlayerPronoun == EPronoun.He) ? "he" : (v._PlayerPronoun == EPronoun.She) ? "she" : "they";
-			string himHer = (v._PlayerPronoun == EPronoun.He) ? "him" : (v._PlayerPronoun == EPronoun.She) ? "her" : "them";
-			string broSis = (v._PlayerPronoun == EPronoun.He) ? "bro" : (v._PlayerPronoun == EPronoun.She) ? "sis" : "kid";
-			string brotherSister = (v._PlayerPronoun == EPronoun.He) ? "brother" : (v._PlayerPronoun == EPronoun.She) ? "sister" : "sibling";
-			string manWoman = (v._PlayerPronoun == EPronoun.He) ? "man" : (v._PlayerPronoun == EPronoun.She) ? "woman" : "person";
-			string mrsOrMx = (v._PlayerPronoun == EPronoun.He) ? "mr" : (v._PlayerPronoun == EPronoun.She) ? "ms" : "mx";
+			string heShe = (vars._PlayerPronoun == EPronoun.He) ? "he" : (vars._PlayerPronoun == EPronoun.She) ? "she" : "they";
+			string himHer = (vars._PlayerPronoun == EPronoun.He) ? "him" : (vars._PlayerPronoun == EPronoun.She) ? "her" : "them";
+			string broSis = (vars._PlayerPronoun == EPronoun.He) ? "bro" : (vars._PlayerPronoun == EPronoun.She) ? "sis" : "kid";
+			string brotherSister = (vars._PlayerPronoun == EPronoun.He) ? "brother" : (vars._PlayerPronoun == EPronoun.She) ? "sister" : "sibling";
+			string manWoman = (vars._PlayerPronoun == EPronoun.He) ? "man" : (vars._PlayerPronoun == EPronoun.She) ? "woman" : "person";
+			string mrsOrMx = (vars._PlayerPronoun == EPronoun.He) ? "mr" : (vars._PlayerPronoun == EPronoun.She) ? "ms" : "mx";
 			// The they form of this tag becomes an empty string.
-			string sirOrMsam = (v._PlayerPronoun == EPronoun.He) ? "sir" : (v._PlayerPronoun == EPronoun.She) ? "m'am" : string.Empty;
+			string sirOrMsam = (vars._PlayerPronoun == EPronoun.He) ? "sir" : (vars._PlayerPronoun == EPronoun.She) ? "m'am" : string.Empty;
 
 			// The capitalized tag gives a capitalized value and the lowercase-initial tag a
 			// lowercase one, so a translator picks the case per tag.
-			ioStr = ioStr.Replace("[PlayerFirstName]", Capitalize(v._PlayerFirstName, true));
-			ioStr = ioStr.Replace("[playerFirstName]", Capitalize(v._PlayerFirstName, false));
-			ioStr = ioStr.Replace("[PlayerLastName]", Capitalize(v._PlayerLastName, true));
-			ioStr = ioStr.Replace("[playerLastName]", Capitalize(v._PlayerLastName, false));
+			ioStr = ioStr.Replace("[PlayerFirstName]", Capitalize(vars._PlayerFirstName, true));
+			ioStr = ioStr.Replace("[playerFirstName]", Capitalize(vars._PlayerFirstName, false));
+			ioStr = ioStr.Replace("[PlayerLastName]", Capitalize(vars._PlayerLastName, true));
+			ioStr = ioStr.Replace("[playerLastName]", Capitalize(vars._PlayerLastName, false));
 
 			ioStr = ioStr.Replace("[PlayerHimHer]", Capitalize(himHer, true));
 			ioStr = ioStr.Replace("[playerHimHer]", Capitalize(himHer, false));
@@ -83,17 +83,17 @@ namespace HeadlinerEp2
 			ioStr = ioStr.Replace("[PlayerIsSirOrMam]", Capitalize(sirOrMsam, true));
 			ioStr = ioStr.Replace("[playerIsSirOrMam]", Capitalize(sirOrMsam, false));
 
-			ioStr = ioStr.Replace("[playerMoney]", v._Money.ToString());
-			ioStr = ioStr.Replace("[playerMoneyBonusToday]", v._MoneyBonusToday.ToString());
-			ioStr = ioStr.Replace("[playerDoNotFillText]", v._PlayerDoNotFilledText);
+			ioStr = ioStr.Replace("[playerMoney]", vars._Money.ToString());
+			ioStr = ioStr.Replace("[playerMoneyBonusToday]", vars._MoneyBonusToday.ToString());
+			ioStr = ioStr.Replace("[playerDoNotFillText]", vars._PlayerDoNotFilledText);
 
 			int quotaMin, quotaMax;
 			// The quota range comes from the newspaper quota data for the current day.
-			quotaData.GetApprovalCountForDay(v._CurrentDay, out quotaMin, out quotaMax);
+			quotaData.GetApprovalCountForDay(vars._CurrentDay, out quotaMin, out quotaMax);
 			ioStr = ioStr.Replace("[newspaperQuotaMin]", quotaMin.ToString());
 			ioStr = ioStr.Replace("[newspaperQuotaMax]", quotaMax.ToString());
 
-			ioStr = ioStr.Replace("[DoggoName]", Capitalize(v._DogName, true));
+			ioStr = ioStr.Replace("[DoggoName]", Capitalize(vars._DogName, true));
 
 			string dronnAddrName = "Master";
 			// HACK: We can't have 'fake' Loc strings, since Dronno is written 
@@ -103,46 +103,46 @@ namespace HeadlinerEp2
 				{
 					// Values 0 to 3 pick a form of address; any other value gets the most
 					// elaborate form.
-					if (v._DronnoAddresser == 0)
+					if (vars._DronnoAddresser == 0)
 						dronnAddrName = "ご主人様";
-					else if (v._DronnoAddresser == 1)
-						dronnAddrName = v._PlayerFirstName;
-					else if (v._DronnoAddresser == 2)
-						dronnAddrName = v._PlayerFirstName + "様";
-					else if (v._DronnoAddresser == 3)
-						dronnAddrName = v._PlayerFirstName + "ちゃん";
+					else if (vars._DronnoAddresser == 1)
+						dronnAddrName = vars._PlayerFirstName;
+					else if (vars._DronnoAddresser == 2)
+						dronnAddrName = vars._PlayerFirstName + "様";
+					else if (vars._DronnoAddresser == 3)
+						dronnAddrName = vars._PlayerFirstName + "ちゃん";
 					else
-						dronnAddrName = "第3代皇帝" + v._PlayerFirstName;
+						dronnAddrName = "第3代皇帝" + vars._PlayerFirstName;
 				}
 				else if (CLocalizer.sInstance.CurrentLanguage == "english")
 				{
-					if (v._DronnoAddresser == 0)
+					if (vars._DronnoAddresser == 0)
 						dronnAddrName = "Master";
-					else if (v._DronnoAddresser == 1)
-						dronnAddrName = v._PlayerFirstName;
-					else if (v._DronnoAddresser == 2)
-						dronnAddrName = "Master " + v._PlayerFirstName;
-					else if (v._DronnoAddresser == 3)
-						dronnAddrName = v._PlayerFirstName + "-chan";
+					else if (vars._DronnoAddresser == 1)
+						dronnAddrName = vars._PlayerFirstName;
+					else if (vars._DronnoAddresser == 2)
+						dronnAddrName = "Master " + vars._PlayerFirstName;
+					else if (vars._DronnoAddresser == 3)
+						dronnAddrName = vars._PlayerFirstName + "-chan";
 					else
-						dronnAddrName = "Lord Master " + v._PlayerFirstName + " the Third";
+						dronnAddrName = "Lord Master " + vars._PlayerFirstName + " the Third";
 				}
 				else // Else localize it!
 				{
-					if (v._DronnoAddresser == 0)
+					if (vars._DronnoAddresser == 0)
 						dronnAddrName = CLocalizer.GetLine("DronnoHome", "Master");
-					else if (v._DronnoAddresser == 1)
-						dronnAddrName = v._PlayerFirstName;
-					else if (v._DronnoAddresser == 2)
+					else if (vars._DronnoAddresser == 1)
+						dronnAddrName = vars._PlayerFirstName;
+					else if (vars._DronnoAddresser == 2)
 						dronnAddrName = CLocalizer.GetLine("DronnoHome", "Master [PlayerFirstName].");
-					else if (v._DronnoAddresser == 3)
+					else if (vars._DronnoAddresser == 3)
 						dronnAddrName = CLocalizer.GetLine("DronnoHome", "[PlayerFirstName]-chan.");
 					else
 						dronnAddrName = CLocalizer.GetLine("DronnoHome", "Lord Master [PlayerFirstName] the Third.");
 
 					// The GetLine results contain the tag, so it is replaced here; Taggelize has
 					// already handled its own tags earlier.
-					dronnAddrName = dronnAddrName.Replace("[PlayerFirstName]", v._PlayerFirstName);
+					dronnAddrName = dronnAddrName.Replace("[PlayerFirstName]", vars._PlayerFirstName);
 				}
 			}
 
@@ -158,7 +158,7 @@ namespace HeadlinerEp2
 			{
 				envUserName = System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments);
 				if (string.IsNullOrEmpty(envUserName))
-					envUserName = Capitalize(v._PlayerFirstName, true);
+					envUserName = Capitalize(vars._PlayerFirstName, true);
 			}
 			ioStr = ioStr.Replace("[EnvironmentUsername]", envUserName);
 		}
