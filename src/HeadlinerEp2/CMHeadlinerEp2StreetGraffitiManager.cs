@@ -29,7 +29,7 @@ namespace HeadlinerEp2
 			else {
 				// With the defaults (-4..4 mapped to 10..1), police 0 gives t 0.5, Lerp 5.5, so a
 				// limit of 5. Higher police values allow fewer graffitis.
-				PoliceD = (float)(PoliceVar - _PoliceVarMin) / (float)(_PoliceVarMax - _PoliceVarMin);
+				PoliceD = (float)(PoliceVar - _PoliceVarMin) / (_PoliceVarMax - _PoliceVarMin);
 				_MaxGraffitis = (int)Mathf.Lerp(_MappedToMin, _MappedToMax, PoliceD);
 			}
 			if(_DebugLog) K.Log.Msg("CMHeadlinerEp2StreetGraffitiManager: Set Max Graffitis to " + _MaxGraffitis + " (_Police: " + PoliceVar + ", policeD "+ PoliceD + ")");

@@ -77,7 +77,7 @@ namespace HeadlinerEp2
 			int localMinVar = inVar - inVarMin;
 			if(localMinVar < 0) return;
 
-				float t = (float)(localMinVar) / (float)(inVarMax - inVarMin);
+				float t = (float)(localMinVar) / (inVarMax - inVarMin);
 			// Example: min 0, max 20, vars 0..5, police 2 gives t 0.4, so 8 NPCs.
 			int count = (int)Mathf.Lerp(inCountMin, inCountMax, t);
 			DebugLog("Spawning  " + count + " " + inType + " " + t);
