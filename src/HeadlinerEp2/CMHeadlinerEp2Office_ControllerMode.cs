@@ -275,24 +275,24 @@ namespace HeadlinerEp2
 
         }
 
-        protected bool MoveGameObjectTo(GameObject inPaper, GameObject inPosGO)
+        protected bool MoveGameObjectTo(GameObject inGO, GameObject inPosGO)
         {
-            return MoveGameObjectTo(inPaper, inPosGO.transform.position);
+            return MoveGameObjectTo(inGO, inPosGO.transform.position);
         }
 
         /// <summary>
         /// Moves at most _MoveSpeed × delta toward the target in x and y, keeping the object's own
         /// z so layering is untouched. Returns true once it is there.
         /// </summary>
-        protected bool MoveGameObjectTo(GameObject inPaper, Vector3 inPos)
+        protected bool MoveGameObjectTo(GameObject inGO, Vector3 inPos)
         {
             Vector3 targetPos = inPos;
-            targetPos.z = inPaper.transform.position.z;
+            targetPos.z = inGO.transform.position.z;
 
-            if (inPaper.transform.position != targetPos)
+            if (inGO.transform.position != targetPos)
             {
                 //pre-calculate
-                Vector3 dirToTarget = targetPos - inPaper.transform.position;
+                Vector3 dirToTarget = targetPos - inGO.transform.position;
                 float dist = dirToTarget.magnitude;
 
                 float distTravele = _MoveSpeed * CMHeadlinerEp2OfficeLogic.Get().SceneTimeDelta;
@@ -301,13 +301,13 @@ namespace HeadlinerEp2
                 // moves 0.1, so a gap of 0.08 snaps.
                 if (distTravele >= dist)
                 {
-                    inPaper.transform.position = targetPos;
+                    inGO.transform.position = targetPos;
                     return true;
                 }
                 else
                 {
                     dirToTarget.Normalize();
-                    inPaper.transform.position += dirToTarget * _MoveSpeed * CMHeadlinerEp2OfficeLogic.Get().SceneTimeDelta;
+                    inGO.transform.position += dirToTarget * _MoveSpeed * CMHeadlinerEp2OfficeLogic.Get().SceneTimeDelta;
                     return false;
                 }
             }

@@ -53,31 +53,31 @@ namespace HeadlinerEp2
             // Convert CSV data.
             foreach (var CSVData in _CSV._Data)
             {
-                var d = new CRadioEntry();
+                var entry = new CRadioEntry();
 
-                d._ID = CSVData["_ID"].ToLower();
-                if(string.IsNullOrEmpty(d._ID))
+                entry._ID = CSVData["_ID"].ToLower();
+                if(string.IsNullOrEmpty(entry._ID))
                 {
-                    d._ID = IDIndexToUse++.ToString();
+                    entry._ID = IDIndexToUse++.ToString();
                 }
-                d._Type = CSVData["_Type"].ToLower();
-                if (!int.TryParse(CSVData["_Weight"], out d._Weight))
+                entry._Type = CSVData["_Type"].ToLower();
+                if (!int.TryParse(CSVData["_Weight"], out entry._Weight))
                 {
-                    d._Weight = 1;
+                    entry._Weight = 1;
                 }
-                d._Topic = CSVData["_Topic"].ToLower();
-                d._SubTopic = CSVData["_SubTopic"].ToLower();
-                d._Contents = CSVData["_Contents"];
-                d._Day = CSVData["_Day"].ToLower();
-                d._ReqScript = CSVData["_ReqScript"];
+                entry._Topic = CSVData["_Topic"].ToLower();
+                entry._SubTopic = CSVData["_SubTopic"].ToLower();
+                entry._Contents = CSVData["_Contents"];
+                entry._Day = CSVData["_Day"].ToLower();
+                entry._ReqScript = CSVData["_ReqScript"];
                 
-                _Data.Add(d);
+                _Data.Add(entry);
                 
-                if(!_DataByType.ContainsKey(d._Type))
+                if(!_DataByType.ContainsKey(entry._Type))
                 {
-                    _DataByType.Add(d._Type, new List<CRadioEntry>());
+                    _DataByType.Add(entry._Type, new List<CRadioEntry>());
                 }
-                _DataByType[d._Type].Add(d);
+                _DataByType[entry._Type].Add(entry);
             }
 
             _IsReady = true;

@@ -87,9 +87,9 @@ namespace HeadlinerEp2
 
       //  Get streetlogic to stop player from moving
       CMHeadlinerEp2ScenarioVars vars = CMHeadlinerEp2ScenarioProgress.Get().Vars;
-      CMStreetLogic sc = CMStreetLogic.Get();
-      if (sc)
-        sc.ToggleBlockPlayerInputCutscene(true);
+      CMStreetLogic streetLogic = CMStreetLogic.Get();
+      if (streetLogic)
+        streetLogic.ToggleBlockPlayerInputCutscene(true);
 
       //  Cache default sprite for later
       if (_ShopkeeperPortrait)

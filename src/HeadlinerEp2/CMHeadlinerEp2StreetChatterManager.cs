@@ -178,18 +178,18 @@ namespace HeadlinerEp2
 			if(_DebugLog) K.Log.Msg("Spawning " + required.Count + " required chatters...");
 			// Required chatters are spawned before random ones so they get first pick of the free
 			// locations, and they are spawned even beyond _MaxChatters.
-			foreach(var pairs in required)
-				SpawnChatter(pairs.Key, pairs.Value);
+			foreach(var pair in required)
+				SpawnChatter(pair.Key, pair.Value);
 			
 			//And then some posible
 			int count = _MaxChatters - required.Count;
 			if(count <= 0) return;
 			if(_DebugLog) K.Log.Msg("Spawning random chatters from " + possible.Count + " possible...");
 			while(count > 0 && possible.Count > 0) {
-				var pairs = possible[UnityEngine.Random.Range(0, possible.Count)];
-				SpawnChatter(pairs.Key, pairs.Value);
+				var pair = possible[UnityEngine.Random.Range(0, possible.Count)];
+				SpawnChatter(pair.Key, pair.Value);
 				// Removing the pick keeps the same entry from being spawned twice.
-				possible.Remove(pairs);
+				possible.Remove(pair);
 				count--;
 			}
 		}

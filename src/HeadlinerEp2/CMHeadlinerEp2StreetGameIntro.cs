@@ -121,9 +121,9 @@ namespace HeadlinerEp2 {
 			if (_SlowPlayerDownStartTime > 0 && _PlayerAI) {
 				// Reduces walk and run speed by _PlayerSlowDownAcceleration per second, with a
 				// floor of zero. At 0.5, a speed of 2 stops in 4 seconds.
-				float speedClamp = _PlayerSlowDownAcceleration * Headliner.CMStreetLogic.Get().SceneTimeDelta;
-				_PlayerAI._WalkSpeed = Mathf.Clamp(_PlayerAI._WalkSpeed - speedClamp, 0, 1000);
-				_PlayerAI._RunSpeed = Mathf.Clamp(_PlayerAI._RunSpeed - speedClamp, 0, 1000);
+				float speedDrop = _PlayerSlowDownAcceleration * Headliner.CMStreetLogic.Get().SceneTimeDelta;
+				_PlayerAI._WalkSpeed = Mathf.Clamp(_PlayerAI._WalkSpeed - speedDrop, 0, 1000);
+				_PlayerAI._RunSpeed = Mathf.Clamp(_PlayerAI._RunSpeed - speedDrop, 0, 1000);
 			}
 		}
 		public void OnEndTriggerEntered(Collider inCol = null) {

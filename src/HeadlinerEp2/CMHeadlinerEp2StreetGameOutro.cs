@@ -36,10 +36,10 @@ namespace HeadlinerEp2 {
 		protected void SetTextPopper(GameObject inGo, string inText) {
 			if (inGo) {
 				K.Log.Msg("CMHeadlinerEp2StreetGameOutro: Setting " + inGo.name + " to " + inText);
-				Headliner.CMTypingTextDisplay text = inGo.GetChildComponentRecursive<Headliner.CMTypingTextDisplay>();
+				Headliner.CMTypingTextDisplay typingDisplay = inGo.GetChildComponentRecursive<Headliner.CMTypingTextDisplay>();
 				// Replaces the typing display's lines with a single entry holding the whole end
 				// text.
-				if (text) { K.Log.Msg("...done!"); text._Text = new string[] { inText };  }
+				if (typingDisplay) { K.Log.Msg("...done!"); typingDisplay._Text = new string[] { inText };  }
 			}
 		}
 	}
